@@ -1,0 +1,25 @@
+namespace RENSAVIO.Common.Properties {
+    
+    
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "16.7.0.0")]
+    internal sealed class Settings : global::System.Configuration.ApplicationSettingsBase {
+        
+        private static Settings defaultInstance = ((Settings)(global::System.Configuration.SettingsBase.Synchronized(new Settings())));
+        
+        public Settings() {
+        }
+        
+        public static Settings Default {
+            get {
+                return defaultInstance;
+            }
+        }
+        
+        private void SettingChangingEventHandler(object sender, global::System.Configuration.SettingChangingEventArgs e) {
+        }
+        
+        private void SettingsSavingEventHandler(object sender, global::System.ComponentModel.CancelEventArgs e) {
+        }
+    }
+}
