@@ -1,0 +1,41 @@
+using System;
+using System.Diagnostics;
+using System.Reflection;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    /// <summary>
+    /// Runs a static job method on managed thread 1 of a fresh process, as the host runs components:
+    /// the suite binds its session and UI work to thread 1, which a test runner never offers.
+    /// </summary>
+    public static class UiThread
+    {
+        public static void Run(Action job)
+        {
+            var psi = new ProcessStartInfo("mono", $"\"{new Uri(typeof(UiThread).Assembly.CodeBase).LocalPath}\" \"{job.Method.DeclaringType.AssemblyQualifiedName}\" {job.Method.Name}")
+            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (var p = Process.Start(psi))
+            {
+                var output = p.StandardOutput.ReadToEndAsync();
+                var errors = p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                Assert.True(p.ExitCode == 0, output.Result + errors);
+            }
+        }
+
+        public static int Main(string[] args)
+        {
+            try
+            {
+                Type.GetType(args[0], true).GetMethod(args[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, null);
+                return 0;
+            }
+            catch (TargetInvocationException e)
+            {
+                Console.WriteLine(e.InnerException);
+                return 1;
+            }
+        }
+    }
+}
