@@ -32,7 +32,7 @@ namespace RENSAVIO.Common
         void DateDialog_PreviewMouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             //This allows clicks on the year number, which opens a scroller.
-            if (System.Windows.Input.Mouse.Captured is Microsoft.Windows.Controls.Primitives.CalendarItem)
+            if (System.Windows.Input.Mouse.Captured is System.Windows.Controls.Primitives.CalendarItem)
             {
                 System.Windows.Input.Mouse.Capture(null);
             }

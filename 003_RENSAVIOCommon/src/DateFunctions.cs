@@ -60,7 +60,7 @@ namespace RENSAVIO.Common
         public const string FM_DATE_LY4T1 = "mmm dd,yyyy@hh:mm";
         public const string FM_DATE_LY2T2 = "mmm dd,yy hh:mm";
         public const string FM_DATE_LY4T2 = "mmm dd,yyyy hh:mm";
-        public const string FMTDATETIME = "dd-MMM-yyyy hh:mm";
+        public const string FMTDATETIME = "dd-MMM-yyyy HH:mm";
         public const string FMTDATEONLY = "dd-MMM-yyyy";
         public const string FMTTIMEONLY = "hh:mm";
         
@@ -229,7 +229,7 @@ namespace RENSAVIO.Common
                         // DateTime.Parse in the current culture and appended after a dot as six
                         // digits.
                         System.DateTime dt = DateTime.Parse(date);
-                        string time = dt.ToString("hhmmss");
+                        string time = dt.ToString("HHmmss");
                         time = thisYear.ToString() + "." + time;
                         return time;
                     }
@@ -253,7 +253,7 @@ namespace RENSAVIO.Common
         /// </summary>
         /// <param name="dateTime"></param>
         /// <returns></returns>
-        public static string DateToFMDateStr(DateTime dateTime)
+        public static string DateToFMDateStr(this DateTime dateTime)
         {
             if (IsNullDate(dateTime))
                 return "0.0";
@@ -406,7 +406,7 @@ namespace RENSAVIO.Common
         /// </summary>
         /// <param name="fmDate"></param>
         /// <returns></returns>
-        public static DateTime FMDateStrToDate(string fmDate)
+        public static DateTime FMDateStrToDate(this string fmDate)
         {
             try
             {
@@ -532,11 +532,11 @@ namespace RENSAVIO.Common
             DateTime dt;
             try
             {
-                dt = Convert.ToDateTime(Convert.ToDouble(MFunctions.Piece(hODate, ",")) - 21548);
+                dt = DateTime.FromOADate(Convert.ToDouble(MFunctions.Piece(hODate, ",")) - 21548);
                 string secs = MFunctions.Piece(hODate, ",", 2);
 
                 if (secs.Length > 0)
-                    dt = dt.Date.AddHours((Convert.ToDouble(secs) / 86400.0));
+                    dt = dt.Date.AddSeconds(Convert.ToDouble(secs));
             }
             catch
             {
@@ -551,12 +551,10 @@ namespace RENSAVIO.Common
 
             DateTime dateTime;
 
-            if (date.Length == 7 || (date.Length > 6 && date[6] == '.')) //probably FM decimal date
+            if (date.Length == 7 || (date.Length > 7 && date[7] == '.')) //probably FM decimal date
             {
                 date = ((FMDateStrToFMDate(date) + (float)17000000.0) * 1000000).ToString();
-                dateTime = Convert.ToDateTime(
-                    date.Substring(1, 4) + date.Substring(5, 2) + date.Substring(7, 2) + "." + 
-                    date.Substring(9, 2) + date.Substring(11, 2) + date.Substring(13, 2));
+                dateTime = DateTime.ParseExact(date.Substring(0, 14), "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
             }
             else //not FM decimal date
             {
@@ -567,7 +565,7 @@ namespace RENSAVIO.Common
                     return "";
             }
             if(includeTime)
-                return dateTime.ToString("MM/dd/yyyy hh:mm");
+                return dateTime.ToString("MM/dd/yyyy HH:mm");
             return dateTime.ToString("MM/dd/yyyy");
         }
 
@@ -790,7 +788,7 @@ namespace RENSAVIO.Common
                 {
                     if (m == s)
                     {
-                        month = i;
+                        month = i + 1;
                         break;
                     }
                     i++;
@@ -801,10 +799,7 @@ namespace RENSAVIO.Common
                     string t = MFunctions.Piece(item, " ", 2, 99);
                     int day = Utility.StrToIntDef(MFunctions.Piece(d, "-"), 0);
                     int year = Utility.StrToIntDef(MFunctions.Piece(d, "-", 3), 0);
-                    dateTime = Convert.ToDateTime(0);
-                    dateTime = dateTime.AddYears(year);
-                    dateTime = dateTime.AddMonths(month);
-                    dateTime = dateTime.AddDays(day);
+                    dateTime = new DateTime(year, month, day);
                     if (t.Length != 0)
                         dateTime = dateTime.Date.AddMilliseconds(Convert.ToDouble(t));
                     return true;

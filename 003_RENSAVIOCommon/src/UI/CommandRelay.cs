@@ -16,7 +16,7 @@ namespace RENSAVIO.Common.UI
   /// <remarks></remarks>
   public class CommandRelay : ICommand
   {
-    public CommandRelay(Action<object> executeMethod, Func<object, bool> canExecuteMethod, INotifyPropertyChanged watchedObject = null, params string[] watchedProperties)
+    public CommandRelay(Action<object> executeMethod, Func<object, bool> canExecuteMethod = null, INotifyPropertyChanged watchedObject = null, params string[] watchedProperties)
     {
       _executeMethod = executeMethod;
       _canExecuteMethod = canExecuteMethod;

@@ -14,7 +14,7 @@ namespace RENSAVIO.Common.UI
   {
     public event PropertyChangedEventHandler PropertyChanged;
 
-    public void NotifyPropertyChanged(string propertyName)
+    public void NotifyPropertyChanged([CallerMemberName] string propertyName = null)
     {
       // With no subscribers the event is null and nothing happens.
       PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

@@ -76,9 +76,9 @@ namespace RENSAVIO.Common.Util
         if (_runDirectory == null) {
           var p = Process.GetCurrentProcess();
           _runDirectory = p.Modules[0].FileName;
-          // Keeps the path up to and including the last backslash, so "C:\App\Run.exe" becomes
-          // "C:\App\", the prefix later stripped from the _runDirFiles entries.
-          _runDirectory = _runDirectory.Substring(0, _runDirectory.LastIndexOf('\\') + 1);
+          // Keeps the directory with a trailing separator, so "C:\App\Run.exe" becomes "C:\App\",
+          // the prefix later stripped from the _runDirFiles entries.
+          _runDirectory = Path.GetDirectoryName(_runDirectory) + Path.DirectorySeparatorChar;
         }
 
         return _runDirectory;

@@ -10,7 +10,7 @@ using RENSAVIO.Common.Debugging;
 using RENSAVIO.Common.Extensions;
 using RENSAVIO.Common.Performance;
 using RENSAVIO.Common.Service.Logging;
-using Constants = RENSAVIO.Common.VueCentric.Constants;
+using Constants = RENSAVIO.Common.Constants;
 
 namespace RENSAVIO.Common.VueCentric {
     internal class RpcAsyncHandler : CIA_CSS.ICSS_SessionEvents, IDisposable {

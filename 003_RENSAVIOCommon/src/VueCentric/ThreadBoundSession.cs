@@ -99,8 +99,9 @@ namespace RENSAVIO.Common.VueCentric
             CIA_CSS.CSS_Server css_server = new CSS_Server();
             _session = css_server.Session;
             // Releasing the server right away leaves _session as the only COM reference this class
-            // holds.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(css_server);
+            // holds. A server that is not a COM object has no wrapper to release.
+            if (System.Runtime.InteropServices.Marshal.IsComObject(css_server))
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(css_server);
 
         }
         #region ICSS_Session
@@ -911,8 +912,8 @@ namespace RENSAVIO.Common.VueCentric
             Console.WriteLine("VcCommon ThreadBoundSession is releasing the ICSS_Session instance");
             try{
                 // ReleaseComObject returns the wrapper's remaining reference count; 0 means the
-                // wrapper no longer holds the COM session.
-                int count = System.Runtime.InteropServices.Marshal.ReleaseComObject(_session);
+                // wrapper no longer holds the COM session, as for a session that is not a COM object.
+                int count = System.Runtime.InteropServices.Marshal.IsComObject(_session) ? System.Runtime.InteropServices.Marshal.ReleaseComObject(_session) : 0;
                 // The caller lookup and the logging are skipped on the finalizer thread. On other
                 // threads, the caller's declaring type and method name identify the code that
                 // disposed the session.

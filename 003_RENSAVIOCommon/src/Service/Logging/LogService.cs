@@ -103,7 +103,7 @@ namespace RENSAVIO.Common.Service.Logging {
 		/// Chosen when the second argument is a string, so that string becomes the title and no
 		/// exception is attached.
 		/// </summary>
-		public static void Error(string message, string title = null) => Error(Caller.MyCaller(), message, null, title);
+		public static void Error(string message, string title) => Error(Caller.MyCaller(), message, null, title);
 		public static void Error(Caller caller, string message, Exception ex = null, string title = null)
 			=> Instance.Error(caller, message, ex, title);
 

@@ -88,7 +88,7 @@ namespace RENSAVIO.Common.Service.Message
         /// logged and returned, and later services are not asked. The log entry is written after
         /// the question, so it can record the response.
         /// </summary>
-        public static InteractionResult Ask(string message, QuestionType qType, string title = null, bool isWarning = false)
+        public static InteractionResult Ask(string message, QuestionType qType = QuestionType.YesNo, string title = null, bool isWarning = false)
         {
             _ensureService();
             // With no title, the caption is the full name of the method that called Ask, for

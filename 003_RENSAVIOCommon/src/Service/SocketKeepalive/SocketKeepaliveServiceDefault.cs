@@ -95,8 +95,16 @@ namespace RENSAVIO.Common.Service.SocketKeepalive
 
         private void _timerCallback(object state)
         {
-            if (!_isModalOpen()) return;
-            UiSyncContext.OnUI(_performHeartbeat);
+            // An exception leaving a timer callback would end the process, so it is logged here.
+            try
+            {
+                if (!_isModalOpen()) return;
+                UiSyncContext.OnUI(_performHeartbeat);
+            }
+            catch (Exception x)
+            {
+                LogService.Error(x);
+            }
         }
     }
 }

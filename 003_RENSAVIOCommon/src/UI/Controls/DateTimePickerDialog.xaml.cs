@@ -9,7 +9,7 @@
  */
 namespace RENSAVIO.Common.UI.Controls
 {
-    using Microsoft.Windows.Controls.Primitives;
+    using System.Windows.Controls.Primitives;
     using RENSAVIO.Common.Extensions;
     using RENSAVIO.Common.Service.Logging;
     using RENSAVIO.Common.Util;

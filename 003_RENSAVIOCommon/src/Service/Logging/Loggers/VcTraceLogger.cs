@@ -10,7 +10,7 @@ using System;
 using RENSAVIO.Common.Extensions;
 using RENSAVIO.Common.Threading;
 using RENSAVIO.Common.Util;
-using RENSAVIO.Common.VueCentric.Context;
+using static RENSAVIO.Common.VueCentric.Context;
 using RENSAVIO.Common.VueCentric.Events;
 
 namespace RENSAVIO.Common.Service.Logging.Loggers {
