@@ -31,7 +31,7 @@ namespace VIM
         }
     }
 
-    internal class MainForm : Form
+    internal class MainForm : Form, ICSS_SessionEvents
     {
         private class Pick
         {
@@ -43,6 +43,7 @@ namespace VIM
         private readonly ComboBox _patients = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 250 };
         private readonly ComboBox _visits = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 300 };
         private readonly TabControl _tabs = new TabControl { Dock = DockStyle.Fill };
+        private readonly ToolStripStatusLabel _status = new ToolStripStatusLabel();
         private bool _syncing;
 
         public MainForm(CSS_SessionClass session, string[] args)
@@ -58,7 +59,11 @@ namespace VIM
             menu.Items.Add("E&xit", null, (s, e) => Close());
             var bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
             bar.Controls.AddRange(new Control[] { new Label { Text = "Patient:", AutoSize = true }, _patients, new Label { Text = "Encounter:", AutoSize = true }, _visits });
-            Controls.AddRange(new Control[] { _tabs, bar, menu });
+            var statusBar = new StatusStrip();
+            statusBar.Items.Add(_status);
+            Controls.AddRange(new Control[] { _tabs, bar, menu, statusBar });
+            // The components' status text (Context.SetStatus, VCInit.StatusText) arrives as the local event STATUS.
+            _session.EventSubscribe("STATUS", this);
             MainMenuStrip = menu;
 
             _patients.Items.AddRange(session.Server.Patients.Select(p => new Pick { Id = p.Dfn, Text = p.Name }).ToArray());
@@ -103,6 +108,8 @@ namespace VIM
             {
                 c = (Control)Activator.CreateInstance(type ?? throw new ArgumentException("No component " + name));
                 if (c is IvcUserPane pane) pane.EventType = arg.Contains('=') ? arg.Substring(name.Length + 1) : "";
+                // As the real host does when the form is displayed.
+                if (c is IvcListView list) list.DataNeedsUpdate = true;
                 _session.RegisterObject(c);
             }
             catch (Exception e)
@@ -136,6 +143,10 @@ namespace VIM
             _visits.SelectedItem = _visits.Items.Cast<Pick>().First(v => v.Id == (_session.Visit?.Ien ?? 0));
             _syncing = false;
         }
+
+        void ICSS_SessionEvents.EventCallback(string EventType, string EventStub) => _status.Text = EventStub;
+        void ICSS_SessionEvents.RPCCallback(int Handle, string Data) { }
+        void ICSS_SessionEvents.RPCCallbackError(int Handle, int ErrorCode, string ErrorText) { }
 
         private void _postEvent()
         {

@@ -36,6 +36,11 @@ namespace Enterprise.Tests
                 Console.WriteLine(e.InnerException);
                 return 1;
             }
+            finally
+            {
+                // As the host does at exit: commits a user of handle 0, so the components let go of the session.
+                ((CIA_CSS.CSS_SessionClass)new CIA_CSS.CSS_ServerClass().Session).Close();
+            }
         }
     }
 }

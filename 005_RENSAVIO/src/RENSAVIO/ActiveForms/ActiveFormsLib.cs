@@ -447,12 +447,11 @@ namespace RENSAVIO.ActiveForms
             lvItems.Sort();
             for (int i = 0; i < lvItems.Columns.Count; i++)
             {
-                // Uses integer division: a width of 592 with 5 columns gives 118 pixels per
-                // column.
-                lvItems.Columns[i].Width = this.Width / FColCount;
+                // Splits the list's own width evenly, so every column shows: a width of 592 with
+                // 5 columns gives 118 pixels per column.
+                lvItems.Columns[i].Width = lvItems.ClientSize.Width / FColCount;
             }
             lvItems.EndUpdate();
-            lvItems.Dock = System.Windows.Forms.DockStyle.None;
             lvItems.Width++;
             Application.DoEvents();
         }
@@ -498,6 +497,7 @@ namespace RENSAVIO.ActiveForms
 
 		public override void AdjustView()
 		{
+			base.AdjustView();
 			// Frame caption style drops the splitter border; every other style uses a single
 			// border.
 			switch (CaptionStyle)
@@ -559,21 +559,16 @@ namespace RENSAVIO.ActiveForms
 		#region ICSS_SessionEvents Members
 
 		/// <summary>
-		/// Callback-based path: stale handles and empty data are ignored.
+		/// Callback-based path: stale handles are ignored.
 		/// </summary>
 		public virtual void RPCCallback(int Handle, string Data)
 		{
 			if (AsyncHandle != Handle)
 				return;
-			if (string.IsNullOrEmpty(Data))
-				return;
 
 			AsyncHandle = 0;
 			ItemList.Clear();
-            // Each comma-separated piece becomes one row, so a comma inside a row splits it into
-            // two rows.
-            String[] lst = Data.Split(',');
-            ItemList.AddRange(lst);     //data comes in as one long piece delimited by ','
+            Utility.CommaTextToList(Data, ItemList);     //data comes in as comma-text, one row per item
             RefreshList();
 		}
 
@@ -750,10 +745,9 @@ namespace RENSAVIO.ActiveForms
 
         protected virtual void pnlStatus_Click(object sender, System.EventArgs e)
         {
-            // Only the visible status text is passed; the detail kept in AccessibleDescription is
-            // not.
+            // Shows the detail kept in AccessibleDescription under the visible status text.
             if (!String.IsNullOrEmpty(pnlStatus.Text))
-                Utility.ShowError("", pnlStatus.Text);
+                Utility.ShowError(pnlStatus.AccessibleDescription, pnlStatus.Text);
         }
 
         protected virtual void lvItems_ColumnClick(object sender, System.Windows.Forms.ColumnClickEventArgs e)
@@ -973,11 +967,9 @@ namespace RENSAVIO.ActiveForms
 
 		#region ICSS_SessionEvents Members
 
-		/// <summary>
-		/// Left empty, so replies delivered through this callback never change the pane.
-		/// </summary>
 		public override void RPCCallback(int Handle, string Data)
 		{
+			base.RPCCallback(Handle, Data);
 		}
 
 		public override void EventCallback(string EventType, string EventStub)
@@ -994,16 +986,16 @@ namespace RENSAVIO.ActiveForms
 			// logout or unsubscribe blanks the entry and removes its row.
 			if (ET == "LOGIN" || ET == "SUBSCRIBE")
 			{
-                if (!IsSessionInList(Sess, 1, ref i))
-                    lvItems.Items.Add(ItemList.Add(EventStub).ToString());
+                if (!IsSessionInList(Sess, 2, ref i))
+                    AddRow(ItemList.Add(EventStub));
 			}
 			else if (ET == "LOGOUT" || ET == "UNSUBSCRIBE")
 			{
-				if (IsSessionInList(Sess,1,ref i))
+				if (IsSessionInList(Sess,2,ref i))
 				{
                     // The entry is blanked rather than removed so ItemList positions don't shift.
                     // AddRow skips blank entries, so a refresh does not bring the row back.
-                    ItemList[lvItems.Items[i].Index] = "";
+                    ItemList[int.Parse(lvItems.Items[i].SubItems[FColCount].Text)] = "";
                     lvItems.Items[i].Remove();
                 }
 			}
@@ -1011,6 +1003,7 @@ namespace RENSAVIO.ActiveForms
 
 		public override void RPCCallbackError(int Handle, int ErrorCode, string ErrorText)
 		{
+			base.RPCCallbackError(Handle, ErrorCode, ErrorText);
 		}
 
 		/// <summary>

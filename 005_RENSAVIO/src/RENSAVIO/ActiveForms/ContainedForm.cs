@@ -63,20 +63,22 @@ namespace RENSAVIO.ActiveForms {
                 throw new Exception("Form already created");
             FContainedForm = containedFormClass;
             FContainedForm.Dock = DockStyle.Fill;
+            FContainedForm.TopLevel = false;
             FContainedForm.Parent = this;
             FContainedForm.Text = Caption;
             HelpFile = HelpFile;
             if (FContainedForm.Menu != null)
             {
-                // Runs from the last menu item down to index 1, so item 0 never gets a button and
-                // buttons are added in reverse. For example, a menu of File, Edit, Help gives
-                // buttons for Help, then Edit.
-                for (int i = FContainedForm.Menu.MenuItems.Count - 1; i > 0; i--)
+                // One drop-down button per top menu item, in menu order, showing that item's
+                // subitems.
+                for (int i = 0; i < FContainedForm.Menu.MenuItems.Count; i++)
                 {
                     ToolButtonEx tb = new ToolButtonEx();
                     this.tbMenuBar.Buttons.Add(tb);
-                    tb.DropDownMenu = FContainedForm.Menu.MenuItems[i];
-                    tb.Style = ToolBarButtonStyle.PushButton;
+                    tb.Text = FContainedForm.Menu.MenuItems[i].Text;
+                    tb.DropDownMenu = new ContextMenu();
+                    tb.DropDownMenu.MergeMenu(FContainedForm.Menu.MenuItems[i]);
+                    tb.Style = ToolBarButtonStyle.DropDownButton;
                 }
                 tbMenuBar.Show();
             }

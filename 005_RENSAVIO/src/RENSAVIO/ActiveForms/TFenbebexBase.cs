@@ -95,12 +95,10 @@ namespace RENSAVIO.ActiveForms
     protected override void Dispose(bool disposing)
 
     {
-      // Runs before the disposing check, so it happens on both the Dispose and the finalizer
-      // paths.
-      VCInit.ReleaseAll();
-
+      // Only on Dispose: the finalizer thread must not reach the host at shutdown.
       if (disposing)
       {
+        VCInit.ReleaseAll();
         if (components != null)
         {
           components.Dispose();

@@ -102,6 +102,7 @@ namespace RENSAVIO.ActiveForms
 
         private void pnlButton_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
         {
+            TextRenderer.DrawText(e.Graphics, Caption, Font, pnlButton.ClientRectangle, ForeColor);
         }
 
         private void pnlButton_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)

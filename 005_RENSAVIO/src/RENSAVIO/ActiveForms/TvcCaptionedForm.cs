@@ -125,14 +125,14 @@ namespace RENSAVIO.ActiveForms {
         private static void ChangeParent(Control oldp, Control newp)
         {
             // Walks backwards because setting `Parent` removes the control from `oldp.Controls`
-            // and shifts the later indices. The loop stops before index 0, so the first child
-            // always stays. For example, with children [frame, bar], only the bar at index 1 is
-            // examined.
-            for (int i = oldp.Controls.Count - 1; i > 0; i -= 1)
+            // and shifts the later indices. Each moved control goes to the front, so the moved
+            // controls keep their order and dock after the caption bar instead of under it.
+            for (int i = oldp.Controls.Count - 1; i >= 0; i -= 1)
             {
                 if (oldp.Controls[i] != oldp && oldp.Controls[i] != newp)
                 {
                     oldp.Controls[i].Parent = newp;
+                    newp.Controls[newp.Controls.Count - 1].BringToFront();
                 }
             }
         }
@@ -162,10 +162,7 @@ namespace RENSAVIO.ActiveForms {
                         gboxCaptionFrame.Visible = false;
                         // `Title` draws a flat bar; the other caption styles draw a gradient.
                         pnlCaptionBar.ShowGradient = FCaptionStyle != TXCaptionStyle.Title;
-                        // The style's numeric value is reused directly as the gradient direction.
-                        // Each style therefore gets whichever `LinearGradientMode` shares its
-                        // value.
-                        pnlCaptionBar.GradientMode = (System.Drawing.Drawing2D.LinearGradientMode)FCaptionStyle;
+                        pnlCaptionBar.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Horizontal;
                         ChangeParent(gboxCaptionFrame, this);
                         break;
                     case TXCaptionStyle.Frame:

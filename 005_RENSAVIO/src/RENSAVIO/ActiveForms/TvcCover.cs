@@ -32,7 +32,7 @@ namespace RENSAVIO.ActiveForms
 
 		public TvcCover()		
 		{
-            InitializeComponent();
+            // The TvcListView constructor already runs this class's InitializeComponent.
 		}
 
 		public bool FAllowPrint = false;
@@ -91,7 +91,7 @@ namespace RENSAVIO.ActiveForms
         }
         #endregion
 
-        protected virtual void UpdateDisplay()
+        protected override void UpdateDisplay()
         {
             DataNeedsUpdate = false;
             // A patient handle of 0 clears the status text instead of refreshing the list.
