@@ -38,8 +38,10 @@ namespace Enterprise.Tests
             }
             finally
             {
-                // As the host does at exit: commits a user of handle 0, so the components let go of the session.
+                // As the host does at exit: commits a user of handle 0, so the components let go of
+                // the session, and the components' disposal releases the host objects.
                 ((CIA_CSS.CSS_SessionClass)new CIA_CSS.CSS_ServerClass().Session).Close();
+                RENSAVIO.Common.VCInit.ReleaseAll();
             }
         }
     }
