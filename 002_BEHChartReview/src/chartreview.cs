@@ -171,8 +171,8 @@ namespace BEHChartReview
         /// </summary>
         public readonly DomainActionInfo[,] ActionInfo = new DomainActionInfo[3, 3];        // holds (up to) 3 pending actions per domain
         /// <summary>
-        /// Replaced on each MouseEnter, so the menu handlers act on the last button the pointer
-        /// entered.
+        /// Replaced on each MouseEnter and button click, so the menu handlers act on the last button
+        /// the pointer entered or the user clicked.
         /// </summary>
         public Button CurBtn = new Button();
         /// <summary>
@@ -252,7 +252,7 @@ namespace BEHChartReview
                     // reloaded from the server only when the save call went out.
                     if (StoreEntry((int)da.Domain, (int)da.State))
                     {
-                        ESig.Remove(index, VCInit.VCUser().Handle.ToString());
+                        ESig.Remove(ESIGTYPE, index.ToString());
                         GetPAM(da.Domain);
                     }
                 }
@@ -861,7 +861,7 @@ namespace BEHChartReview
 
         private void Button_MouseEnter(object sender, EventArgs e)
         {
-            // btn_Click and Action_Click read this button rather than the event sender's Tag.
+            // Action_Click reads this button rather than the event sender's Tag.
             CurBtn = (Button)sender;  // keep a reference to the current window (control)
         }
 
@@ -872,6 +872,7 @@ namespace BEHChartReview
         {
             // Item 0 is "Reviewed" and item 1 the no-active entry. Their enabled states are
             // opposite, decided by whether the domain has active data.
+            CurBtn = (Button)sender;
             var type = (int)CurBtn.Tag;
             if (type == PROBLEMLIST) popupMenu.Items[1].Text = @"No Active Problems";
             if (type == ADVERSREACT) popupMenu.Items[1].Text = @"No Active Allergies";
