@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using RENSAVIO.Common;
 using RENSAVIO.Common.Extensions;
 using RENSAVIO.Common.Service.Logging;
+using RENSAVIO.Common.Service.Message;
 using RENSAVIO.Common.VueCentric;
 using RENSAVIO.Common.VueCentric.Events;
 using Xunit;
@@ -82,9 +83,52 @@ namespace Enterprise.Tests
             foreach (var name in new[] { "PCC.1", "PCC.1.IMM", "PCC.1.I", "PCC.1.IMM.X" })
                 events.Subscribe(name, (t, s) => got.Add(name + ":" + t + ":" + s));
             Context.Session.EventFireLocal("PCC.1.IMM", "42");
-            for (var until = DateTime.Now.AddSeconds(10); got.Count < 2 && DateTime.Now < until; Thread.Sleep(10))
-                Application.DoEvents();
+            Pump(() => got.Count >= 2);
             Assert.Equal(new[] { "PCC.1.IMM:PCC.1.IMM:42", "PCC.1:PCC.1.IMM:42" }, got.OrderBy(x => x, StringComparer.Ordinal));
+        }
+
+        [Fact] public void CallAsyncCallAndBackgroundCallReachTheServerAndReturn() => UiThread.Run(CallsJob);
+        private static void CallsJob()
+        {
+            var today = ((int)Context.FMToday).ToString();
+            Assert.StartsWith(today, RpcClient.CallString("ORWD DT", "N"));
+            string async = null, background = null;
+            Assert.True(RpcClient.CallStringAsync("ORWD DT", new object[] { "N" }, r => async = r) > 0);
+            RpcClient.BackgroundCallString("ORWD DT", r => background = r, "N");
+            Pump(() => async != null && background != null);
+            Assert.StartsWith(today, async);
+            Assert.StartsWith(today, background);
+        }
+
+        [Fact] public void ParameterSetWithSetparReadsBackWithGetpar() => UiThread.Run(ParameterJob);
+        private static void ParameterJob()
+        {
+            RpcClient.CallString("CIAVMRPC SETPAR", "BEHOGMY WARN AT LEVEL", "7", "USR");
+            Assert.Equal("7", RpcClient.CallString("CIAVMRPC GETPAR", "BEHOGMY WARN AT LEVEL", "USR"));
+        }
+
+        [Fact] public void ErrorMessageShowsAWindowsFormsBox() => UiThread.Run(ErrorBoxJob);
+        private static void ErrorBoxJob()
+        {
+            string shown = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) => {
+                var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Save failed");
+                if (box == null) return;
+                shown = box.Text;
+                box.Close();
+            };
+            timer.Start();
+            MessageService.RegisterService<MessageBoxService>();
+            MessageService.ErrorMessage("The visit is locked", "Save failed");
+            timer.Stop();
+            Assert.Equal("Save failed", shown);
+        }
+
+        private static void Pump(Func<bool> done)
+        {
+            for (var until = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < until; Thread.Sleep(10))
+                Application.DoEvents();
         }
     }
 }
