@@ -3,7 +3,7 @@
  * it signs in through the session stand-in on its main thread, offers patient and encounter
  * pickers, creates the suite's components by ProgId or Guid (reflection over the assemblies in its
  * folder: there is no COM registration here), one per tab, and runs Refresh, Sign and posted events
- * through the session. `VIM.exe ProgId[=EventType]...` opens those; with none, every component.
+ * through the session. `VIM.exe ProgId[=EventType|=Title^Header...]...` opens those; with none, every component.
  */
 using System;
 using System.Collections.Generic;
@@ -98,7 +98,7 @@ namespace VIM
 
         private static string _progId(Type t) => t.GetCustomAttribute<ProgIdAttribute>(false)?.Value ?? t.FullName;
 
-        /// <summary>Creates the component named ProgId or Guid in a new tab; "=value" sets a user pane's EventType.</summary>
+        /// <summary>Creates the component named ProgId or Guid in a new tab; "=value" sets a user pane's EventType, or another list pane's template.</summary>
         private void _open(string arg, List<Type> components)
         {
             var name = arg.Split('=')[0];
@@ -107,7 +107,10 @@ namespace VIM
             try
             {
                 c = (Control)Activator.CreateInstance(type ?? throw new ArgumentException("No component " + name));
-                if (c is IvcUserPane pane) pane.EventType = arg.Contains('=') ? arg.Substring(name.Length + 1) : "";
+                var template = arg.Contains('=') ? arg.Substring(name.Length + 1) : null;
+                if (c is IvcUserPane pane) pane.EventType = template ?? "";
+                // Another list pane takes its template as Title^Header^Header...
+                else if (c is IvcListView view && template != null) view.Setup(template.Split('^')[0], "", template.Split('^').Skip(1).ToArray(), 1);
                 // As the real host does when the form is displayed.
                 if (c is IvcListView list) list.DataNeedsUpdate = true;
                 _session.RegisterObject(c);
