@@ -3,7 +3,7 @@
  * it signs in through the session stand-in on its main thread, offers patient and encounter
  * pickers, creates the suite's components by ProgId or Guid (reflection over the assemblies in its
  * folder: there is no COM registration here), one per tab, and runs Refresh, Sign and posted events
- * through the session. `VIM.exe ProgId[=EventType|=Title^Header...]...` opens those; with none, every component.
+ * through the session. `VIM.exe ProgId[=EventType|=Title^Header...|=Caption^CaptionStyle]...` opens those; with none, every component.
  */
 using System;
 using System.Collections.Generic;
@@ -98,7 +98,7 @@ namespace VIM
 
         private static string _progId(Type t) => t.GetCustomAttribute<ProgIdAttribute>(false)?.Value ?? t.FullName;
 
-        /// <summary>Creates the component named ProgId or Guid in a new tab; "=value" sets a user pane's EventType, or another list pane's template.</summary>
+        /// <summary>Creates the component named ProgId or Guid in a new tab; "=value" sets a user pane's EventType, or another list pane's or a captioned form's template.</summary>
         private void _open(string arg, List<Type> components)
         {
             var name = arg.Split('=')[0];
@@ -111,6 +111,13 @@ namespace VIM
                 if (c is IvcUserPane pane) pane.EventType = template ?? "";
                 // Another list pane takes its template as Title^Header^Header...
                 else if (c is IvcListView view && template != null) view.Setup(template.Split('^')[0], "", template.Split('^').Skip(1).ToArray(), 1);
+                // A captioned form takes Caption^CaptionStyle.
+                else if (c is IvcCaptionedForm form && template != null)
+                {
+                    form.Caption = template.Split('^')[0];
+                    form.CaptionStyle = (TXCaptionStyle)Enum.Parse(typeof(TXCaptionStyle), template.Split('^').ElementAtOrDefault(1) ?? "Title", true);
+                    form.AdjustView();
+                }
                 // As the real host does when the form is displayed.
                 if (c is IvcListView list) list.DataNeedsUpdate = true;
                 _session.RegisterObject(c);
