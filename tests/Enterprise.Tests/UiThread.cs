@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using Xunit;
 
@@ -15,6 +16,9 @@ namespace Enterprise.Tests
         {
             var psi = new ProcessStartInfo("mono", $"\"{new Uri(typeof(UiThread).Assembly.CodeBase).LocalPath}\" \"{job.Method.DeclaringType.AssemblyQualifiedName}\" {job.Method.Name}")
             { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            // One process at a time: jobs started together from parallel test classes could fail to
+            // open the X display.
+            lock (typeof(UiThread))
             using (var p = Process.Start(psi))
             {
                 var output = p.StandardOutput.ReadToEndAsync();
@@ -38,8 +42,11 @@ namespace Enterprise.Tests
             }
             finally
             {
-                // As the host does at exit: commits a user of handle 0, so the components let go of
-                // the session, and the components' disposal releases the host objects.
+                // As the host does at exit: disposes its windows with the components on them,
+                // commits a user of handle 0, so the components let go of the session, and the
+                // components' disposal releases the host objects.
+                foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList())
+                    form.Dispose();
                 ((CIA_CSS.CSS_SessionClass)new CIA_CSS.CSS_ServerClass().Session).Close();
                 RENSAVIO.Common.VCInit.ReleaseAll();
             }
