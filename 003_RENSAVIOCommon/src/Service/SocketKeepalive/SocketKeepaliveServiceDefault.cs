@@ -66,9 +66,11 @@ namespace RENSAVIO.Common.Service.SocketKeepalive
 
         private bool _isModalOpen(bool defaultAssumption = true)
         {
-            var mainHandle = MainWindowHandle;
             // When the main window is unknown or its info cannot be read, the caller's assumption
-            // is returned; the timer uses the default true, so it sends the heartbeat.
+            // is returned; the timer uses the default true, so it sends the heartbeat. Where the
+            // window lookup itself is missing (no user32 outside Windows) the window is unknown.
+            IntPtr mainHandle;
+            try { mainHandle = MainWindowHandle; } catch (Exception) { return defaultAssumption; }
             if (mainHandle == IntPtr.Zero) return defaultAssumption;
             var wi = new WINDOWINFO(true);
             if (!API.GetWindowInfo(mainHandle, ref wi)) return defaultAssumption;
@@ -95,16 +97,8 @@ namespace RENSAVIO.Common.Service.SocketKeepalive
 
         private void _timerCallback(object state)
         {
-            // An exception leaving a timer callback would end the process, so it is logged here.
-            try
-            {
-                if (!_isModalOpen()) return;
-                UiSyncContext.OnUI(_performHeartbeat);
-            }
-            catch (Exception x)
-            {
-                LogService.Error(x);
-            }
+            if (!_isModalOpen()) return;
+            UiSyncContext.OnUI(_performHeartbeat);
         }
     }
 }
