@@ -32,13 +32,6 @@ namespace Enterprise.Tests
             return c;
         }
 
-        private static void Pump(Func<bool> done)
-        {
-            for (var until = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < until; Thread.Sleep(10))
-                Application.DoEvents();
-            Assert.True(done());
-        }
-
         private static ListViewItem Row(TvcListView pane, string station) =>
             pane.lvItems.Items.Cast<ListViewItem>().FirstOrDefault(i => i.SubItems[1].Text == station);
 
@@ -55,7 +48,7 @@ namespace Enterprise.Tests
         {
             Session();
             var pane = UserPane("");
-            Pump(() => Row(pane, "NURSESTATION2") != null);
+            UiThread.Pump(() => Row(pane, "NURSESTATION2") != null);
             var row = Row(pane, "NURSESTATION2");
             Assert.Equal("NURSE,DEMO", row.Text);
             Assert.InRange(DateTime.Parse(row.SubItems[4].Text), DateTime.Now.AddMinutes(-97), DateTime.Now.AddMinutes(-94));
@@ -67,14 +60,14 @@ namespace Enterprise.Tests
         {
             var session = Session();
             var pane = UserPane("CHARTREVIEW");
-            Pump(() => pane.lvItems.Items.Count > 0);
+            UiThread.Pump(() => pane.lvItems.Items.Count > 0);
             Assert.Equal(new[] { "NURSESTATION2" }, pane.lvItems.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
 
             var listener = new TvcListView();
             session.EventSubscribe("CHARTREVIEW", listener);
-            Pump(() => Row(pane, Environment.MachineName) != null);
+            UiThread.Pump(() => Row(pane, Environment.MachineName) != null);
             session.EventUnsubscribe("CHARTREVIEW", listener);
-            Pump(() => Row(pane, Environment.MachineName) == null);
+            UiThread.Pump(() => Row(pane, Environment.MachineName) == null);
         }
 
         [Fact] public void UserPaneAddsAndRemovesRowsOnLoginAndLogout() => UiThread.Run(UserPaneLoginLogoutJob);
@@ -82,14 +75,14 @@ namespace Enterprise.Tests
         {
             var session = Session();
             var pane = UserPane("");
-            Pump(() => Row(pane, "FRONTDESK1") != null);
+            UiThread.Pump(() => Row(pane, "FRONTDESK1") != null);
             var first = session.Server.Login(79, "WS1", "VIM.exe");
             var second = session.Server.Login(77, "WS2", "VIM.exe");
-            Pump(() => Row(pane, "WS2") != null);
+            UiThread.Pump(() => Row(pane, "WS2") != null);
             Assert.Equal("CLERK,DEMO", Row(pane, "WS1").Text);
 
             session.Server.Logout(first);
-            Pump(() => Row(pane, "WS1") == null);
+            UiThread.Pump(() => Row(pane, "WS1") == null);
             Assert.DoesNotContain(pane.ItemList.Cast<string>(), r => r.StartsWith(first + "^"));
             Assert.Contains(pane.ItemList.Cast<string>(), r => r.StartsWith(second + "^"));
             Assert.NotNull(Row(pane, "FRONTDESK1"));

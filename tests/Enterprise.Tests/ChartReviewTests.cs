@@ -37,13 +37,6 @@ namespace Enterprise.Tests
             ((ToolStripMenuItem)typeof(ChartReview).GetField(item, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cr)).PerformClick();
         }
 
-        private static void Pump(Func<bool> done)
-        {
-            for (var until = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < until; Thread.Sleep(10))
-                Application.DoEvents();
-            Assert.True(done());
-        }
-
         [Fact] public void NoActiveQueuesNoActiveAndReviewedForSigning() => UiThread.Run(NoActiveJob);
         private static void NoActiveJob()
         {
@@ -53,7 +46,7 @@ namespace Enterprise.Tests
             var signed = new List<string>();
             Session.EventCallback += (type, stub) => { if (type == "SIGN") signed.Add(stub); };
             Session.Sign();
-            Pump(() => signed.Count == 2);
+            UiThread.Pump(() => signed.Count == 2);
             Assert.Equal(new[] { "3^100^1", "1^100^1" }, signed);
         }
 
@@ -63,7 +56,7 @@ namespace Enterprise.Tests
             var cr = Open(5, 101);
             Choose(cr, "Reviewed");
             Session.Sign();
-            Pump(() => cr.btnPL.Text.Trim() == "R");
+            UiThread.Pump(() => cr.btnPL.Text.Trim() == "R");
             Session.ChangeEncounter(102);
             Assert.Equal("Needs Rvw", cr.btnPL.Text);
             Session.ChangeEncounter(101);
@@ -75,13 +68,13 @@ namespace Enterprise.Tests
         {
             var cr = Open(5, 101);
             Session.EventFireRemote("CHARTREVIEW", "P^U^" + Session.Visit.VisitStr, "");
-            Pump(() => cr.btnPL.Text.Trim() == "[U]");
+            UiThread.Pump(() => cr.btnPL.Text.Trim() == "[U]");
             Session.ChangeEncounter(102);
             Session.ChangeEncounter(101);
             Assert.Equal("U", cr.btnPL.Text.Trim());
             cr.HasActiveData[0] = false;
             Session.EventFireLocal("REFRESH", "");
-            Pump(() => cr.HasActiveData[0]);
+            UiThread.Pump(() => cr.HasActiveData[0]);
         }
 
         private class Errors : IMessageService
@@ -105,7 +98,7 @@ namespace Enterprise.Tests
             Session.EventCallback += (type, stub) => delivered += type == "SIGN" ? 1 : 0;
             Session.EventFireLocal("SIGN", "99^100^1");
             Session.EventFireLocal("SIGN", "1^100^0");
-            Pump(() => delivered == 2);
+            UiThread.Pump(() => delivered == 2);
             Assert.Equal("[R]", cr.btnPL.Text.Trim());
             Assert.Empty(errors.Shown);
         }

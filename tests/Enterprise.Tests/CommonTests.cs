@@ -83,7 +83,7 @@ namespace Enterprise.Tests
             foreach (var name in new[] { "PCC.1", "PCC.1.IMM", "PCC.1.I", "PCC.1.IMM.X" })
                 events.Subscribe(name, (t, s) => got.Add(name + ":" + t + ":" + s));
             Context.Session.EventFireLocal("PCC.1.IMM", "42");
-            Pump(() => got.Count >= 2);
+            UiThread.Pump(() => got.Count >= 2);
             Assert.Equal(new[] { "PCC.1.IMM:PCC.1.IMM:42", "PCC.1:PCC.1.IMM:42" }, got.OrderBy(x => x, StringComparer.Ordinal));
         }
 
@@ -95,7 +95,7 @@ namespace Enterprise.Tests
             string async = null, background = null;
             Assert.True(RpcClient.CallStringAsync("ORWD DT", new object[] { "N" }, r => async = r) > 0);
             RpcClient.BackgroundCallString("ORWD DT", r => background = r, "N");
-            Pump(() => async != null && background != null);
+            UiThread.Pump(() => async != null && background != null);
             Assert.StartsWith(today, async);
             Assert.StartsWith(today, background);
         }
@@ -123,12 +123,6 @@ namespace Enterprise.Tests
             MessageService.ErrorMessage("The visit is locked", "Save failed");
             timer.Stop();
             Assert.Equal("Save failed", shown);
-        }
-
-        private static void Pump(Func<bool> done)
-        {
-            for (var until = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < until; Thread.Sleep(10))
-                Application.DoEvents();
         }
     }
 }

@@ -28,6 +28,14 @@ namespace Enterprise.Tests
             }
         }
 
+        /// <summary>Pumps the job's messages until done holds, ten seconds at most.</summary>
+        public static void Pump(Func<bool> done)
+        {
+            for (var until = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < until; System.Threading.Thread.Sleep(10))
+                System.Windows.Forms.Application.DoEvents();
+            Assert.True(done());
+        }
+
         public static int Main(string[] args)
         {
             try
