@@ -104,7 +104,17 @@ namespace BrokerServer
                 _sessions.Add(s);
             }
             _handlers = Handlers();
+            InputOutputHandlers(_handlers);
+            EAndMHandlers(_handlers);
+            ImmunizationHandlers(_handlers);
+            SnomedHandlers(_handlers);
         }
+
+        // Each part's calls, in a file of its own (Handlers.<Part>.cs).
+        partial void InputOutputHandlers(Dictionary<string, Func<CallContext, string[], object[], IEnumerable<string>>> handlers);
+        partial void EAndMHandlers(Dictionary<string, Func<CallContext, string[], object[], IEnumerable<string>>> handlers);
+        partial void ImmunizationHandlers(Dictionary<string, Func<CallContext, string[], object[], IEnumerable<string>>> handlers);
+        partial void SnomedHandlers(Dictionary<string, Func<CallContext, string[], object[], IEnumerable<string>>> handlers);
 
         public DateTime Now => DateTime.Now;
         public IList<Patient> Patients { get; }
