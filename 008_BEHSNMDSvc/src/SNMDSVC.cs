@@ -11,6 +11,7 @@ using System;
 using System.Text.RegularExpressions;
 using System.Collections;
 using RENSAVIO.Common;
+using VueCentric = RENSAVIO.Common.VueCentric;
 using System.Runtime.InteropServices;
 using IndianHealthService.BMXNet;
 using IndianHealthService.BMXNet.EHR;

@@ -56,6 +56,7 @@ namespace VIM
             menu.Items.Add("&Sign", null, (s, e) => _session.Sign());
             menu.Items.Add("&Post event...", null, (s, e) => _postEvent());
             menu.Items.Add(new ToolStripMenuItem("&Tools"));
+            _snomedTools((ToolStripMenuItem)menu.Items[menu.Items.Count - 1]);
             menu.Items.Add("E&xit", null, (s, e) => Close());
             var bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
             bar.Controls.AddRange(new Control[] { new Label { Text = "Patient:", AutoSize = true }, _patients, new Label { Text = "Encounter:", AutoSize = true }, _visits });
@@ -157,6 +158,48 @@ namespace VIM
         void ICSS_SessionEvents.EventCallback(string EventType, string EventStub) => _status.Text = EventStub;
         void ICSS_SessionEvents.RPCCallback(int Handle, string Data) { }
         void ICSS_SessionEvents.RPCCallbackError(int Handle, int ErrorCode, string ErrorText) { }
+
+        /// <summary>008's lookup service as a program calls it: each Execute form on what you type, the returned string shown.</summary>
+        private void _snomedTools(ToolStripMenuItem tools)
+        {
+            const string text = "Search text", defaults = "Default subsets (one a line)", selected = "Selected subsets (one a line)";
+            void add(string name, string[] fields, Func<BEHSNMDSvc.SNMDSVC, string[], string> call) =>
+                tools.DropDownItems.Add("SNOMED CT: " + name + "...", null, (s, e) =>
+                {
+                    var v = _ask(name, fields);
+                    if (v == null) return;
+                    try
+                    {
+                        using (var svc = new BEHSNMDSvc.SNMDSVC()) MessageBox.Show(this, call(svc, v), "SNMDSVC." + name);
+                    }
+                    catch (Exception x) { MessageBox.Show(this, x.ToString(), "SNMDSVC." + name); }
+                });
+            add("Execute()", new string[0], (svc, v) => svc.Execute());
+            add("Execute(text)", new[] { text }, (svc, v) => svc.Execute(v[0]));
+            add("ExecuteSubList(defaults, selected)", new[] { defaults, selected }, (svc, v) => svc.ExecuteSubList(v[0], v[1]));
+            add("ExecuteSubList(defaults, selected, text)", new[] { defaults, selected, text }, (svc, v) => svc.ExecuteSubList(v[0], v[1], v[2]));
+            add("ExecuteICD9toSNMD(code, defaults, selected)", new[] { "ICD-9 code", defaults, selected }, (svc, v) => svc.ExecuteICD9toSNMD(v[0], v[1], v[2]));
+            add("ExecuteLaterality(text)", new[] { text }, (svc, v) => svc.ExecuteLaterality(v[0]));
+            add("ExecuteLaterality(text, enable)", new[] { text, "Enable laterality (True/False)" }, (svc, v) => svc.ExecuteLaterality(v[0], bool.TryParse(v[1], out var b) && b));
+        }
+
+        /// <summary>The fields' values, lines of a "(one a line)" field CRLF-joined; null when canceled.</summary>
+        private string[] _ask(string title, string[] fields)
+        {
+            if (fields.Length == 0) return fields;
+            var boxes = fields.Select(f => f.EndsWith("line)") ? new TextBox { Multiline = true, AcceptsReturn = true, Height = 60 } : new TextBox()).ToArray();
+            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+            using (var f = new Form { Text = title, ClientSize = new Size(400, boxes.Sum(b => b.Height + 23) + ok.Height), AcceptButton = ok, StartPosition = FormStartPosition.CenterParent })
+            {
+                f.Controls.Add(ok);
+                for (var i = fields.Length - 1; i >= 0; i--)
+                {
+                    boxes[i].Dock = DockStyle.Top;
+                    f.Controls.AddRange(new Control[] { boxes[i], new Label { Text = fields[i], Dock = DockStyle.Top } });
+                }
+                return f.ShowDialog(this) == DialogResult.OK ? boxes.Select(b => b.Multiline ? string.Join("\r\n", b.Lines) : b.Text).ToArray() : null;
+            }
+        }
 
         private void _postEvent()
         {
