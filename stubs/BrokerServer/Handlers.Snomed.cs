@@ -34,14 +34,14 @@ namespace BrokerServer
                 _appContexts[c.SessionId] = Arg(a, 0).Trim().ToUpperInvariant();
                 return new[] { "1" };
             };
-            // text, subsets -> per description holding every word of the text (or of the concept
-            // searched by its id): DESCID^CONCEPTID^TERM^DEFAULT STATUS^EPISODIC^LATERAL^ICD9^ICD9...
+            // text, subsets -> per description with a word starting with each word of the text (or of
+            // the concept searched by its id): DESCID^CONCEPTID^TERM^DEFAULT STATUS^EPISODIC^LATERAL^ICD9^ICD9...
             h["BSTSRPC SEARCH"] = (c, a, o) =>
             {
                 inContext(c);
                 var words = Arg(a, 0).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 return descriptions
-                    .Where(d => d[1] == Arg(a, 0).Trim() || words.Length > 0 && words.All(w => d[3].IndexOf(w, StringComparison.OrdinalIgnoreCase) >= 0))
+                    .Where(d => d[1] == Arg(a, 0).Trim() || words.Length > 0 && words.All(w => d[3].Split(' ', '-').Any(t => t.StartsWith(w, StringComparison.OrdinalIgnoreCase))))
                     .Select(d => new { d, k = concepts[d[1]] }).Where(x => within(x.k, Arg(a, 1))).OrderBy(x => x.d[3])
                     .Select(x => string.Join("^", new[] { x.d[0], x.d[1], x.d[3], x.k[1], x.k[2], x.k[3] }.Concat(x.k[4].Split('|'))));
             };

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the SNOMED CT search library's free-text lookup dialog: finds the descriptions that
- * hold every word typed, and hands back the chosen description, its concept, ICD codes and, where
+ * match the words typed, and hands back the chosen description, its concept, ICD codes and, where
  * laterality is enabled and the concept takes it, the laterality choices.
  */
 using System;

@@ -188,13 +188,14 @@ namespace VIM
         {
             if (fields.Length == 0) return fields;
             var boxes = fields.Select(f => f.EndsWith("line)") ? new TextBox { Multiline = true, AcceptsReturn = true, Height = 60 } : new TextBox()).ToArray();
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom, TabIndex = fields.Length };
             using (var f = new Form { Text = title, ClientSize = new Size(400, boxes.Sum(b => b.Height + 23) + ok.Height), AcceptButton = ok, StartPosition = FormStartPosition.CenterParent })
             {
                 f.Controls.Add(ok);
                 for (var i = fields.Length - 1; i >= 0; i--)
                 {
                     boxes[i].Dock = DockStyle.Top;
+                    boxes[i].TabIndex = i;
                     f.Controls.AddRange(new Control[] { boxes[i], new Label { Text = fields[i], Dock = DockStyle.Top } });
                 }
                 return f.ShowDialog(this) == DialogResult.OK ? boxes.Select(b => b.Multiline ? string.Join("\r\n", b.Lines) : b.Text).ToArray() : null;
