@@ -75,7 +75,7 @@ namespace RENSAVIO.Common
         {
             //if the user typed in some specific time, try to use that
             //otherwise, just take the date they selected
-            string tMod = TimeValue.Trim().ToUpperInvariant();
+            string tMod = (TimeValue ?? "").Trim().ToUpperInvariant();
             if (tMod.StartsWith("T"))
             {
                 // Case and surrounding spaces are ignored and empty pieces are dropped, so "t - 3"

@@ -55,7 +55,9 @@ namespace VIM
             menu.Items.Add("&Refresh", null, (s, e) => _session.EventFireLocal("REFRESH", ""));
             menu.Items.Add("&Sign", null, (s, e) => _session.Sign());
             menu.Items.Add("&Post event...", null, (s, e) => _postEvent());
-            menu.Items.Add(new ToolStripMenuItem("&Tools"));
+            var tools = new ToolStripMenuItem("&Tools");
+            menu.Items.Add(tools);
+            tools.DropDownItems.Add("&Debug options...", null, (s, e) => _openDebugOptions());
             menu.Items.Add("E&xit", null, (s, e) => Close());
             var bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
             bar.Controls.AddRange(new Control[] { new Label { Text = "Patient:", AutoSize = true }, _patients, new Label { Text = "Encounter:", AutoSize = true }, _visits });
@@ -157,6 +159,23 @@ namespace VIM
         void ICSS_SessionEvents.EventCallback(string EventType, string EventStub) => _status.Text = EventStub;
         void ICSS_SessionEvents.RPCCallback(int Handle, string Data) { }
         void ICSS_SessionEvents.RPCCallbackError(int Handle, int ErrorCode, string ErrorText) { }
+
+        /// <summary>
+        /// vcCommon's debug options window (loggers, debug session). It is WPF, which Mono lacks: here
+        /// it reports that it can't open.
+        /// </summary>
+        private void _openDebugOptions()
+        {
+            try { _showDebugOptions(); }
+            catch (Exception e) { MessageBox.Show(this, "The debug options window is WPF, which can't open here:\n" + e.Message, "Debug options"); }
+        }
+
+        private void _showDebugOptions()
+        {
+            var window = new RENSAVIO.Common.Debugging.Views.DebugOptionsWindow();
+            new System.Windows.Interop.WindowInteropHelper(window).Owner = Handle;
+            window.ShowDialog();
+        }
 
         private void _postEvent()
         {

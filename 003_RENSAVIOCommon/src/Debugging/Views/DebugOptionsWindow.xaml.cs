@@ -1,6 +1,7 @@
 /*
- * A WPF window holding an empty grid; its constructor loads the markup and then writes a debug log
- * entry recording that it was created.
+ * A WPF window holding the debug options panel, bound to a DebugOptionsViewModel whose owner is
+ * this window, so Close and Add Logger act on it; its constructor then writes a debug log entry
+ * recording that it was created.
  */
 using System.Windows;
 using RENSAVIO.Common.Service.Logging;
@@ -15,6 +16,7 @@ namespace RENSAVIO.Common.Debugging.Views
     public DebugOptionsWindow()
     {
       this.InitializeComponent();
+      DataContext = new DebugOptionsViewModel { Owner = this };
 
       LogService.Debug("Creating DebugOptionsWindow");
     }

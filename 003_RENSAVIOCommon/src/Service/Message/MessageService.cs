@@ -60,7 +60,7 @@ namespace RENSAVIO.Common.Service.Message
 
         public static void UnRegister<T>() where T : IMessageService
         {
-            var toRemove = _services.Where(x => x is T);
+            var toRemove = _services.Where(x => x is T).ToList();
             foreach (var item in toRemove)
             {
                 _services.Remove(item);

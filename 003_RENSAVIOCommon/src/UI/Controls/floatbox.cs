@@ -123,7 +123,7 @@ namespace RENSAVIO.Common.UI.Controls
 			set { SetValue(DecimalPlacesProperty,value); }
 		}
 
-		public string FormatString { get; private set; }
+		public string FormatString { get; private set; } = "0";
 
 		/// <summary>
 		/// Buttons and Up/Down arrows will increment the displayed value by this amount.
