@@ -19,5 +19,7 @@ namespace System.Windows
         public bool IsActive => false;
 
         public event EventHandler Closed { add { } remove { } }
+
+        public void Close() { }
     }
 }

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using RENSAVIO.Common.Debugging.Views;
+using RENSAVIO.Common.Service.Logging;
+using RENSAVIO.Common.Service.Logging.Loggers;
+using RENSAVIO.Common.Service.Message;
+using RENSAVIO.Common.UI.Controls;
+using RENSAVIO.Common.VueCentric;
+using Xunit;
+using static RENSAVIO.Common.DateFunctions;
+
+namespace Enterprise.Tests
+{
+    /// <summary>
+    /// The non-visual logic behind vcCommon's WPF screens and controls (WPF itself doesn't run here).
+    /// </summary>
+    public class CommonWpfTests
+    {
+        [Fact] public void DebugOptionsAddAndRemoveALoggerAndItsOutputFollowsTheDebugLevel() => UiThread.Run(DebugOptionsJob);
+        private static void DebugOptionsJob()
+        {
+            var options = new DebugOptionsViewModel { DebugEnabled = false };
+            var add = new AddLoggerVm(options.ActiveLoggers.Add);
+            Assert.Contains(typeof(StdOutLogger), add.AvailableLoggerTypes);
+            var console = Console.Out;
+            var stdout = new StringWriter();
+            Console.SetOut(stdout);
+            try
+            {
+                add.SelectedLoggerType = typeof(StdOutLogger);
+                add.SaveCommand.Execute(null);
+                LogService.Debug("hidden detail");
+                LogService.Info("visit saved");
+                options.DebugEnabled = true;
+                LogService.Debug("shown detail");
+                options.DeleteLoggerCommand.Execute(options.ActiveLoggers.Single(l => l.LoggerType == typeof(StdOutLogger)));
+                LogService.Info("after removal");
+            }
+            finally { Console.SetOut(console); }
+
+            var text = stdout.ToString();
+            Assert.Contains("visit saved", text);
+            Assert.Contains("shown detail", text);
+            Assert.DoesNotContain("hidden detail", text);
+            Assert.DoesNotContain("after removal", text);
+            Assert.DoesNotContain(options.ActiveLoggers, l => l.LoggerType == typeof(StdOutLogger));
+        }
+
+        [Fact] public void ASecondSingleInstanceLoggerIsRefused() => UiThread.Run(SingleInstanceJob);
+        private static void SingleInstanceJob()
+        {
+            LogService.AddLogger<StdOutLogger>();
+            var add = new AddLoggerVm();
+            add.SelectedLoggerType = typeof(StdOutLogger);
+            Assert.NotNull(add.CannotAddMessage);
+            Assert.False(add.SaveCommand.CanExecute(null));
+        }
+
+        [Fact] public void TypedDateTimeIsReadAbsoluteOrRelativeToTheHostTime() => UiThread.Run(TypedDateJob);
+        private static void TypedDateJob()
+        {
+            var host = Context.HostDateTime;
+            Assert.True(TryParseAbsoluteOrRelative("01/15/2024 14:30", out var typed));
+            Assert.Equal(new DateTime(2024, 1, 15, 14, 30, 0), typed);
+            Assert.True(TryParseAbsoluteOrRelative("t-1@0800", out typed));
+            Assert.Equal(host.Date.AddDays(-1).AddHours(8), typed);
+            Assert.True(TryParseAbsoluteOrRelative("N+90", out typed));
+            Assert.InRange((typed - host).TotalMinutes, 89, 91);
+            Assert.False(TryParseAbsoluteOrRelative("T@2500", out typed));
+            Assert.False(TryParseAbsoluteOrRelative("yesterday", out typed));
+        }
+
+        [Fact]
+        public void EnumFilterRerunsOverTheListOnRequest()
+        {
+            var locked = false;
+            var filter = new EnumSelectorFilter(item => item.IsEnabled = !locked || (int)item.Value == 0);
+            var items = new[] { new EnumSelectorItem(0, "Historical"), new EnumSelectorItem(1, "Current") };
+            filter.SetTarget(items);
+            Assert.All(items, i => Assert.True(i.IsEnabled));
+            locked = true;
+            filter.RequestRefilter();
+            Assert.Equal(new[] { true, false }, items.Select(i => i.IsEnabled));
+        }
+
+        private class CountingService : IMessageService
+        {
+            public readonly List<string> Shown = new List<string>();
+            public InteractionResult Ask(string message, QuestionType qType, string title = null, bool isWarning = false) => InteractionResult.NoResponse;
+            public void InfoMessage(string message, string title = null) => Shown.Add(message);
+            public void WarnMessage(string message, string title = null) => Shown.Add(message);
+            public void ErrorMessage(string message, string title = null) => Shown.Add(message);
+            public void ErrorMessage(string message, Exception ex, string title = null) => Shown.Add(message);
+        }
+
+        [Fact] public void UnregisteringAServiceTypeRemovesEachOfItsInstances() => UiThread.Run(UnregisterJob);
+        private static void UnregisterJob()
+        {
+            var first = new CountingService();
+            var second = new CountingService();
+            MessageService.RegisterService(first);
+            MessageService.RegisterService(second);
+            MessageService.UnRegister<CountingService>();
+            MessageService.InfoMessage("no one hears this");
+            Assert.Empty(first.Shown.Concat(second.Shown));
+        }
+    }
+}
