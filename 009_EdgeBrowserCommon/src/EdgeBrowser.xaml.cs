@@ -543,6 +543,12 @@ namespace EdgeBrowserCommon
 			}
 		}
 
+		/// <summary>
+		/// Applies ParameterizerOverride when one is set; otherwise the address stays as formatted.
+		/// </summary>
+		protected string	_parameterize(string address)
+			=> ParameterizerOverride != null ? ParameterizerOverride(address) : address;
+
 		/// <summary>rebuild _browser with a new user data folder, then navigate to the old url and set the old html text
 		/// </summary>
 		protected void		_rebuildBrowser()

@@ -41,8 +41,7 @@ namespace EdgeBrowserCommon
         private WebView2 _instance;
         /// <summary>
         /// Wraps the engine's live settings object. It is assigned only inside
-        /// _applyTemporarySettings, so it stays null until initialization has completed with
-        /// pending settings present.
+        /// _applyTemporarySettings, so it stays null until initialization has completed.
         /// </summary>
         private IWebView2Settings _settings = null;
         /// <summary>
@@ -484,8 +483,8 @@ namespace EdgeBrowserCommon
         /// <summary>
         /// Precondition: CoreWebView2 is not null. The only caller is the initialization handler.
         /// Each pending value is copied onto the live engine settings, then a wrapper around those
-        /// live settings replaces the pending object. A second call finds _settingsTemp null and
-        /// does nothing.
+        /// live settings replaces the pending object. With no pending object, the live settings
+        /// are wrapped directly.
         /// </summary>
         private void _applyTemporarySettings()
         {
@@ -526,6 +525,8 @@ namespace EdgeBrowserCommon
                 // later call from copying stale values again.
                 this._settingsTemp = null;
             }
+            else
+                this._settings = new CoreWebView2SettingsWrapper(this._instance.CoreWebView2.Settings);
         }
 
         /// <summary>
@@ -544,8 +545,12 @@ namespace EdgeBrowserCommon
         /// </summary>
         private void _instance_CoreWebView2InitializationCompleted(object sender, Microsoft.Web.WebView2.Core.CoreWebView2InitializationCompletedEventArgs e)
         {
-            this._instance.CoreWebView2.ProcessFailed += this._coreWebView2_ProcessFailed;
-            this._applyTemporarySettings();
+            // A failed initialization leaves CoreWebView2 null; subscribers still hear of it.
+            if (e.IsSuccess)
+            {
+                this._instance.CoreWebView2.ProcessFailed += this._coreWebView2_ProcessFailed;
+                this._applyTemporarySettings();
+            }
 
             // The chained assignment sets MinWidth to 0 and then MinHeight to that same 0, so
             // layout may shrink the control down to nothing.
@@ -1173,7 +1178,7 @@ namespace EdgeBrowserCommon
     /// <summary>
     /// Encapsulates functionality of Microsoft.Web.WebView2.Wpf.WebView2
     /// </summary>
-    public interface IWebView2WPF
+    public interface IWebView2WPF : IDisposable
     {
         /// <summary>
         /// Gets the WebView2.Control property.

@@ -56,6 +56,7 @@ namespace VIM
             menu.Items.Add("&Sign", null, (s, e) => _session.Sign());
             menu.Items.Add("&Post event...", null, (s, e) => _postEvent());
             menu.Items.Add(new ToolStripMenuItem("&Tools"));
+            ((ToolStripMenuItem)menu.Items[menu.Items.Count - 1]).DropDownItems.Add("C-CDA &document viewer...", null, (s, e) => _viewDocument());
             menu.Items.Add("E&xit", null, (s, e) => Close());
             var bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
             bar.Controls.AddRange(new Control[] { new Label { Text = "Patient:", AutoSize = true }, _patients, new Label { Text = "Encounter:", AutoSize = true }, _visits });
@@ -82,6 +83,15 @@ namespace VIM
             foreach (var arg in args.Length > 0 ? args : components.Select(_progId).ToArray())
                 _open(arg, components);
         }
+
+        /// <summary>Opens 006's document viewer (WPF) on the sample document beside the exe; where WPF can't run, says so.</summary>
+        private void _viewDocument()
+        {
+            try { _showDocumentViewer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample-ccda.xml")); }
+            catch (Exception x) { MessageBox.Show(this, "WPF can't open the document viewer here:\n" + x.GetBaseException().Message, "C-CDA document viewer"); }
+        }
+
+        private static void _showDocumentViewer(string path) => new CDACommon.Views.DocumentViewer.DocumentViewerWindow(CDACommon.Document.CdaDocument.Load(path)).ShowDialog();
 
         /// <summary>Public, non-abstract UserControls with a Guid or ProgId in the assemblies beside the exe.</summary>
         private static IEnumerable<Type> _components() =>

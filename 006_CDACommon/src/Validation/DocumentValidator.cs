@@ -92,9 +92,6 @@ namespace CDACommon.Validation
     }
     public static void QueueValidation(ICdaDocument doc, SynchronizationContext context, Action<ValidationReport> validated)
     {
-      // The thread is started before the CanValidate check, even when nothing gets queued.
-      EnsureSetup();
-
       if (!CanValidate(doc))
       {
         // Not queued: the non-validatable report goes to the callback right away through Send.
@@ -103,22 +100,28 @@ namespace CDACommon.Validation
       }
 
       _queue.Enqueue(new QueueItem(doc, context, validated));
+      // Started after the item is in the queue, so a worker that is just ending can't miss it.
+      EnsureSetup();
     }
     public static void CancelQueuedValidations()
     {
       // Empties the queue without calling any callbacks, so whatever waits on them gets no report.
       while (_queue.TryDequeue(out var item)) { }
     }
+    private static readonly object _setupLock = new object();
     private static void EnsureSetup()
     {
-      if (_validationThread != null && _validationThread.IsAlive)
-        return;
-      _validationThread = new System.Threading.Thread(ValidationLoop)
+      lock (_setupLock)
       {
-        Name = "C-CDA Document Validation Thread",
-        IsBackground = true
-      };
-      _validationThread.Start();
+        if (_validationThread != null)
+          return;
+        _validationThread = new System.Threading.Thread(ValidationLoop)
+        {
+          Name = "C-CDA Document Validation Thread",
+          IsBackground = true
+        };
+        _validationThread.Start();
+      }
     }
     private const int loopSleepInterval = 100;
     /// <summary>
@@ -162,7 +165,16 @@ namespace CDACommon.Validation
           }
         }
         else
+        {
+          // The worker ends under the setup lock, so an item queued meanwhile starts a new one.
+          lock (_setupLock)
+          {
+            if (!_queue.IsEmpty)
+              continue;
+            _validationThread = null;
+          }
           break;
+        }
         // Waits 100 ms after each processed item before taking the next.
         Thread.Sleep(loopSleepInterval);
       }

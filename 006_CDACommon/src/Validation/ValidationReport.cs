@@ -20,7 +20,7 @@ using System.Linq;
 using System.Windows.Data;
 using System.Xml;
 using System.Xml.XPath;
-using VCUI = RENSAVIO.WPF.UI;
+using VCUI = RENSAVIO.Common.UI;
 
 namespace CDACommon.Validation
 {

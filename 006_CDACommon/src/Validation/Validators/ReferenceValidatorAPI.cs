@@ -18,7 +18,11 @@ namespace CDACommon.Validation.Validators
 	{
 		#region Fields
 
-		private const string API_SERVER = "https://ett.healthit.gov";
+		/// <summary>
+		/// The validator's base address: the program's appSettings key "CCDAValidatorAddress",
+		/// else the public reference site.
+		/// </summary>
+		public static string API_SERVER { get; set; } = System.Configuration.ConfigurationManager.AppSettings["CCDAValidatorAddress"] ?? "https://ett.healthit.gov";
 
 		private const string API_UPLOAD_ENDPOINT = "ett/api/upload";
 
@@ -142,16 +146,15 @@ Content-Type: application/octet-stream
 
 		private static string _formatUploadBody(string boundary, string ccdaDocumentBody)
 		{
-			// The document length fills the current-chunk size, the total size and the identifier
-			// prefix, so the whole file is announced as one chunk.
-			string body = string.Format(UPLOAD_REQUEST_BODY, boundary, ccdaDocumentBody.Length, ccdaDocumentBody);
-
-			// Undo any formatting mess
-			body = body.Replace("\r\n", "\n");
+			// Undo any formatting mess in the form's own lines (not the document's)
+			string form = UPLOAD_REQUEST_BODY.Replace("\r\n", "\n");
 			// Collapsing CRLF to LF first keeps existing CRLF from becoming CR CR LF: "a\r\nb\n"
 			// becomes "a\nb\n" and then "a\r\nb\r\n", the line ending that multipart parts use.
-			body = body.Replace("\n", "\r\n");
-			return body;
+			form = form.Replace("\n", "\r\n");
+
+			// The document's size in UTF-8 bytes, as sent, fills the current-chunk size, the total
+			// size and the identifier prefix, so the whole file is announced as one chunk.
+			return string.Format(form, boundary, Encoding.UTF8.GetByteCount(ccdaDocumentBody), ccdaDocumentBody);
 		}
 
 		private static string _generateUniqueBoundary()

@@ -122,9 +122,9 @@ namespace CDACommon.Views.DocumentViewer
         #region private methods
         private void btnValidate_Click(object sender, RoutedEventArgs e)
         {
-            // A cached report is shown again even if it came back empty, so no second validation
-            // is queued.
-            if (_validationReport != null)
+            // A cached report is shown again, so no second validation is queued; a skipped one
+            // (not validated) is validated again instead of being shown as valid.
+            if (_validationReport != null && !_validationReport.IsValidationSkipped)
             {
                 ShowValidationReport(_validationReport);
                 return;
@@ -202,7 +202,9 @@ namespace CDACommon.Views.DocumentViewer
                     if (IsVisible)
                     {
                         ctlViewer.Webctl.Navigate(documentPath);
-                        ShowValidationReport(report);
+                        // A failed call (already reported) comes back skipped: nothing to show.
+                        if (!report.IsValidationSkipped)
+                            ShowValidationReport(report);
                         SetMuted(false);
                     }
 
@@ -291,8 +293,8 @@ namespace CDACommon.Views.DocumentViewer
                     "Are you sure you wish to reset your CCDA display preferences?",
                     QuestionType.OkCancel, "Reset Preferences");
 
-                // Any answer other than Yes, Cancel included, leaves the preferences untouched.
-                if (result != InteractionResult.Yes)
+                // Any answer other than OK, Cancel included, leaves the preferences untouched.
+                if (result != InteractionResult.Ok)
                     return;
 
                 //reset user preferences
