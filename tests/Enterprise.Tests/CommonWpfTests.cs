@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using RENSAVIO.Common.Debugging.Views;
 using RENSAVIO.Common.Service.Logging;
 using RENSAVIO.Common.Service.Logging.Loggers;
 using RENSAVIO.Common.Service.Message;
 using RENSAVIO.Common.UI.Controls;
+using RENSAVIO.Common.Util;
 using RENSAVIO.Common.VueCentric;
 using Xunit;
 using static RENSAVIO.Common.DateFunctions;
@@ -83,6 +85,20 @@ namespace Enterprise.Tests
             locked = true;
             filter.RequestRefilter();
             Assert.Equal(new[] { true, false }, items.Select(i => i.IsEnabled));
+        }
+
+        [SortEnumBy(EnumSortField.SortOrder)]
+        private enum Status { [SortOrder(2)] Current, [SortOrder(1)] Historical, NotDone }
+
+        [Fact]
+        public void EnumItemsFollowTheirSortOrderAndUnorderedOnesComeLast()
+        {
+            // EnumSelector sorts in its EnumType change handler, which WPF calls and Mono's WindowsBase doesn't.
+            var sort = typeof(EnumSelector).GetMethod("_sort", BindingFlags.NonPublic | BindingFlags.Static);
+            var items = Enum.GetValues(typeof(Status)).Cast<object>().Select(v => new EnumSelectorItem(v, v.ToString())).ToList();
+            string[] Sorted(bool reverse) => ((IEnumerable<EnumSelectorItem>)sort.Invoke(null, new object[] { items, typeof(Status), reverse })).Select(i => i.Description).ToArray();
+            Assert.Equal(new[] { "Historical", "Current", "NotDone" }, Sorted(false));
+            Assert.Equal(new[] { "NotDone", "Current", "Historical" }, Sorted(true));
         }
 
         private class CountingService : IMessageService
