@@ -20,12 +20,12 @@ namespace Enterprise.Tests
     /// </summary>
     public class CommonWpfTests
     {
-        [Fact] public void DebugOptionsAddAndRemoveALoggerAndItsOutputFollowsTheDebugLevel() => UiThread.Run(DebugOptionsJob);
+        [Fact] public void DebugOptionsAddPauseAndRemoveALoggerAndSetTheDebugLevelAndTheLogFollows() => UiThread.Run(DebugOptionsJob);
         private static void DebugOptionsJob()
         {
             var options = new DebugOptionsViewModel { DebugEnabled = false };
             var add = new AddLoggerVm(options.ActiveLoggers.Add);
-            Assert.Contains(typeof(StdOutLogger), add.AvailableLoggerTypes);
+            Assert.Subset(new HashSet<Type>(add.AvailableLoggerTypes), new HashSet<Type> { typeof(FileLogger), typeof(StdOutLogger), typeof(DebuggerOutputLogger) });
             var console = Console.Out;
             var stdout = new StringWriter();
             Console.SetOut(stdout);
@@ -37,7 +37,11 @@ namespace Enterprise.Tests
                 LogService.Info("visit saved");
                 options.DebugEnabled = true;
                 LogService.Debug("shown detail");
-                options.DeleteLoggerCommand.Execute(options.ActiveLoggers.Single(l => l.LoggerType == typeof(StdOutLogger)));
+                var stdOut = options.ActiveLoggers.Single(l => l.LoggerType == typeof(StdOutLogger));
+                stdOut.Paused = true;
+                LogService.Info("while paused");
+                stdOut.Paused = false;
+                options.DeleteLoggerCommand.Execute(stdOut);
                 LogService.Info("after removal");
             }
             finally { Console.SetOut(console); }
@@ -46,6 +50,7 @@ namespace Enterprise.Tests
             Assert.Contains("visit saved", text);
             Assert.Contains("shown detail", text);
             Assert.DoesNotContain("hidden detail", text);
+            Assert.DoesNotContain("while paused", text);
             Assert.DoesNotContain("after removal", text);
             Assert.DoesNotContain(options.ActiveLoggers, l => l.LoggerType == typeof(StdOutLogger));
         }
