@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using RENSAVIO.Common.Debugging.Views;
 using RENSAVIO.Common.Service.Logging;
 using RENSAVIO.Common.Service.Logging.Loggers;
 using RENSAVIO.Common.Service.Message;
 using RENSAVIO.Common.UI.Controls;
+using RENSAVIO.Common.Util;
 using RENSAVIO.Common.VueCentric;
 using Xunit;
 using static RENSAVIO.Common.DateFunctions;
@@ -18,12 +20,12 @@ namespace Enterprise.Tests
     /// </summary>
     public class CommonWpfTests
     {
-        [Fact] public void DebugOptionsAddAndRemoveALoggerAndItsOutputFollowsTheDebugLevel() => UiThread.Run(DebugOptionsJob);
+        [Fact] public void DebugOptionsAddPauseAndRemoveALoggerAndSetTheDebugLevelAndTheLogFollows() => UiThread.Run(DebugOptionsJob);
         private static void DebugOptionsJob()
         {
             var options = new DebugOptionsViewModel { DebugEnabled = false };
             var add = new AddLoggerVm(options.ActiveLoggers.Add);
-            Assert.Contains(typeof(StdOutLogger), add.AvailableLoggerTypes);
+            Assert.Subset(new HashSet<Type>(add.AvailableLoggerTypes), new HashSet<Type> { typeof(FileLogger), typeof(StdOutLogger), typeof(DebuggerOutputLogger) });
             var console = Console.Out;
             var stdout = new StringWriter();
             Console.SetOut(stdout);
@@ -35,7 +37,11 @@ namespace Enterprise.Tests
                 LogService.Info("visit saved");
                 options.DebugEnabled = true;
                 LogService.Debug("shown detail");
-                options.DeleteLoggerCommand.Execute(options.ActiveLoggers.Single(l => l.LoggerType == typeof(StdOutLogger)));
+                var stdOut = options.ActiveLoggers.Single(l => l.LoggerType == typeof(StdOutLogger));
+                stdOut.Paused = true;
+                LogService.Info("while paused");
+                stdOut.Paused = false;
+                options.DeleteLoggerCommand.Execute(stdOut);
                 LogService.Info("after removal");
             }
             finally { Console.SetOut(console); }
@@ -44,6 +50,7 @@ namespace Enterprise.Tests
             Assert.Contains("visit saved", text);
             Assert.Contains("shown detail", text);
             Assert.DoesNotContain("hidden detail", text);
+            Assert.DoesNotContain("while paused", text);
             Assert.DoesNotContain("after removal", text);
             Assert.DoesNotContain(options.ActiveLoggers, l => l.LoggerType == typeof(StdOutLogger));
         }
@@ -83,6 +90,20 @@ namespace Enterprise.Tests
             locked = true;
             filter.RequestRefilter();
             Assert.Equal(new[] { true, false }, items.Select(i => i.IsEnabled));
+        }
+
+        [SortEnumBy(EnumSortField.SortOrder)]
+        private enum Status { [SortOrder(2)] Current, [SortOrder(1)] Historical, NotDone }
+
+        [Fact]
+        public void EnumItemsFollowTheirSortOrderAndUnorderedOnesComeLast()
+        {
+            // EnumSelector sorts in its EnumType change handler, which WPF calls and Mono's WindowsBase doesn't.
+            var sort = typeof(EnumSelector).GetMethod("_sort", BindingFlags.NonPublic | BindingFlags.Static);
+            var items = Enum.GetValues(typeof(Status)).Cast<object>().Select(v => new EnumSelectorItem(v, v.ToString())).ToList();
+            string[] Sorted(bool reverse) => ((IEnumerable<EnumSelectorItem>)sort.Invoke(null, new object[] { items, typeof(Status), reverse })).Select(i => i.Description).ToArray();
+            Assert.Equal(new[] { "Historical", "Current", "NotDone" }, Sorted(false));
+            Assert.Equal(new[] { "NotDone", "Current", "Historical" }, Sorted(true));
         }
 
         private class CountingService : IMessageService
