@@ -121,6 +121,14 @@ namespace VIM
                 // As the real host does when the form is displayed.
                 if (c is IvcListView list) list.DataNeedsUpdate = true;
                 _session.RegisterObject(c);
+                // As the real host sites the control: its Load runs here, and a Load that fails (reported
+                // through Application.ThreadException, as window messages are) shows in the tab too.
+                Exception loadError = null;
+                ThreadExceptionEventHandler onError = (s, e) => loadError = e.Exception;
+                Application.ThreadException += onError;
+                try { c.CreateControl(); }
+                finally { Application.ThreadException -= onError; }
+                if (loadError != null) throw loadError;
             }
             catch (Exception e)
             {
