@@ -77,7 +77,7 @@ namespace Enterprise.Tests
             UiThread.Pump(() => cr.HasActiveData[0]);
         }
 
-        private class Errors : IMessageService
+        internal class Errors : IMessageService
         {
             public readonly List<string> Shown = new List<string>();
             public InteractionResult Ask(string message, QuestionType qType, string title = null, bool isWarning = false) => InteractionResult.NoResponse;

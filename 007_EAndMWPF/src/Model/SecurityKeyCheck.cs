@@ -28,11 +28,11 @@ namespace EAndMWPF.Model
 			var parmNames = parmsLine.Split(ValueSeparator, StringSplitOptions.RemoveEmptyEntries);
 			var respKeysLine = response.Piece(1);
 			var respParmLine = response.Piece(2);
-			var respKeys = respKeysLine.Split(ValueSeparator, StringSplitOptions.RemoveEmptyEntries);
-			var respParms = respParmLine.Split(ValueSeparator, StringSplitOptions.RemoveEmptyEntries);
+			var respKeys = respKeysLine.Split(ValueSeparator);
+			var respParms = respParmLine.Split(ValueSeparator);
 			// A flag of "1" marks the key at the same position present, and any other value marks
 			// it missing. For keys "A|B" and reply flags "1|0", A is present and B is missing.
-			for (int i = 0; i < respKeys.Length; i++)
+			for (int i = 0; i < respKeys.Length && i < _keysChecked.Length; i++)
 			{
 				if (respKeys[i] == "1")
 					presentKeys.Add(_keysChecked[i]);
@@ -40,7 +40,7 @@ namespace EAndMWPF.Model
 					missingKeys.Add(_keysChecked[i]);
 			}
 			for (int i = 0; i < parmNames.Length; i++)
-				parmInfo.Add(new RpmsUserParameter(parmNames[i], respParms[i]));
+				parmInfo.Add(new RpmsUserParameter(parmNames[i], i < respParms.Length ? respParms[i] : ""));
 			this.MissingKeys = missingKeys.AsReadOnly();
 			this.PresentKeys = presentKeys.AsReadOnly();
 			this.UserParameters = parmInfo.AsReadOnly();

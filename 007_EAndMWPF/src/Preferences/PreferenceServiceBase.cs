@@ -33,10 +33,10 @@ namespace EAndMWPF.Preferences
 		{
 			try
 			{
-				// Layout entries are walked in order of their Sort value, and each one sets the
+				// Layout entries are walked in order of their Index, and each one sets the
 				// matching column's DisplayIndex and visibility. Sort entries are only those with
 				// a nonzero Sort, taken in SortOrder sequence.
-				var columnPrefs = preferences.OrderBy(x => x.Sort).ToArray();
+				var columnPrefs = preferences.OrderBy(x => x.Index).ToArray();
 				var sortPrefs = preferences.Where(x => x.Sort != 0).OrderBy(x => x.SortOrder).ToArray();
 				// Columns are matched on the string form of their Tag, and untagged ones are left
 				// alone. Two columns sharing a Tag make ToDictionary throw, so nothing is applied.

@@ -698,7 +698,8 @@ namespace EAndMWPF.ViewModel
                 if(option.IsActivated)
                 {
                     _save(option);
-                    _enforceSingleSelection(option);
+                    // A save the server did not confirm has unchecked the option again: nothing to clear.
+                    if(option.IsActivated) _enforceSingleSelection(option);
                 }
                 else
                     _delete(option);

@@ -1,0 +1,165 @@
+/*
+ * 007's E&M code picker through its view model and repository as EHRComponent joins them
+ * (EMRepository, EHRContext), on thread 1 of a fresh process, against the session stand-in and the
+ * server replacement. The WPF view itself doesn't run here.
+ */
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using CIA_CSS;
+using EAndMWPF;
+using EAndMWPF.Context;
+using EAndMWPF.Model;
+using EAndMWPF.Repository;
+using EAndMWPF.ViewModel;
+using RENSAVIO.Common.Util;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class EAndMTests
+    {
+        private static CSS_SessionClass Session => (CSS_SessionClass)new CSS_ServerClass().Session;
+
+        /// <summary>The messages the job showed.</summary>
+        private static readonly ChartReviewTests.Errors Errors = new ChartReviewTests.Errors();
+
+        /// <summary>The picker for a visit of a patient; the job's process stands in for the host (VIM).</summary>
+        private static EMViewModel Open(int dfn, int visit)
+        {
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            RENSAVIO.Common.Service.Message.MessageService.RegisterService(Errors);
+            typeof(ProgramContext).GetField("_isEhr", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)true);
+            Session.ChangePatient(dfn);
+            Session.ChangeEncounter(visit);
+            return new EMViewModel(new EMRepository(), new EHRContext());
+        }
+
+        private static string[] Codes(EMViewModel vm, bool activated = false) =>
+            vm.VisibleEMOptions.Where(o => !activated || o.IsActivated).Select(o => o.CPTCode).ToArray();
+
+        private static string[] Saved(int dfn, int visit) =>
+            new EMRepository().GetCPTs(dfn.ToString(), visit.ToString()).Select(c => c.CPTCode).OrderBy(c => c).ToArray();
+
+        private static void Choose(EMViewModel vm, string type, string level)
+        {
+            vm.SelectedTypeOfService = vm.TypesOfService.First(t => t.IEN == type);
+            vm.SelectedTypeOfService.SelectedServiceLevel = vm.SelectedTypeOfService.ServiceLevels.First(l => l.Name == level);
+        }
+
+        [Fact] public void LoadShowsTheVisitsDefaultLevelWithItsCodeChecked() => UiThread.Run(LoadJob);
+        private static void LoadJob()
+        {
+            var vm = Open(5, 102);
+            // Hospital types are suppressed by the site's parameter.
+            Assert.Equal(new[] { "6", "1", "2", "5", "3" }, vm.TypesOfService.Select(t => t.IEN));
+            Assert.Equal("2", vm.SelectedTypeOfService.IEN);
+            Assert.Equal("Emergency Dept Visit", vm.SelectedTypeOfService.SelectedServiceLevel.Name);
+            Assert.Equal(new[] { "99282", "99283", "99284" }, Codes(vm));
+            Assert.Equal(new[] { "99283" }, Codes(vm, true));
+            Assert.False(vm.ReadOnlyMode);
+        }
+
+        [Fact] public void CheckingSavesAndClearsTheOtherCodeOfTheLevelUncheckingDeletes() => UiThread.Run(SaveJob);
+        private static void SaveJob()
+        {
+            var vm = Open(5, 101);
+            Assert.Empty(Saved(5, 101));
+            var options = vm.VisibleEMOptions.ToDictionary(o => o.CPTCode);
+            options["99213"].IsActivated = true;
+            Assert.Empty(Errors.Shown);
+            Assert.Equal(new[] { "99213" }, Saved(5, 101));
+            options["99214"].IsActivated = true;
+            Assert.Equal(new[] { "99214" }, Saved(5, 101));
+            Assert.False(options["99213"].IsActivated);
+            // Their own events come back and change nothing.
+            Application.DoEvents();
+            Assert.Equal(new[] { "99214" }, Codes(vm, true));
+            options["99214"].IsActivated = false;
+            Assert.Empty(Saved(5, 101));
+            Application.DoEvents();
+            Assert.Empty(Codes(vm, true));
+        }
+
+        [Fact] public void NewEstablishedLevelClearsOnlyTheSameKindAndTimedCodeSavesItsMinutes() => UiThread.Run(PreventiveJob);
+        private static void PreventiveJob()
+        {
+            var vm = Open(5, 101);
+            Choose(vm, "6", "Preventive Medicine Services");
+            var options = vm.VisibleEMOptions.ToDictionary(o => o.CPTCode);
+            options["99385"].IsActivated = true;
+            options["99396"].IsActivated = true;
+            Assert.Equal(new[] { "99396" }, Saved(5, 101));
+            // A timed code saves the minutes entered, and none entered is refused before any call.
+            var timed = options["99401"];
+            Assert.True(timed.RequiresTotalTime);
+            Assert.Throws<InvalidOperationException>(() => new EMRepository().SaveCPT("5", "101", timed));
+            timed.UserEnteredTime = 20;
+            var cpt = new EMRepository().SaveCPT("5", "101", timed);
+            Assert.Equal(new[] { "99396", "99401" }, Saved(5, 101));
+            Assert.Equal(cpt.VFileIEN, new EMRepository().GetCPTs("5", "101").Single(c => c.CPTCode == "99401").VFileIEN);
+            Assert.Equal(new[] { "99396" }, Codes(vm, true));
+        }
+
+        [Fact] public void LockedVisitRefusesTheSaveAndTheCheckIsReverted() => UiThread.Run(LockedJob);
+        private static void LockedJob()
+        {
+            var vm = Open(5, 103);
+            var option = vm.VisibleEMOptions.First(o => o.CPTCode == "99213");
+            option.IsActivated = true;
+            Assert.False(option.IsActivated);
+            Assert.Empty(Saved(5, 103));
+            Assert.Single(Errors.Shown);
+        }
+
+        [Fact] public void ViewOnlyUserChangesNothingAndIsToldWhy() => UiThread.Run(ViewOnlyJob);
+        private static void ViewOnlyJob()
+        {
+            Environment.SetEnvironmentVariable("VIM_USER", "79");
+            var vm = Open(5, 102);
+            Assert.True(vm.ReadOnlyMode);
+            Assert.Equal("You have the 'BGOZ VIEW ONLY' security key\nYou do not have the 'PROVIDER' key or the 'BGOZ VCPT EDIT' key", vm.ReadOnlyModeReason);
+            vm.VisibleEMOptions.First(o => o.CPTCode == "99283").IsActivated = false;
+            vm.VisibleEMOptions.First(o => o.CPTCode == "99284").IsActivated = true;
+            Assert.Equal(new[] { "99283" }, Saved(5, 102));
+        }
+
+        [Fact] public void ShortOrMalformedSecurityReplyDoesNotThrow()
+        {
+            var check = new SecurityKeyCheck("A|B|C^P|Q", "1||1|1^1~X");
+            Assert.Equal(new[] { "A", "C" }, check.PresentKeys);
+            Assert.Equal(new[] { "B" }, check.MissingKeys);
+            Assert.True(check.HasParameter("P"));
+            Assert.False(check.HasParameter("Q"));
+            Assert.False(new SecurityKeyCheck("A^P", "").HasKey("A"));
+        }
+
+        [Fact] public void NotifyVemSwitchesVisitAndTheEncounterChangeReloads() => UiThread.Run(NotifyJob);
+        private static void NotifyJob()
+        {
+            var vm = Open(5, 101);
+            var component = new EHRComponent();
+            Session.EventFireRemote("NOTIFY.VEM", "VSIT=102", "");
+            UiThread.Pump(() => Session.Visit.Ien == 102);
+            Assert.Equal("2", vm.SelectedTypeOfService.IEN);
+            Assert.Equal(new[] { "99283" }, Codes(vm, true));
+            GC.KeepAlive(component);
+        }
+
+        [Fact] public void CodesChangedElsewhereUpdateTheChecksAndRefreshReloads() => UiThread.Run(EventsJob);
+        private static void EventsJob()
+        {
+            var vm = Open(5, 101);
+            var vfile = Session.CallRPCStr("BGOVCPT SET", "101^10212^5^^1");
+            UiThread.Pump(() => Codes(vm, true).SequenceEqual(new[] { "99212" }));
+            Session.CallRPCStr("BGOVCPT DEL", vfile);
+            UiThread.Pump(() => Codes(vm, true).Length == 0);
+            Choose(vm, "1", "Office Consultation");
+            Session.EventFireLocal("REFRESH", "");
+            UiThread.Pump(() => vm.SelectedTypeOfService.IEN == "6");
+            Assert.Equal("Office Visit", vm.SelectedTypeOfService.SelectedServiceLevel.Name);
+        }
+    }
+}
