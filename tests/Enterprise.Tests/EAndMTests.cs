@@ -12,9 +12,11 @@ using CIA_CSS;
 using EAndMWPF;
 using EAndMWPF.Context;
 using EAndMWPF.Model;
+using EAndMWPF.Preferences;
 using EAndMWPF.Repository;
 using EAndMWPF.ViewModel;
 using RENSAVIO.Common.Util;
+using RENSAVIO.Common.VueCentric;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -160,6 +162,22 @@ namespace Enterprise.Tests
             Session.EventFireLocal("REFRESH", "");
             UiThread.Pump(() => vm.SelectedTypeOfService.IEN == "6");
             Assert.Equal("Office Visit", vm.SelectedTypeOfService.SelectedServiceLevel.Name);
+        }
+
+        [Fact] public void ColumnLayoutIsSavedForTheUserAndReadBack() => UiThread.Run(ColumnsJob);
+        private static void ColumnsJob()
+        {
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            var serializer = new EMPreferenceSerializer();
+            var prefs = new RPMSPreferenceService("BGOVEM GETCOLOR", "BGOVEM COLORDER", RpcClient.Instance, serializer);
+            // Nothing saved yet: the default layout, sorted by CPT.
+            var layout = prefs.Load();
+            Assert.Equal(new[] { "CPT", "DESCRIPTION", "TIME", "HISTORY", "MDM", "AGE", "PAT TYPE" }, layout.Select(p => p.ColumnID));
+            layout[2].Hidden = true;
+            layout[6].Index = 0;
+            layout[6].Sort = -1;
+            prefs.Save(layout);
+            Assert.Equal(serializer.Serialize(layout), serializer.Serialize(prefs.Load()));
         }
     }
 }
