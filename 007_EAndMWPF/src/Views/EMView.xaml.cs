@@ -40,6 +40,8 @@ namespace EAndMWPF.Views
         public void SetPreferenceService(IPreferenceService prefService)
         {
             _prefService = prefService;
+            // The column header menu shows and hides columns and resets the layout through it.
+            ((ColumnPreferencesContextMenu)Resources["ColumnMenu"]).PreferenceService = prefService;
             // The grid is attached whenever a service is set, so a service passed in later is also
             // wired to rgvEM.
             _prefService.AttachTo(rgvEM);
