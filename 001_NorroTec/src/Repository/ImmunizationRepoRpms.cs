@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using NorroTec.Extensions;
 using NorroTec.Model;
 using NorroTec.Util;
 using NorroTec.ViewModel;

@@ -446,6 +446,12 @@ namespace NorroTec.View
             _vm?.ActivateSelectedItem();
         }
 
+        private void GridViewRow_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            // Selects the row under the mouse on any button, so the context menu acts on it.
+            rgvHistorical.SelectedItem = ((FrameworkElement)sender).DataContext;
+        }
+
         private void rgvHistorical_ColumnReordered(object sender, GridViewColumnEventArgs e)
         {
             // Copies the new display order into the configs before saving, so the saved settings

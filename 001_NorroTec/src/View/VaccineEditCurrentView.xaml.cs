@@ -104,8 +104,8 @@ public partial class VaccineEditCurrentView : VaccineEditPanelViewBase
         else if (txtdocBy != _vm.AdministeredBy?.Name)
         {
             // The search runs only if the command accepts this text.
-            if (_vm.SearchForOrderingProviderCommand.CanExecute(txtdocBy))
-                _vm.SearchForOrderingProviderCommand.Execute(txtdocBy);
+            if (_vm.SearchForAdministeredByPerson.CanExecute(txtdocBy))
+                _vm.SearchForAdministeredByPerson.Execute(txtdocBy);
 
             // After the search, the box is made to match the view-model: the chosen person's name,
             // or empty if nobody is set, so unmatched text never stays behind.

@@ -423,8 +423,8 @@ namespace NorroTec.ViewModel
 
         /// <summary>
         /// The search is seeded with the current name and runs before the modal dialog opens.
-        /// AttachTo must come first so that result scrolling reaches the dialog. A null selection,
-        /// as on cancel, keeps the current case manager.
+        /// AttachTo must come first so that result scrolling reaches the dialog. A cancel, or no
+        /// selection, keeps the current case manager.
         /// </summary>
         private void _searchCaseManager(object obj)
         {
@@ -434,7 +434,7 @@ namespace NorroTec.ViewModel
             model.ExecuteSearchCommand.Execute(null);
             dialog.ShowDialog();
 
-            if (dialog.SelectedProvider != null)
+            if (!dialog.Canceled && dialog.SelectedProvider != null)
                 CaseManager = dialog.SelectedProvider;
         }
 

@@ -32,6 +32,7 @@ using RENSAVIO.Common.Service.Message;
 using RENSAVIO.Common.VueCentric;
 using RENSAVIO.Common.VueCentric.Events;
 using RENSAVIO.Common.VueCentric.Security;
+using Performance = RENSAVIO.Common.Performance;
 
 namespace NorroTec.ViewModel
 {

@@ -21,6 +21,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using System.Windows.Interop;
+using VueCentric = RENSAVIO.Common.VueCentric;
 
 namespace NorroTec.ViewModel {
     /// <summary>

@@ -45,5 +45,10 @@ namespace RENSAVIO.Common.Extensions
         {
             ex.AddData(value?.GetType().FullName ?? ObjectDataFormatter.NULL, new NonSerializableDataWrapper(value));
         }
+
+        /// <summary>
+        /// The same as AddObject.
+        /// </summary>
+        public static void AddData(this Exception ex, object value) => ex.AddObject(value);
     }
 }

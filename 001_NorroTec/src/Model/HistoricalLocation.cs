@@ -1,0 +1,11 @@
+/*
+ * Where a historical immunization was given: at a known facility or outside.
+ */
+namespace NorroTec.Model
+{
+    public enum HistoricalLocation
+    {
+        GARRALIN,
+        Outside
+    }
+}

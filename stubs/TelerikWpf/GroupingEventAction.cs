@@ -1,0 +1,13 @@
+/*
+ * Stand-in for Telerik UI for WPF: what a Grouped event did.
+ */
+namespace Telerik.Windows.Controls.GridView
+{
+    public enum GroupingEventAction
+    {
+        Place,
+        Move,
+        Remove,
+        Sort
+    }
+}
