@@ -8,6 +8,17 @@ namespace Telerik.Windows.Controls
 {
     public class GridViewBoundColumnBase : GridViewColumn
     {
-        public Binding DataMemberBinding { get; set; }
+        private Binding _dataMemberBinding;
+
+        /// <summary>The binding; the column's unique name defaults to its path.</summary>
+        public Binding DataMemberBinding
+        {
+            get => _dataMemberBinding;
+            set
+            {
+                _dataMemberBinding = value;
+                if (string.IsNullOrEmpty(UniqueName)) UniqueName = value?.Path?.Path;
+            }
+        }
     }
 }

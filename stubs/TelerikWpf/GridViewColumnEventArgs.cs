@@ -8,5 +8,6 @@ namespace Telerik.Windows.Controls
 {
     public class GridViewColumnEventArgs : EventArgs
     {
+        public GridViewColumn Column { get; set; }
     }
 }

@@ -5,5 +5,6 @@ namespace Telerik.Windows.Controls
 {
     public class GridViewDataColumn : GridViewBoundColumnBase
     {
+        public string DataFormatString { get; set; }
     }
 }

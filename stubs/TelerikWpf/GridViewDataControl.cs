@@ -1,9 +1,9 @@
 /*
  * Stand-in for Telerik UI for WPF's grid base (Telerik.Windows.Controls.GridView.GridViewDataControl):
- * an ItemsControl holding the grid's columns and sort descriptors, making a GridViewRow for each item
+ * a Selector holding the grid's columns and its sort, group and filter descriptors, making a GridViewRow for each item
  * and styling it with RowStyle or AlternateRowStyle. Each column's SortingState follows the sort
  * descriptors. The grid's own user actions (row selection, header sort, column drag) are not drawn
- * here, so SelectionChanging, Sorted and ColumnReordered are raised by nothing in the stand-in.
+ * here, so SelectionChanging, Sorted, ColumnReordered and Grouped are raised by nothing in the stand-in.
  */
 using System;
 using System.Collections.ObjectModel;
@@ -12,11 +12,12 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using Telerik.Windows.Data;
 
 namespace Telerik.Windows.Controls.GridView
 {
-    public class GridViewDataControl : ItemsControl
+    public class GridViewDataControl : Selector
     {
         public GridViewDataControl()
         {
@@ -28,6 +29,10 @@ namespace Telerik.Windows.Controls.GridView
         public ObservableCollection<GridViewColumn> Columns { get; } = new ObservableCollection<GridViewColumn>();
 
         public SortDescriptorCollection SortDescriptors { get; } = new SortDescriptorCollection();
+        public GroupDescriptorCollection GroupDescriptors { get; } = new GroupDescriptorCollection();
+        public ObservableCollection<object> FilterDescriptors { get; } = new ObservableCollection<object>();
+        public int FrozenColumnCount { get; set; }
+        public bool ShowGroupPanel { get; set; }
 
         public Style RowStyle { get; set; }
 
@@ -38,6 +43,7 @@ namespace Telerik.Windows.Controls.GridView
         public event EventHandler<GridViewSortedEventArgs> Sorted;
 
         public event EventHandler<GridViewColumnEventArgs> ColumnReordered;
+        public event EventHandler<GridViewGroupedEventArgs> Grouped;
 
         protected override DependencyObject GetContainerForItemOverride() => new GridViewRow();
 
