@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows;
 using RENSAVIO.Common.Debugging.Views;
 using RENSAVIO.Common.Service.Logging;
 using RENSAVIO.Common.Service.Logging.Loggers;
@@ -104,6 +105,21 @@ namespace Enterprise.Tests
             string[] Sorted(bool reverse) => ((IEnumerable<EnumSelectorItem>)sort.Invoke(null, new object[] { items, typeof(Status), reverse })).Select(i => i.Description).ToArray();
             Assert.Equal(new[] { "Historical", "Current", "NotDone" }, Sorted(false));
             Assert.Equal(new[] { "NotDone", "Current", "Historical" }, Sorted(true));
+        }
+
+        [Fact]
+        public void FloatTextFollowsTheParseRulesAndIsClampedToTheBounds()
+        {
+            // FloatBox's property callbacks are called here as WPF calls them; Mono's WindowsBase only stores values.
+            var box = new FloatBox { MinValue = -1, MaxValue = 5, DecimalPlaces = 2 };
+            FloatBox.DecimalPlacesProperty.GetMetadata(box).PropertyChangedCallback(box, new DependencyPropertyChangedEventArgs(FloatBox.DecimalPlacesProperty, 0, 2));
+            var coerce = FloatBox.RawTextProperty.GetMetadata(box).CoerceValueCallback;
+            Assert.Equal(new object[] { "4.23", "0.", "3.", "5", "7", "0.00", "0" }, new[] { "4.2345", ".", "3.", "5.", "007", "0.00", "abc" }.Select(s => coerce(box, s)));
+            var clamp = typeof(FloatBox).GetMethod("_clampValue", BindingFlags.NonPublic | BindingFlags.Instance);
+            (bool, double) Clamp(double input) { var args = new object[] { input, null }; return ((bool)clamp.Invoke(box, args), (double)args[1]); }
+            Assert.Equal((true, 5.0), Clamp(12));
+            Assert.Equal((true, -1.0), Clamp(-3));
+            Assert.Equal((false, 2.5), Clamp(2.5));
         }
 
         private class CountingService : IMessageService

@@ -1,7 +1,7 @@
 /*
  * Mono load-time stand-in for WPF's System.Windows.FrameworkElement and Window
- * (PresentationFramework): the types and the members MessageService and the unhandled-exception
- * helper touch. No window opens.
+ * (PresentationFramework): the types and the members MessageService, the unhandled-exception
+ * helper and FloatBox's type initializer touch. No window opens.
  */
 using System.Windows.Threading;
 
@@ -9,6 +9,8 @@ namespace System.Windows
 {
     public class FrameworkElement : UIElement
     {
+        // FloatBox's type initializer overrides its metadata.
+        protected internal static readonly DependencyProperty DefaultStyleKeyProperty = DependencyProperty.Register("DefaultStyleKey", typeof(object), typeof(FrameworkElement));
     }
 
     public class Window : FrameworkElement
