@@ -4,6 +4,7 @@
  * server replacement. The WPF view itself doesn't run here.
  */
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -29,14 +30,14 @@ namespace Enterprise.Tests
         private static readonly ChartReviewTests.Errors Errors = new ChartReviewTests.Errors();
 
         /// <summary>The picker for a visit of a patient; the job's process stands in for the host (VIM).</summary>
-        private static EMViewModel Open(int dfn, int visit)
+        private static EMViewModel Open(int dfn, int visit, IEMRepository repository = null)
         {
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             RENSAVIO.Common.Service.Message.MessageService.RegisterService(Errors);
             typeof(ProgramContext).GetField("_isEhr", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)true);
             Session.ChangePatient(dfn);
             Session.ChangeEncounter(visit);
-            return new EMViewModel(new EMRepository(), new EHRContext());
+            return new EMViewModel(repository ?? new EMRepository(), new EHRContext());
         }
 
         private static string[] Codes(EMViewModel vm, bool activated = false) =>
@@ -114,6 +115,37 @@ namespace Enterprise.Tests
             Assert.False(option.IsActivated);
             Assert.Empty(Saved(5, 103));
             Assert.Single(Errors.Shown);
+        }
+
+        [Fact] public void SaveWithoutAVCptNumberIsUncheckedAndClearsNoOtherCode() => UiThread.Run(UnconfirmedJob);
+        private static void UnconfirmedJob()
+        {
+            Session.CallRPCStr("BGOVCPT SET", "101^10213^5^^1");
+            var vm = Open(5, 101, new UnconfirmedSave());
+            var option = vm.VisibleEMOptions.First(o => o.CPTCode == "99214");
+            option.IsActivated = true;
+            Assert.False(option.IsActivated);
+            Assert.Equal(new[] { "99213" }, Saved(5, 101));
+            Assert.Equal(new[] { "99213" }, Codes(vm, true));
+            Assert.Single(Errors.Shown);
+        }
+
+        /// <summary>The server's E&M calls, but a save answered without a V CPT number.</summary>
+        private class UnconfirmedSave : IEMRepository
+        {
+            private readonly EMRepository _server = new EMRepository();
+            public CPT SaveCPT(string dfn, string encounterIEN, EMOption option) => new CPT(option.CPTCode, "");
+            public SecurityKeyCheck CheckSecurity(IEnumerable<string> keys, IEnumerable<string> parameters) => _server.CheckSecurity(keys, parameters);
+            public void DeleteCPT(string vFileIEN) => _server.DeleteCPT(vFileIEN);
+            public List<CPT> GetCPTs(string dfn, string encounterIen) => _server.GetCPTs(dfn, encounterIen);
+            public string GetLongCPTName(string cpt) => _server.GetLongCPTName(cpt);
+            public List<EMOption> GetOptions(string serviceTypeIEN, string serviceLevelIEN, string dfn) => _server.GetOptions(serviceTypeIEN, serviceLevelIEN, dfn);
+            public PatientType GetPatientType(string dfn) => _server.GetPatientType(dfn);
+            public List<ServiceLevel> GetServiceLevels(string stopCode, string serviceTypeIEN) => _server.GetServiceLevels(stopCode, serviceTypeIEN);
+            public List<ServiceType> GetServiceTypes() => _server.GetServiceTypes();
+            public string GetStopCode(string encounterIEN) => _server.GetStopCode(encounterIEN);
+            public bool HideEmergencyServiceType() => _server.HideEmergencyServiceType();
+            public bool HideHospitalServiceType() => _server.HideHospitalServiceType();
         }
 
         [Fact] public void ViewOnlyUserChangesNothingAndIsToldWhy() => UiThread.Run(ViewOnlyJob);
