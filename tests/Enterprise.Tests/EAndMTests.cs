@@ -154,7 +154,8 @@ namespace Enterprise.Tests
             Environment.SetEnvironmentVariable("VIM_USER", "79");
             var vm = Open(5, 102);
             Assert.True(vm.ReadOnlyMode);
-            Assert.Equal("You have the 'BGOZ VIEW ONLY' security key\nYou do not have the 'PROVIDER' key or the 'BGOZ VCPT EDIT' key", vm.ReadOnlyModeReason);
+            Assert.Equal("You have the 'BGOZ VIEW ONLY' security key\nYou do not have the 'PROVIDER' key or the 'BGOZ VCPT EDIT' key\n" +
+                "You are a member of the user class 'CLERK' which has been assigned the 'FENBEBEX DISABLE E&M EDITING' parameter", vm.ReadOnlyModeReason);
             vm.VisibleEMOptions.First(o => o.CPTCode == "99283").IsActivated = false;
             vm.VisibleEMOptions.First(o => o.CPTCode == "99284").IsActivated = true;
             Assert.Equal(new[] { "99283" }, Saved(5, 102));
