@@ -70,6 +70,8 @@ namespace Enterprise.Tests
         {
             var vm = Open(5, 101);
             Assert.Empty(Saved(5, 101));
+            // The patient has earlier visits: the codes for an established patient are shaded.
+            Assert.Equal(new[] { "99211", "99212", "99213", "99214" }, vm.VisibleEMOptions.Where(o => o.IsPriorityCode).Select(o => o.CPTCode));
             var options = vm.VisibleEMOptions.ToDictionary(o => o.CPTCode);
             options["99213"].IsActivated = true;
             Assert.Empty(Errors.Shown);
