@@ -4,6 +4,7 @@
  * server replacement. The WPF view itself doesn't run here.
  */
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -29,14 +30,14 @@ namespace Enterprise.Tests
         private static readonly ChartReviewTests.Errors Errors = new ChartReviewTests.Errors();
 
         /// <summary>The picker for a visit of a patient; the job's process stands in for the host (VIM).</summary>
-        private static EMViewModel Open(int dfn, int visit)
+        private static EMViewModel Open(int dfn, int visit, IEMRepository repository = null)
         {
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             RENSAVIO.Common.Service.Message.MessageService.RegisterService(Errors);
             typeof(ProgramContext).GetField("_isEhr", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)true);
             Session.ChangePatient(dfn);
             Session.ChangeEncounter(visit);
-            return new EMViewModel(new EMRepository(), new EHRContext());
+            return new EMViewModel(repository ?? new EMRepository(), new EHRContext());
         }
 
         private static string[] Codes(EMViewModel vm, bool activated = false) =>
@@ -69,6 +70,8 @@ namespace Enterprise.Tests
         {
             var vm = Open(5, 101);
             Assert.Empty(Saved(5, 101));
+            // The patient has earlier visits: the codes for an established patient are shaded.
+            Assert.Equal(new[] { "99211", "99212", "99213", "99214" }, vm.VisibleEMOptions.Where(o => o.IsPriorityCode).Select(o => o.CPTCode));
             var options = vm.VisibleEMOptions.ToDictionary(o => o.CPTCode);
             options["99213"].IsActivated = true;
             Assert.Empty(Errors.Shown);
@@ -116,13 +119,45 @@ namespace Enterprise.Tests
             Assert.Single(Errors.Shown);
         }
 
+        [Fact] public void SaveWithoutAVCptNumberIsUncheckedAndClearsNoOtherCode() => UiThread.Run(UnconfirmedJob);
+        private static void UnconfirmedJob()
+        {
+            Session.CallRPCStr("BGOVCPT SET", "101^10213^5^^1");
+            var vm = Open(5, 101, new UnconfirmedSave());
+            var option = vm.VisibleEMOptions.First(o => o.CPTCode == "99214");
+            option.IsActivated = true;
+            Assert.False(option.IsActivated);
+            Assert.Equal(new[] { "99213" }, Saved(5, 101));
+            Assert.Equal(new[] { "99213" }, Codes(vm, true));
+            Assert.Single(Errors.Shown);
+        }
+
+        /// <summary>The server's E&M calls, but a save answered without a V CPT number.</summary>
+        private class UnconfirmedSave : IEMRepository
+        {
+            private readonly EMRepository _server = new EMRepository();
+            public CPT SaveCPT(string dfn, string encounterIEN, EMOption option) => new CPT(option.CPTCode, "");
+            public SecurityKeyCheck CheckSecurity(IEnumerable<string> keys, IEnumerable<string> parameters) => _server.CheckSecurity(keys, parameters);
+            public void DeleteCPT(string vFileIEN) => _server.DeleteCPT(vFileIEN);
+            public List<CPT> GetCPTs(string dfn, string encounterIen) => _server.GetCPTs(dfn, encounterIen);
+            public string GetLongCPTName(string cpt) => _server.GetLongCPTName(cpt);
+            public List<EMOption> GetOptions(string serviceTypeIEN, string serviceLevelIEN, string dfn) => _server.GetOptions(serviceTypeIEN, serviceLevelIEN, dfn);
+            public PatientType GetPatientType(string dfn) => _server.GetPatientType(dfn);
+            public List<ServiceLevel> GetServiceLevels(string stopCode, string serviceTypeIEN) => _server.GetServiceLevels(stopCode, serviceTypeIEN);
+            public List<ServiceType> GetServiceTypes() => _server.GetServiceTypes();
+            public string GetStopCode(string encounterIEN) => _server.GetStopCode(encounterIEN);
+            public bool HideEmergencyServiceType() => _server.HideEmergencyServiceType();
+            public bool HideHospitalServiceType() => _server.HideHospitalServiceType();
+        }
+
         [Fact] public void ViewOnlyUserChangesNothingAndIsToldWhy() => UiThread.Run(ViewOnlyJob);
         private static void ViewOnlyJob()
         {
             Environment.SetEnvironmentVariable("VIM_USER", "79");
             var vm = Open(5, 102);
             Assert.True(vm.ReadOnlyMode);
-            Assert.Equal("You have the 'BGOZ VIEW ONLY' security key\nYou do not have the 'PROVIDER' key or the 'BGOZ VCPT EDIT' key", vm.ReadOnlyModeReason);
+            Assert.Equal("You have the 'BGOZ VIEW ONLY' security key\nYou do not have the 'PROVIDER' key or the 'BGOZ VCPT EDIT' key\n" +
+                "You are a member of the user class 'CLERK' which has been assigned the 'FENBEBEX DISABLE E&M EDITING' parameter", vm.ReadOnlyModeReason);
             vm.VisibleEMOptions.First(o => o.CPTCode == "99283").IsActivated = false;
             vm.VisibleEMOptions.First(o => o.CPTCode == "99284").IsActivated = true;
             Assert.Equal(new[] { "99283" }, Saved(5, 102));
