@@ -34,5 +34,10 @@ namespace RENSAVIO.Common.Extensions
         public static string ProperCase(this string s) => Utility.MixedCase(s);
 
         public static string ToTitleCase(this string s) => Utility.MixedCase(s);
+
+        /// <summary>
+        /// True for null, empty or white space only; callable on a null string.
+        /// </summary>
+        public static bool IsNullOrWhiteSpace(this string s) => string.IsNullOrWhiteSpace(s);
     }
 }

@@ -7,6 +7,7 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using RENSAVIO.Common.VueCentric;
+using RENSAVIO.Common.Extensions;
 
 namespace BEHInputOutput.DataModels
 {

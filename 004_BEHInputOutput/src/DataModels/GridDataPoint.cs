@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using RENSAVIO.Common.Extensions;
 
 namespace BEHInputOutput.DataModels
 {

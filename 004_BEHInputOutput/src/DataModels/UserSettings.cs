@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using RENSAVIO.Common.VueCentric;
+using RENSAVIO.Common;
 
 namespace BEHInputOutput.DataModels
 {

@@ -21,6 +21,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using RENSAVIO.Common;
+using VueCentric = RENSAVIO.Common.VueCentric;
 
 namespace BEHInputOutput.Views
 {
@@ -788,7 +789,7 @@ namespace BEHInputOutput.Views
             }
             // The balance is intake plus IV intake minus output, for example 350 + 100 - 300 =
             // 150.
-            grdTotals.Rows[3].Cells[1].Value = (decimal)grdTotals.Rows[0].Cells[1].Value + (decimal)grdTotals.Rows[1].Cells[1].Value - (decimal)grdTotals.Rows[2].Cells[1].Value;
+            grdTotals.Rows[3].Cells[1].Value = Convert.ToDecimal(grdTotals.Rows[0].Cells[1].Value) + Convert.ToDecimal(grdTotals.Rows[1].Cells[1].Value) - Convert.ToDecimal(grdTotals.Rows[2].Cells[1].Value);
         }
 
         /// <summary>
@@ -811,7 +812,7 @@ namespace BEHInputOutput.Views
                 grdTotals.Rows[x].Cells[0].Value = c;
             }
 
-            grdTotals.Rows[3].Cells[0].Value = (decimal)grdTotals.Rows[0].Cells[0].Value + (decimal)grdTotals.Rows[1].Cells[0].Value - (decimal)grdTotals.Rows[2].Cells[0].Value;
+            grdTotals.Rows[3].Cells[0].Value = Convert.ToDecimal(grdTotals.Rows[0].Cells[0].Value) + Convert.ToDecimal(grdTotals.Rows[1].Cells[0].Value) - Convert.ToDecimal(grdTotals.Rows[2].Cells[0].Value);
 
         }
 

@@ -10,14 +10,13 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using BEHInputOutput.Helpers;
-using Constants = BEHInputOutput.Helpers.Constants;
 using RENSAVIO.Common;
 using RENSAVIO.Common.Collections;
 using RENSAVIO.Common.VueCentric;
-using VCForms;
 using RENSAVIO.Common.VueCentric.Vista;
 using static RENSAVIO.Common.DateFunctions;
 using static RENSAVIO.Common.MFunctions;
+using VueCentric = RENSAVIO.Common.VueCentric;
 
 namespace BEHInputOutput.Views
 {

@@ -13,7 +13,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Collections.Generic;
 using RENSAVIO.Common;
-using Constants = BEHInputOutput.Helpers.Constants;
 using RENSAVIO.Common.Collections;
 using RENSAVIO.Common.VueCentric;
 using RENSAVIO.Common.VueCentric.Vista;
@@ -22,6 +21,7 @@ using BEHInputOutput.Helpers;
 using RENSAVIO.Common.UI.Controls;
 using static RENSAVIO.Common.DateFunctions;
 using static RENSAVIO.Common.MFunctions;
+using VueCentric = RENSAVIO.Common.VueCentric;
 
 namespace BEHInputOutput.Views
 {

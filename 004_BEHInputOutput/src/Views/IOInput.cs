@@ -645,10 +645,10 @@ namespace BEHInputOutput.Views
                 // below is not cleared. isLoading is still true, so no discard prompt appears.
                 switch (this._Record.Type)
                 {
-                    case PatientIO.TypeLookup.INTAKE:
+                    case Constants.IOType.Oral:
                         this.rbIntake.IsChecked = true;
                         break;
-                    case PatientIO.TypeLookup.IVINTAKE:
+                    case Constants.IOType.IV:
                         this.rbIVIntake.IsChecked = true;
                         break;
                     default:

@@ -27,6 +27,7 @@ using static RENSAVIO.Common.MFunctions;
 using static RENSAVIO.Common.VueCentric.Context;
 using static RENSAVIO.Common.VueCentric.RpcClient;
 using Binding = System.Windows.Data.Binding;
+using RENSAVIO.Common.Extensions;
 
 namespace BEHInputOutput.Views
 {
@@ -115,8 +116,8 @@ namespace BEHInputOutput.Views
             // The reply carries the earliest and latest allowed capture times in pieces 1 and 2,
             // which become the picker's bounds.
             string s = CallString("BEHOGMY GIDTRNG", Patient.Handle, Encounter.VisitStr);
-            DateTime day1 = FMDateStrToDate(s.Piece(U, 1));
-            DateTime day2 = FMDateStrToDate(s.Piece(U, 2));
+            DateTime day1 = DateFunctions.FMDateStrToDate(s.Piece(U, 1));
+            DateTime day2 = DateFunctions.FMDateStrToDate(s.Piece(U, 2));
             win.DtpCaptureDate.MinDate = day1;
             win.DtpCaptureDate.MaxDate = day2;
             // The default is the latest allowed time. Example: with a range of 08:00–17:00, an

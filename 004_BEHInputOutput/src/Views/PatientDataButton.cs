@@ -87,7 +87,7 @@ namespace BEHInputOutput.Views
 
         private void Button_Click(object sender, EventArgs e)
         {
-            PatientDataPopup f = new PatientDataPopup();
+            using (PatientDataPopup f = new PatientDataPopup()) f.ShowDialog();
         }
 
         protected override void Dispose(bool disposing)

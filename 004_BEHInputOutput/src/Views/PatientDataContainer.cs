@@ -18,6 +18,7 @@ using CSS_Encounter;
 using CSS_Patient;
 using CSS_User;
 using Telerik.WinControls;
+using RENSAVIO.Common.Extensions;
 
 namespace BEHInputOutput.Views
 {

@@ -8,13 +8,10 @@ using System.Windows.Controls;
 using Telerik.Windows.Controls;
 
 using RENSAVIO.Common;
-using FENLEVEL.IO;
-using CSS_IO = FENLEVEL.IO.CSS;
 
 using CSS_Patient;
 
 using CSS_Encounter;
-using FENLEVEL.CIA;
 
 namespace BEHInputOutput.Views
 {

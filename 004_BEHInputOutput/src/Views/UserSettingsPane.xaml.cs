@@ -19,6 +19,7 @@ using Telerik.Windows.Controls;
 using RENSAVIO.Common;
 using RENSAVIO.Common.VueCentric;
 using BEHInputOutput.DataModels;
+using RENSAVIO.Common.Extensions;
 
 namespace BEHInputOutput.Views
 {
