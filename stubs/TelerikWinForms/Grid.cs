@@ -24,6 +24,7 @@ namespace Telerik.WinControls.UI
     public class GridViewDataColumn
     {
         internal GridViewColumnCollection Owner;
+        internal bool Generated;
 
         public string Name { get; set; }
         public string HeaderText { get; set; }
@@ -152,15 +153,6 @@ namespace Telerik.WinControls.UI
         }
 
         public GridViewRowInfo AddNew() => _add(new GridViewRowInfo(_grid));
-
-        internal GridViewRowInfo AddBound(object item, IEnumerable<object> values)
-        {
-            var row = new GridViewRowInfo(_grid) { DataBoundItem = item };
-            var i = 0;
-            foreach (var v in values) row.Cells.Items.Add(new GridViewCellInfo(row)) ;
-            foreach (var v in values) row.Cells.Items[i++].Value = v;
-            return _add(row);
-        }
 
         public int IndexOf(GridViewRowInfo row) => _rows.IndexOf(row);
 
@@ -364,7 +356,8 @@ namespace Telerik.WinControls.UI
         public event GridViewBindingCompleteEventHandler DataBindingComplete;
 
         /// <summary>
-        /// Binding makes one column per public property of the items and one row per item.
+        /// Binding makes one column per public property of the items and one row per item; the
+        /// columns made by an earlier binding go, the columns added by code stay.
         /// </summary>
         public object DataSource
         {
@@ -373,13 +366,18 @@ namespace Telerik.WinControls.UI
                 _dataSource = value;
                 _defer++;
                 Rows.Clear();
-                Columns.Clear();
+                foreach (var c in Columns.Where(c => c.Generated).ToList()) Columns.Remove(c);
                 if (value is IEnumerable items) {
                     var list = items.Cast<object>().ToList();
                     var type = list.FirstOrDefault()?.GetType() ?? value.GetType().GetGenericArguments().FirstOrDefault();
                     var props = type == null ? new PropertyDescriptor[0] : TypeDescriptor.GetProperties(type).Cast<PropertyDescriptor>().ToArray();
-                    foreach (var p in props) Columns.Add(new GridViewTextBoxColumn { Name = p.Name, HeaderText = p.DisplayName, FieldName = p.Name, DataType = p.PropertyType });
-                    foreach (var item in list) Rows.AddBound(item, props.Select(p => p.GetValue(item)));
+                    var cols = props.Select(p => new GridViewTextBoxColumn { Name = p.Name, HeaderText = p.DisplayName, FieldName = p.Name, DataType = p.PropertyType, Generated = true }).ToList();
+                    foreach (var c in cols) Columns.Add(c);
+                    foreach (var item in list) {
+                        var row = Rows.AddNew();
+                        row.DataBoundItem = item;
+                        for (var i = 0; i < props.Length; i++) row.Cells[cols[i].Index].Value = props[i].GetValue(item);
+                    }
                 }
                 _defer--;
                 RowsChanged();

@@ -476,6 +476,7 @@ namespace BEHInputOutput.Views
             // With no patient, the choice is not remembered and nothing loads.
             if (VueCentric.Context.Patient.Handle == 0) { return; }
             DataModels.ListDateType selObj = (DataModels.ListDateType)LB.SelectedItem;
+            if (selObj == null) { return; }
             // Remembering the description lets ResetCriteriaRange restore this choice for the next
             // patient when the persist-range user setting is on.
             this.UserSelectedClinicalRange = selObj.Description;
@@ -1768,7 +1769,7 @@ namespace BEHInputOutput.Views
             // because the ungrouped builder uses neither.
             this.cbSparseGrid.Enabled = ((Telerik.WinControls.UI.RadToggleSwitchElement)sender).Value && (this.lstDates.SelectedIndex < 3);
             this.pnlGridInterval.Enabled = ((Telerik.WinControls.UI.RadToggleSwitchElement)sender).Value;
-            if (VueCentric.Context.Patient.Handle != 0)
+            if (VueCentric.Context.Patient.Handle != 0 && this.lstDates.SelectedItem != null)
             {
                 // Reloads so the grid switches layout at once.
                 this.ClinicalRangeChange(this.lstDates);

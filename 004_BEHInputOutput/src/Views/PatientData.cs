@@ -396,7 +396,7 @@ namespace BEHInputOutput.Views
                     RadButtonElement bt = new RadButtonElement();
                     // When the parsed number is not zero, image 1 is used if the text contains "-"
                     // and image 0 otherwise. A balance of zero shows no image.
-                    if (e.CellElement.Text.Piece(2, ":").ToIntDef(0) != 0)
+                    if (e.CellElement.Text.Piece(2, ":").Replace(System.Globalization.NumberFormatInfo.CurrentInfo.NumberGroupSeparator, "").ToIntDef(0) != 0)
                     {
                         var x = e.CellElement.Text.Contains("-") ? 1 : 0;
                         bt.Image = imageList1.Images[x];
@@ -424,7 +424,7 @@ namespace BEHInputOutput.Views
         private void DifferenceButton_Click(object sender, EventArgs e)
         {
             var t = "";
-            var x = (sender as RadButtonElement).Text.Piece(2, ":").ToIntDef(0);
+            var x = (sender as RadButtonElement).Text.Piece(2, ":").Replace(System.Globalization.NumberFormatInfo.CurrentInfo.NumberGroupSeparator, "").ToIntDef(0);
             if (x < 0)
             {
                 t = "The patient has a negative fluid balance.";
@@ -459,7 +459,16 @@ namespace BEHInputOutput.Views
             {
                 if (Context.Patient.IsInpatient || allowedEntryLocations.Any(x => x.IEN == Context.Encounter.Location))
                 {
-                    IOInputWPF.Execute(this, defType, entryTime);
+                    // While the entry dialog is open, a patient change is held up and REFRESH waits.
+                    inEditMode = true;
+                    try
+                    {
+                        IOInputWPF.Execute(this, defType, entryTime);
+                    }
+                    finally
+                    {
+                        inEditMode = false;
+                    }
                     return;
                 }
             }
