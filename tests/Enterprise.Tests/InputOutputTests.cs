@@ -1,0 +1,137 @@
+/*
+ * 004's intake/output panel as the host runs it: the container created on thread 1 of a fresh
+ * process, registered for context changes, on a shown form, for patients and visits of the session
+ * stand-in; the server replacement holds the seed entries (DFN 7 an inpatient, DFN 5 an outpatient).
+ */
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using BEHInputOutput.DataModels;
+using BEHInputOutput.Views;
+using CIA_CSS;
+using RENSAVIO.Common;
+using RENSAVIO.Common.VueCentric;
+using Telerik.WinControls.UI;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    public class InputOutputTests
+    {
+        private static CSS_SessionClass Session => (CSS_SessionClass)new CSS_ServerClass().Session;
+
+        private static T F<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+
+        private static void Call(object o, string name, params object[] args) =>
+            o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(o, args);
+
+        private static PatientDataContainer Open(int dfn, int visit)
+        {
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            var c = new PatientDataContainer();
+            Session.RegisterObject(c);
+            new Form { Size = new Size(1000, 600), Controls = { c } }.Show();
+            c.Dock = DockStyle.Fill;
+            Session.ChangePatient(dfn);
+            Session.ChangeEncounter(visit);
+            return c;
+        }
+
+        private static decimal[] Column(RadGridView grid, int column) => grid.Rows.Select(r => Convert.ToDecimal(r.Cells[column].Value ?? 0m)).ToArray();
+
+        /// <summary>Runs act, answering each message box it shows with the given result; gives back each box's texts.</summary>
+        private static List<string> Answer(DialogResult result, Action act)
+        {
+            var shown = new List<string>();
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) => {
+                var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name.Contains("MessageBox"));
+                if (box == null) return;
+                shown.Add(string.Join("|", box.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box))));
+                box.DialogResult = result;
+                box.Close();
+            };
+            timer.Start();
+            try { act(); } finally { timer.Stop(); }
+            return shown;
+        }
+
+        [Fact] public void RangesFillTotalsAndChartAndRefreshAndSaveEventReload() => UiThread.Run(PanelJob);
+        private static void PanelJob()
+        {
+            var c = Open(7, 0);
+            var pd = F<PatientData>(c, "pd");
+            var cw = F<ChartFormWF>(pd, "cwForm");
+            var totals = F<RadGridView>(cw, "grdTotals");
+            // No encounter: the outpatient default, the last 24 hours.
+            UiThread.Pump(() => Column(totals, 0)[0] == 420);
+            Assert.Equal(new decimal[] { 420, 600, 750, 270 }, Column(totals, 0));
+            var dates = F<ListBox>(cw, "lstDates");
+            dates.SelectedIndex = 3;
+            Call(cw, "lstDates_Click", dates, EventArgs.Empty);
+            Assert.Equal(new decimal[] { 720, 2600, 1500, 1820 }, Column(totals, 0));
+            Assert.Equal(new decimal[] { 420, 600, 750, 270 }, Column(totals, 1));
+            // A row click charts that row, one point per filled cell.
+            var grid = F<RadGridView>(cw, "grdData");
+            grid.Rows[2].IsCurrent = true;
+            Call(cw, "grdData_Click", null, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
+            var chart = F<System.Windows.Forms.DataVisualization.Charting.Chart>(cw, "cht");
+            Assert.Equal(new double[] { 350, 400, 600, 150 }, chart.Series["Volume"].Points.Select(p => p.YValues[0]).OrderByDescending(v => v == 350).ThenBy(v => v).Take(1).Concat(chart.Series["Volume"].Points.Skip(1).Select(p => p.YValues[0])).ToArray());
+            Assert.Equal("Output", chart.Series["Volume"].LegendText);
+
+            // The totals panel, once shown, loads on REFRESH.
+            F<SplitPanel>(pd, "splitPanel1").Collapsed = false;
+            var left = F<RadGridView>(pd, "grdPatientIOView");
+            Session.EventFireLocal("REFRESH", "");
+            UiThread.Pump(() => left.RowCount == 3);
+            Assert.Equal(new decimal[] { 420, 600, -750 }, Column(left, 1));
+            F<RadRadioButton>(pd, "rbAdmission").IsChecked = true;
+            Assert.Equal(new decimal[] { 720, 2600, -1500 }, Column(left, 1));
+
+            // A save elsewhere fires BEHOIO.7, and the panel reloads.
+            Assert.True(RpcClient.CallBool("BEHOGMY SAVEIO", "7^" + DateFunctions.DateToFMDateStr(Context.HostDateTime) + ":21^" + DateFunctions.DateToFMDateStr(Context.HostDateTime.AddMinutes(-5)) + "^O^8:100:;"));
+            UiThread.Pump(() => Column(left, 1)[2] == -1600);
+        }
+
+        [Fact] public void EnteredInErrorLeavesGridAndTotals() => UiThread.Run(EnteredInErrorJob);
+        private static void EnteredInErrorJob()
+        {
+            var c = Open(7, 105);
+            var cw = F<ChartFormWF>(F<PatientData>(c, "pd"), "cwForm");
+            var totals = F<RadGridView>(cw, "grdTotals");
+            // An inpatient encounter: the inpatient default, the admission.
+            UiThread.Pump(() => Column(totals, 0)[0] == 720);
+            var points = F<List<List<GridDataPoint>>>(cw, "DataPoints");
+            var entry = points[0].Where(p => p != null).SelectMany(p => p.IO).Single(io => io.VolumeML == 240);
+            var asked = Answer(DialogResult.Yes, () => Call(cw, "_eieSubMenu_Click", new RadMenuItem { Tag = entry }, EventArgs.Empty));
+            Assert.Single(asked);
+            Assert.Equal(new decimal[] { 480, 2600, 1500, 1580 }, Column(totals, 0));
+            Assert.DoesNotContain(points[0].Where(p => p != null).SelectMany(p => p.IO), io => io.IEN == entry.IEN);
+        }
+
+        [Fact] public void BalanceExplanationReadsSignOfLargeBalances() => UiThread.Run(BalanceJob);
+        private static void BalanceJob()
+        {
+            var pd = F<PatientData>(Open(7, 0), "pd");
+            var said = new[] { "Fluid difference: 1,820", "Fluid difference: -1,500", "Fluid difference: 0" }
+                .Select(t => Answer(DialogResult.OK, () => Call(pd, "DifferenceButton_Click", new RadButtonElement { Text = t }, EventArgs.Empty)).Single()).ToList();
+            Assert.Contains("positive", said[0]);
+            Assert.Contains("negative", said[1]);
+            Assert.Contains("neutral", said[2]);
+        }
+
+        [Fact] public void EntryWithoutEncounterOrAtAnotherLocationIsRefused() => UiThread.Run(NoEncounterJob);
+        private static void NoEncounterJob()
+        {
+            var pd = F<PatientData>(Open(5, 0), "pd");
+            Assert.Contains("For data entry", Answer(DialogResult.OK, () => pd.AddIOEntry()).Single());
+            Session.ChangeEncounter(101);
+            Assert.Contains("For data entry", Answer(DialogResult.OK, () => pd.AddIOEntry()).Single());
+        }
+    }
+}
