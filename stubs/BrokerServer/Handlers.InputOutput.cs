@@ -62,8 +62,9 @@ namespace BrokerServer
             h["BEHOGMY GETENLOC"] = (c, a, o) => locations.Where(l => entryLocations.Contains(l.Key.ToString())).Select(l => l.Key + "^" + l.Value);
             // DFN, start[, end]: the entries not entered in error captured in the range (end: now).
             h["BEHOGMY GETPTIO"] = (c, a, o) => Entries(Arg(a, 0), FromFM(Arg(a, 1)), Arg(a, 2) == "" ? Now : FromFM(Arg(a, 2))).Select(Line);
-            // The inpatient and outpatient default ranges' descriptions.
-            h["BEHOGMY GETCRDEF"] = (c, a, o) => new[] { string.Join("^", new[] { "I", "O" }.Select(i => ranges.TryGetValue(GetPar(c, "BEHOGMY DEFAULT CLINICAL RANGE", "", i), out var d) ? d : "")) };
+            // The inpatient and outpatient default ranges' descriptions above the user's level.
+            h["BEHOGMY GETCRDEF"] = (c, a, o) => new[] { string.Join("^", new[] { "I", "O" }.Select(i =>
+                ranges.TryGetValue(Levels(c, "").Skip(1).Select(e => Value("BEHOGMY DEFAULT CLINICAL RANGE", e, i)).FirstOrDefault(v => v != null) ?? "", out var d) ? d : "")) };
             // DFN, VISITSTR: a hospital stay runs from its start to now, another visit over its day.
             h["BEHOGMY GIDTRNG"] = (c, a, o) =>
             {

@@ -133,5 +133,71 @@ namespace Enterprise.Tests
             Session.ChangeEncounter(101);
             Assert.Contains("For data entry", Answer(DialogResult.OK, () => pd.AddIOEntry()).Single());
         }
+    
+        [Fact] public void SettingsSavedAsThePaneSavesThemAreReadBackAndAppliedThenCleared() => UiThread.Run(SettingsJob);
+        private static void SettingsJob()
+        {
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            Session.ChangePatient(7);
+            // The calls UserSettingsPane.StoreParameters makes.
+            RpcClient.CallString("CIAVMRPC SETPAR", "BEHOGMY WARN AT LEVEL", 800d, "USR");
+            RpcClient.CallString("CIAVMRPC SETPAR", "BEHOGMY GROUPING ENABLED", "N", "USR");
+            RpcClient.CallString("CIAVMRPC SETPAR", "BEHOGMY DEFAULT CLINICAL RANGE", "H8", "USR", "I");
+            RpcClient.CallString("CIAVMRPC SETPAR", "BEHOGMY INTAKE DEFAULT ITEM", "`2", "USR");
+            RpcClient.CallString("BEHOGMY DUSRXPAR", null, "BEHOGMY EXCLUDE IV TYPES");
+            RpcClient.CallString("CIAVMRPC SETPAR", "BEHOGMY EXCLUDE IV TYPES", "6", "USR", 1);
+            var user = new UserSettings { UserLevel = true };
+            user.Refresh();
+            Assert.Equal("0", user.DefaultGroupingEnabled);
+            Assert.Equal("H8^Last 8 hrs", user.DefaultInpatientClinicalRange);
+            Assert.Equal("2", user.DefaultIntakeItem);
+            Assert.Equal(new[] { "6" }, user.exludeIVItems.Select(i => i.ID));
+            var types = new ArrayList();
+            RpcClient.CallList("BEHOGMY GETTYPES", types);
+            var items = types.Cast<string>().Select(t => GMRYTypeItem.GetGMRYItem(t)).ToList();
+            Assert.Equal(new[] { "2" }, items.Where(i => i.Default).Select(i => i.ID));
+            Assert.Equal(new[] { "6" }, items.Where(i => i.Disabled).Select(i => i.ID));
+
+            // A panel opened now applies them: the user's inpatient range, no grouping, the warning level.
+            var c = Open(7, 105);
+            var pd = F<PatientData>(c, "pd");
+            var cw = F<ChartFormWF>(pd, "cwForm");
+            UiThread.Pump(() => F<ListBox>(cw, "lstDates").SelectedItem != null);
+            Assert.Equal(new decimal[] { 240, 500, 350, 390 }, Column(F<RadGridView>(cw, "grdTotals"), 0));
+            Assert.False(F<RadToggleSwitch>(cw, "tsGridGrouping").Value);
+            Assert.Equal(800, pd.WarnLevel);
+
+            // Clear: the user's own settings go, the defaults above them stay.
+            RpcClient.CallString("BEHOGMY DUSRXPAR");
+            user.Refresh();
+            Assert.Equal(new[] { "", "", "", "" }, new[] { user.DefaultGroupingEnabled, user.DefaultInpatientClinicalRange, user.DefaultIntakeItem, user.DefaultWarnAtLevel == 0 ? "" : "x" });
+            Assert.Empty(user.exludeIVItems);
+        }
+
+        [Fact] public void ToolbarButtonEnablesOnPatientAndOpensThePanel() => UiThread.Run(ButtonJob);
+        private static void ButtonJob()
+        {
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            var b = new PatientDataButton();
+            Session.RegisterObject(b);
+            new Form { Size = new Size(200, 100), Controls = { b } }.Show();
+            Assert.False(b.Button.Enabled);
+            Session.ChangePatient(7);
+            Assert.True(b.Button.Enabled);
+            decimal[] shown = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) => {
+                var popup = Application.OpenForms.OfType<PatientDataPopup>().FirstOrDefault();
+                if (popup == null) return;
+                var totals = F<RadGridView>(F<ChartFormWF>(F<PatientData>(popup, "pd"), "cwForm"), "grdTotals");
+                if (Column(totals, 0)[0] == 0) return;
+                shown = Column(totals, 0);
+                popup.Close();
+            };
+            timer.Start();
+            b.Button.PerformClick();
+            timer.Stop();
+            Assert.Equal(new decimal[] { 420, 600, 750, 270 }, shown);
+        }
     }
 }

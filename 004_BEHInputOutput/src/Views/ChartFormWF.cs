@@ -394,9 +394,12 @@ namespace BEHInputOutput.Views
             // Range defaults arrive as one string split on MFunctions.U. Piece 1 becomes the
             // inpatient default description and piece 2 the outpatient one; ResetCriteriaRange
             // matches both later against the list text.
+            // A default the user saved (RefreshFormWithUserSettings) stays.
             String ClinicalRangeDefaults = VueCentric.RpcClient.CallString("BEHOGMY GETCRDEF");
-            ClinicalRangeInpatientDefault = ClinicalRangeDefaults.Piece(MFunctions.U, 1);
-            ClinicalRangeOutpatientDefault = ClinicalRangeDefaults.Piece(MFunctions.U, 2);
+            if (pd.CurrentUserSettings.DefaultInpatientClinicalRange.IsNullOrWhiteSpace())
+                ClinicalRangeInpatientDefault = ClinicalRangeDefaults.Piece(MFunctions.U, 1);
+            if (pd.CurrentUserSettings.DefaultOutpatientClinicalRange.IsNullOrWhiteSpace())
+                ClinicalRangeOutpatientDefault = ClinicalRangeDefaults.Piece(MFunctions.U, 2);
             // LoadGrid calls this before fetching, so a load that returns nothing leaves an empty
             // grid rather than the previous data.
             this._patientData.Clear();

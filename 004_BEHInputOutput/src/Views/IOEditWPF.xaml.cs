@@ -150,7 +150,7 @@ namespace BEHInputOutput.Views
         /// <param name="e"></param>
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
-            if (ValueModified && !record.Editable)
+            if (ValueModified && record.Editable)
             {
                 if (!Utility.Confirm("There is unsaved data which will be lost. Continue?"))
                 {

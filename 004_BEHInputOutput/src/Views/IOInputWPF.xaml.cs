@@ -405,9 +405,9 @@ namespace BEHInputOutput.Views
                 theNumericUpDown.Value = 0;
                 theNumericUpDown.Focus();
             }
-            else if (e.NewValue > MyParentForm.CurrentUserSettings.DefaultWarnAtLevel)
+            else if (e.NewValue > MyParentForm.WarnLevel)
             {
-                if (!Confirm("Your input exceeds the warning threshold of " + MyParentForm.CurrentUserSettings.DefaultWarnAtLevel + ".\r\nIs this correct?"))
+                if (!Confirm("Your input exceeds the warning threshold of " + MyParentForm.WarnLevel + ".\r\nIs this correct?"))
                 {
                     theNumericUpDown.Value = 0;
                     theNumericUpDown.Focus();

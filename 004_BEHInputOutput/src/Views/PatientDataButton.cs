@@ -79,9 +79,7 @@ namespace BEHInputOutput.Views
 
         private void IOButton_Load(object sender, EventArgs e)
         {
-            // Runs the base load, then applies the patient check so the button starts in the right
-            // state.
-            base.OnLoad(e);
+            // Applies the patient check so the button starts in the right state.
             Committed();
         }
 
