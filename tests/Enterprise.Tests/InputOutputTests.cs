@@ -184,20 +184,11 @@ namespace Enterprise.Tests
             Assert.False(b.Button.Enabled);
             Session.ChangePatient(7);
             Assert.True(b.Button.Enabled);
-            decimal[] shown = null;
-            var timer = new System.Windows.Forms.Timer { Interval = 200 };
-            timer.Tick += (s, e) => {
-                var popup = Application.OpenForms.OfType<PatientDataPopup>().FirstOrDefault();
-                if (popup == null) return;
-                var totals = F<RadGridView>(F<ChartFormWF>(F<PatientData>(popup, "pd"), "cwForm"), "grdTotals");
-                if (Column(totals, 0)[0] == 0) return;
-                shown = Column(totals, 0);
-                popup.Close();
-            };
-            timer.Start();
             b.Button.PerformClick();
-            timer.Stop();
-            Assert.Equal(new decimal[] { 420, 600, 750, 270 }, shown);
+            var popup = Application.OpenForms.OfType<PatientDataPopup>().Single();
+            var totals = F<RadGridView>(F<ChartFormWF>(F<PatientData>(popup, "pd"), "cwForm"), "grdTotals");
+            UiThread.Pump(() => Column(totals, 0)[0] != 0);
+            Assert.Equal(new decimal[] { 420, 600, 750, 270 }, Column(totals, 0));
         }
     }
 }

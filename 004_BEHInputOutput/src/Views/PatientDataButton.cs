@@ -85,7 +85,8 @@ namespace BEHInputOutput.Views
 
         private void Button_Click(object sender, EventArgs e)
         {
-            using (PatientDataPopup f = new PatientDataPopup()) f.ShowDialog();
+            PatientDataPopup f = new PatientDataPopup();
+            f.Show();
         }
 
         protected override void Dispose(bool disposing)
