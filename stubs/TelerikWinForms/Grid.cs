@@ -432,6 +432,7 @@ namespace Telerik.WinControls.UI
             _view.Rows.Clear();
             _view.Columns.Clear();
             _summaryCells.Clear();
+            _tip.Hide(_view);
             _view.ColumnHeadersVisible = true;
             _view.AutoSizeColumnsMode = MasterTemplate.AutoSizeColumnsMode == GridViewAutoSizeColumnsMode.Fill
                 ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
