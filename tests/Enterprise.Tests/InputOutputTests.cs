@@ -114,6 +114,27 @@ namespace Enterprise.Tests
             Assert.DoesNotContain(points[0].Where(p => p != null).SelectMany(p => p.IO), io => io.IEN == entry.IEN);
         }
 
+        [Fact] public void EditAsTheEditDialogSendsItChangesTheEntryAtItsLocation() => UiThread.Run(EditJob);
+        private static void EditJob()
+        {
+            var c = Open(7, 105);
+            var cw = F<ChartFormWF>(F<PatientData>(c, "pd"), "cwForm");
+            var totals = F<RadGridView>(cw, "grdTotals");
+            UiThread.Pump(() => Column(totals, 0)[0] == 720);
+            var points = F<List<List<GridDataPoint>>>(cw, "DataPoints");
+            var io = points[0].Where(p => p != null).SelectMany(p => p.IO).Single(x => x.Comment == "with meds");
+            // IOEditWPF is read-only unless the entry's location is the encounter's.
+            Assert.Equal((uint)Context.Encounter.Location, io.LocationIEN);
+            // What IOEditWPF.btnOk_Click sends, then the reload mnuEdit_Click runs on success.
+            RpcClient.CallString("BEHOGMY EDIT", io.IEN, "7" + MFunctions.U + io.LocationIEN + MFunctions.U + DateFunctions.DateToFMDateStr(io.CaptureDate)
+                + MFunctions.U + io.RawData.Piece(MFunctions.U, 2).Piece(":", 1) + MFunctions.U + io.MethodTypeIEN + ":" + 200d + ":" + "after meds");
+            Call(cw, "ClinicalRangeChange", F<ListBox>(cw, "lstDates"));
+            Assert.Equal(740, Column(totals, 0)[0]);
+            var edited = F<List<List<GridDataPoint>>>(cw, "DataPoints")[0].Where(p => p != null).SelectMany(p => p.IO).Single(x => x.IEN == io.IEN);
+            Assert.Equal("after meds", edited.Comment);
+            Assert.Equal(io.CaptureDate, edited.CaptureDate);
+        }
+
         [Fact] public void BalanceExplanationReadsSignOfLargeBalances() => UiThread.Run(BalanceJob);
         private static void BalanceJob()
         {
