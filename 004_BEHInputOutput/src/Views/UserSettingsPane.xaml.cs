@@ -323,6 +323,8 @@ namespace BEHInputOutput.Views
             // Set before BuildLayout so bindings see the same userSettings instance that
             // BuildLayout refreshes.
             DataContext = userSettings;
+            // Clear and OK start disabled at the all-levels view, as after a level switch.
+            ResetLayout();
             BuildLayout();
         }
 
