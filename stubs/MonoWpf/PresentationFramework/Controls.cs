@@ -1,17 +1,46 @@
 /*
- * Mono load-time stand-in for WPF's controls (PresentationFramework): the types of the fields of
- * 004's IOInputWPF, which Mono resolves when a WinForms method that names that view
- * (PatientData.AddIOEntry) compiles. Nothing of them runs here.
+ * Mono load-time stand-in for the WPF types vcCommon's controls derive from or hold in fields
+ * (PresentationFramework): the types only, so that a scan of vcCommon's types (the add-logger
+ * list) loads. Nothing is drawn.
  */
 namespace System.Windows.Controls
 {
-    public class Control : FrameworkElement { }
-    public class ContentControl : Control { }
-    public class UserControl : ContentControl { }
-    public class Button : ContentControl { }
-    public class RadioButton : ContentControl { }
-    public class GroupBox : ContentControl { }
-    public class ItemsControl : Control { }
-    public class StackPanel : FrameworkElement { }
-    public class TextBlock : FrameworkElement { }
+    public class Control : FrameworkElement
+    {
+    }
+
+    public class UserControl : Control
+    {
+    }
+
+    public class ListBox : Control
+    {
+    }
+
+    public class Button : Control
+    {
+    }
+
+    public class CheckBox : Control
+    {
+    }
+
+    public class TextBox : Control
+    {
+    }
+
+    public class Calendar : Control
+    {
+    }
+
+    public class ContextMenu : Control
+    {
+    }
+}
+
+namespace System.Windows.Data
+{
+    public interface IValueConverter
+    {
+    }
 }
