@@ -81,7 +81,7 @@ namespace Enterprise.Tests
             grid.Rows[2].IsCurrent = true;
             Call(cw, "grdData_Click", null, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
             var chart = F<System.Windows.Forms.DataVisualization.Charting.Chart>(cw, "cht");
-            Assert.Equal(new double[] { 350, 400, 600, 150 }, chart.Series["Volume"].Points.Select(p => p.YValues[0]).OrderByDescending(v => v == 350).ThenBy(v => v).Take(1).Concat(chart.Series["Volume"].Points.Skip(1).Select(p => p.YValues[0])).ToArray());
+            Assert.Equal(new double[] { 350, 400, 600, 150 }, chart.Series["Volume"].Points.Select(p => p.YValues[0]));
             Assert.Equal("Output", chart.Series["Volume"].LegendText);
 
             // The totals panel, once shown, loads on REFRESH.
