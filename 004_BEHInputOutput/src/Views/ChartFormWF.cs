@@ -21,6 +21,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using RENSAVIO.Common;
+using VueCentric = RENSAVIO.Common.VueCentric;
 
 namespace BEHInputOutput.Views
 {
@@ -393,9 +394,12 @@ namespace BEHInputOutput.Views
             // Range defaults arrive as one string split on MFunctions.U. Piece 1 becomes the
             // inpatient default description and piece 2 the outpatient one; ResetCriteriaRange
             // matches both later against the list text.
+            // A default the user saved (RefreshFormWithUserSettings) stays.
             String ClinicalRangeDefaults = VueCentric.RpcClient.CallString("BEHOGMY GETCRDEF");
-            ClinicalRangeInpatientDefault = ClinicalRangeDefaults.Piece(MFunctions.U, 1);
-            ClinicalRangeOutpatientDefault = ClinicalRangeDefaults.Piece(MFunctions.U, 2);
+            if (pd.CurrentUserSettings.DefaultInpatientClinicalRange.IsNullOrWhiteSpace())
+                ClinicalRangeInpatientDefault = ClinicalRangeDefaults.Piece(MFunctions.U, 1);
+            if (pd.CurrentUserSettings.DefaultOutpatientClinicalRange.IsNullOrWhiteSpace())
+                ClinicalRangeOutpatientDefault = ClinicalRangeDefaults.Piece(MFunctions.U, 2);
             // LoadGrid calls this before fetching, so a load that returns nothing leaves an empty
             // grid rather than the previous data.
             this._patientData.Clear();
@@ -475,6 +479,7 @@ namespace BEHInputOutput.Views
             // With no patient, the choice is not remembered and nothing loads.
             if (VueCentric.Context.Patient.Handle == 0) { return; }
             DataModels.ListDateType selObj = (DataModels.ListDateType)LB.SelectedItem;
+            if (selObj == null) { return; }
             // Remembering the description lets ResetCriteriaRange restore this choice for the next
             // patient when the persist-range user setting is on.
             this.UserSelectedClinicalRange = selObj.Description;
@@ -788,7 +793,7 @@ namespace BEHInputOutput.Views
             }
             // The balance is intake plus IV intake minus output, for example 350 + 100 - 300 =
             // 150.
-            grdTotals.Rows[3].Cells[1].Value = (decimal)grdTotals.Rows[0].Cells[1].Value + (decimal)grdTotals.Rows[1].Cells[1].Value - (decimal)grdTotals.Rows[2].Cells[1].Value;
+            grdTotals.Rows[3].Cells[1].Value = Convert.ToDecimal(grdTotals.Rows[0].Cells[1].Value) + Convert.ToDecimal(grdTotals.Rows[1].Cells[1].Value) - Convert.ToDecimal(grdTotals.Rows[2].Cells[1].Value);
         }
 
         /// <summary>
@@ -811,7 +816,7 @@ namespace BEHInputOutput.Views
                 grdTotals.Rows[x].Cells[0].Value = c;
             }
 
-            grdTotals.Rows[3].Cells[0].Value = (decimal)grdTotals.Rows[0].Cells[0].Value + (decimal)grdTotals.Rows[1].Cells[0].Value - (decimal)grdTotals.Rows[2].Cells[0].Value;
+            grdTotals.Rows[3].Cells[0].Value = Convert.ToDecimal(grdTotals.Rows[0].Cells[0].Value) + Convert.ToDecimal(grdTotals.Rows[1].Cells[0].Value) - Convert.ToDecimal(grdTotals.Rows[2].Cells[0].Value);
 
         }
 
@@ -1767,7 +1772,7 @@ namespace BEHInputOutput.Views
             // because the ungrouped builder uses neither.
             this.cbSparseGrid.Enabled = ((Telerik.WinControls.UI.RadToggleSwitchElement)sender).Value && (this.lstDates.SelectedIndex < 3);
             this.pnlGridInterval.Enabled = ((Telerik.WinControls.UI.RadToggleSwitchElement)sender).Value;
-            if (VueCentric.Context.Patient.Handle != 0)
+            if (VueCentric.Context.Patient.Handle != 0 && this.lstDates.SelectedItem != null)
             {
                 // Reloads so the grid switches layout at once.
                 this.ClinicalRangeChange(this.lstDates);

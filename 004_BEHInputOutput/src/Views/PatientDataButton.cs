@@ -79,15 +79,14 @@ namespace BEHInputOutput.Views
 
         private void IOButton_Load(object sender, EventArgs e)
         {
-            // Runs the base load, then applies the patient check so the button starts in the right
-            // state.
-            base.OnLoad(e);
+            // Applies the patient check so the button starts in the right state.
             Committed();
         }
 
         private void Button_Click(object sender, EventArgs e)
         {
             PatientDataPopup f = new PatientDataPopup();
+            f.Show();
         }
 
         protected override void Dispose(bool disposing)

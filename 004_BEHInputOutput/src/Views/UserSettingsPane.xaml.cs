@@ -19,6 +19,7 @@ using Telerik.Windows.Controls;
 using RENSAVIO.Common;
 using RENSAVIO.Common.VueCentric;
 using BEHInputOutput.DataModels;
+using RENSAVIO.Common.Extensions;
 
 namespace BEHInputOutput.Views
 {
@@ -322,6 +323,8 @@ namespace BEHInputOutput.Views
             // Set before BuildLayout so bindings see the same userSettings instance that
             // BuildLayout refreshes.
             DataContext = userSettings;
+            // Clear and OK start disabled at the all-levels view, as after a level switch.
+            ResetLayout();
             BuildLayout();
         }
 
