@@ -172,7 +172,8 @@ namespace BrokerServer
             {
                 var p = Patients.FirstOrDefault(x => x.Dfn == Arg(a, 0).ToIntDef());
                 var states = GetPar(c, "FENBEBEX IMM STATE REGISTRY", "", "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-                if (p == null || states.Length == 0) return new[] { "No state registry can be queried for this patient" };
+                if (p == null) throw new BrokerException(4, "Unknown patient " + Arg(a, 0));
+                if (states.Length == 0) return new[] { "No state registry is set up for this site" };
                 foreach (var s in states) _queried[p.Dfn + "|" + s] = Now;
                 return new[] { "Query sent for " + p.Name };
             };

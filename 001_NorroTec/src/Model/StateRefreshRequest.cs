@@ -45,12 +45,14 @@ namespace NorroTec.Model
 		}
 
 		/// <summary>
-		/// Errors are shown to the user even after Cancel, since only the success path checks
-		/// _canceled.
+		/// An error ends the request like a reply: the caller gets the error text unless it canceled.
 		/// </summary>
 		private void _errorHandler(int handle, int errorCode, string errorMessage)
 		{
-			MessageService.ErrorMessage($"Error refreshing state forecast: ({errorCode}) {errorMessage}");
+			// The caller hears of the failure as of any other reply, so it ends its wait.
+			_requestHandle = 0;
+			if (!_canceled)
+				_completedHandler.Invoke($"Error refreshing state forecast: ({errorCode}) {errorMessage}");
 		}
 
 		private void _successHandler(string result)

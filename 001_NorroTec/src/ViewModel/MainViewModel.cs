@@ -169,6 +169,11 @@ namespace NorroTec.ViewModel
         /// </summary>
         private Timer _configSaveDelayTimer = new Timer(CONFIG_SAVE_DELAY_MS);
         /// <summary>
+        /// The dispatcher of the thread that builds the view model (the host's UI thread, which
+        /// holds the session); the timer's write is sent to it.
+        /// </summary>
+        private readonly Dispatcher _uiDispatcher = Dispatcher.CurrentDispatcher;
+        /// <summary>
         /// Holds the handle of the latest asynchronous forecast request so that a newer request can
         /// cancel it.
         /// </summary>
@@ -590,7 +595,7 @@ namespace NorroTec.ViewModel
         /// </summary>
         private void _configSaveDelayTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            Dispatcher.CurrentDispatcher.Invoke(() =>
+            _uiDispatcher.Invoke(() =>
             {
                 try
                 {
@@ -809,11 +814,11 @@ namespace NorroTec.ViewModel
                 {
                     var provider = ImmunizationRepo.GetPrimaryProvider(item.VFileIEN);
 
-                    if (Context.User.Handle != provider.IEN)
+                    if (Context.User.Handle != provider?.IEN)
                     {
                         var message = "To delete this vaccination, " +
                                       "you must either be the person that entered it or be designated as the primary provider for the visit." +
-                                      $"\r\n\r\nPrimary Provider: {provider.Name}" +
+                                      $"\r\n\r\nPrimary Provider: {provider?.Name}" +
                                       $"\r\nAdministered By:  {item.ProviderName}";
                         MessageService.ErrorMessage(message, "Cannot Delete Vaccination");
                         return;

@@ -306,7 +306,7 @@ namespace NorroTec.ViewModel {
                 this.NotifyPropertyChanged(nameof(SelectedLocation));
                 // Copying the name into SelectedLocationName is what triggers revalidation after a
                 // lookup, since this setter does not call _checkRequiredFields itself.
-                SelectedLocationName = _selectedLocation.Name;
+                SelectedLocationName = _selectedLocation?.Name;
             }
         }
 

@@ -19,5 +19,8 @@ namespace System.Windows
         public bool IsActive => false;
 
         public event EventHandler Closed { add { } remove { } }
+
+        // The immunization dialogs' view models close their window; none is open here.
+        public void Close() { }
     }
 }
