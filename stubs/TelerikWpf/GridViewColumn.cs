@@ -1,5 +1,7 @@
 /*
- * Stand-in for Telerik UI for WPF: a grid column: its unique name, place, header, flags and the IsVisible property.
+ * Stand-in for Telerik UI for WPF's Telerik.Windows.Controls.GridViewColumn: a grid column with its
+ * header, display position, visibility, read-only flag and sort state, its unique name, widths and
+ * the user's permissions on it (Tag comes from WPF's FrameworkContentElement).
  */
 using System.Windows;
 
@@ -8,7 +10,11 @@ namespace Telerik.Windows.Controls
     public class GridViewColumn : FrameworkContentElement
     {
         public static readonly DependencyProperty IsVisibleProperty =
-            DependencyProperty.Register("IsVisible", typeof(bool), typeof(GridViewColumn), new PropertyMetadata(true));
+            DependencyProperty.Register(nameof(IsVisible), typeof(bool), typeof(GridViewColumn), new PropertyMetadata(true));
+
+        public object Header { get; set; }
+
+        public int DisplayIndex { get; set; }
 
         public bool IsVisible
         {
@@ -16,13 +22,14 @@ namespace Telerik.Windows.Controls
             set => SetValue(IsVisibleProperty, value);
         }
 
+        public bool IsReadOnly { get; set; }
+
+        public SortingState SortingState { get; set; }
+
         public string UniqueName { get; set; }
-        public int DisplayIndex { get; set; }
-        public object Header { get; set; }
         public double MinWidth { get; set; }
         public bool IsResizable { get; set; } = true;
         public bool IsReorderable { get; set; } = true;
-        public bool IsReadOnly { get; set; }
         public bool IsFilterable { get; set; } = true;
         public bool IsSearchable { get; set; } = true;
         public bool IsSortable { get; set; } = true;

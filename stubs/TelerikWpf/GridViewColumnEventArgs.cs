@@ -1,5 +1,6 @@
 /*
- * Stand-in for Telerik UI for WPF: the arguments of a column event (ColumnReordered).
+ * Stand-in for Telerik UI for WPF's Telerik.Windows.Controls.GridViewColumnEventArgs: the data of
+ * the grid's ColumnReordered event.
  */
 using System;
 
@@ -7,6 +8,5 @@ namespace Telerik.Windows.Controls
 {
     public class GridViewColumnEventArgs : EventArgs
     {
-        public GridViewColumn Column { get; set; }
     }
 }

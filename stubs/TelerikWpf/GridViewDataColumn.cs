@@ -1,24 +1,9 @@
 /*
- * Stand-in for Telerik UI for WPF: a column bound to a member of the row item; its unique name defaults to the bound path.
+ * Stand-in for Telerik UI for WPF's Telerik.Windows.Controls.GridViewDataColumn: a bound text column.
  */
-using System.Windows.Data;
-
 namespace Telerik.Windows.Controls
 {
-    public class GridViewDataColumn : GridViewColumn
+    public class GridViewDataColumn : GridViewBoundColumnBase
     {
-        private Binding _dataMemberBinding;
-
-        public Binding DataMemberBinding
-        {
-            get => _dataMemberBinding;
-            set
-            {
-                _dataMemberBinding = value;
-                if (string.IsNullOrEmpty(UniqueName)) UniqueName = value?.Path?.Path;
-            }
-        }
-
-        public string DataFormatString { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 /*
- * Stand-in for Telerik UI for WPF: a grid row (the target of row styles).
+ * Stand-in for Telerik UI for WPF's Telerik.Windows.Controls.GridView.GridViewRow: the container of
+ * one item in the grid; its DataContext is the item.
  */
 using System.Windows.Controls;
 

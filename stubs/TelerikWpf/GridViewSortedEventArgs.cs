@@ -1,5 +1,6 @@
 /*
- * Stand-in for Telerik UI for WPF: the arguments of the grid's Sorted event.
+ * Stand-in for Telerik UI for WPF's Telerik.Windows.Controls.GridViewSortedEventArgs: the data of
+ * the grid's Sorted event.
  */
 using System;
 
@@ -7,6 +8,5 @@ namespace Telerik.Windows.Controls
 {
     public class GridViewSortedEventArgs : EventArgs
     {
-        public GridViewColumn Column { get; set; }
     }
 }
