@@ -1,9 +1,10 @@
 /*
  * The immunization component as the host creates it by its ProgId: a Windows Forms control whose
  * ElementHost holds the WPF MainView, with a MainViewModel for this control as its data context.
- * The view model loads the selected patient's data as it is built, so the session and context
- * must be ready when the host creates the control.
+ * As 007's component does, it builds them when the host loads it; the view model loads the selected
+ * patient's data as it is built.
  */
+using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
@@ -20,23 +21,29 @@ namespace NorroTec.Control
     public class ImmunizationControl : TvcBaseForm
     {
         private readonly ElementHost _elementHost = new ElementHost { Dock = DockStyle.Fill };
-        private readonly MainView _view;
 
         public ImmunizationControl()
         {
-            _view = new MainView();
-            WpfLoadHelper.ClearFpError();
-            _view.DataContext = new MainViewModel(this);
-            WpfLoadHelper.ClearFpError();
-            _elementHost.Child = _view;
             Controls.Add(_elementHost);
+            Load += _onLoad;
+        }
+
+        private void _onLoad(object sender, EventArgs e)
+        {
+            var view = new MainView();
+            WpfLoadHelper.ClearFpError();
+            view.DataContext = new MainViewModel(this);
+            WpfLoadHelper.ClearFpError();
+            _elementHost.Child = view;
         }
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing)
-                _view.Dispose();
+            if (disposing && _elementHost.Child != null)
+                _disposeView();
             base.Dispose(disposing);
         }
+
+        private void _disposeView() => ((MainView)_elementHost.Child).Dispose();
     }
 }

@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using RpcResultException = EAndMWPF.Model.RpcResultException;
 using NorroTec.Extensions;
 using NorroTec.Model;
 using NorroTec.Util;

@@ -12,6 +12,11 @@ namespace EAndMWPF.Model
 
 		}
 
+		/// <summary>The same, naming the call that answered (part 001's repository).</summary>
+		public RpcResultException(string rpc, string rpcResult) : base(rpc + ": " + _buildMessage(rpcResult))
+		{
+		}
+
 		static string _buildMessage(string rpcResult)
 		{
 			var split = rpcResult.Split('^');
