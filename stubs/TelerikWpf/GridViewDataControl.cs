@@ -33,7 +33,14 @@ namespace Telerik.Windows.Controls.GridView
         public ObservableCollection<object> FilterDescriptors { get; } = new ObservableCollection<object>();
         public int FrozenColumnCount { get; set; }
         public bool ShowGroupPanel { get; set; }
-        public object SelectedItem { get; set; }
+        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object),
+            typeof(GridViewDataControl), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        public object SelectedItem
+        {
+            get => GetValue(SelectedItemProperty);
+            set => SetValue(SelectedItemProperty, value);
+        }
 
         public Style RowStyle { get; set; }
 
