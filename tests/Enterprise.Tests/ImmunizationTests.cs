@@ -129,11 +129,14 @@ namespace Enterprise.Tests
             Assert.Contains(vm.ImmunizationHistory, r => r.Vaccine == "INFLUENZA,NOS" && r.Lot == "FLU2024A" && r.InjectionSite == "Left Deltoid IM" && r.VisitIEN == "101");
 
             var historical = new VaccineEditPanelHistoricalViewModel(Vaccine("TD"));
-            Assert.False(historical.AllFieldsValid);
-            historical.IsGarralinLocation = false;
-            historical.OutsideLocationName = "SCHOOL CLINIC";
+            Assert.True(historical.IsGarralinLocation);
             historical.EventDate = new DateTime(2001, 9, 1);
+            historical.SelectedLocation = ImmunizationRepo.SearchLocations("north").Single();
             Assert.True(historical.AllFieldsValid, historical.ValidationFailureMessage);
+            // Clearing the location box clears the location.
+            historical.SelectedLocation = null;
+            Assert.False(historical.AllFieldsValid);
+            historical.SelectedLocation = ImmunizationRepo.SearchLocations("NORTHSIDE").Single();
             historical.Save();
 
             var refusal = new VaccineEditPanelNotDoneViewModel(Vaccine("MMR"));
@@ -143,7 +146,7 @@ namespace Enterprise.Tests
             refusal.Comments = "Asked to wait";
             refusal.Save();
             UiThread.Pump(() => vm.ImmunizationHistory.Count == 7);
-            Assert.Contains(vm.ImmunizationHistory, r => r.Vaccine == "TD (ADULT)" && r.VisitCat == "E" && r.Location == "SCHOOL CLINIC" && r.EventDate == new DateTime(2001, 9, 1));
+            Assert.Contains(vm.ImmunizationHistory, r => r.Vaccine == "TD (ADULT)" && r.VisitCat == "E" && r.LocIEN == "4601" && r.Location == "NORTHSIDE CLINIC" && r.EventDate == new DateTime(2001, 9, 1));
             Assert.Contains(vm.ImmunizationHistory, r => r.RecordType == HistoricalRecordType.Refusal && r.Vaccine == "MMR" && r.Reaction == "Parent/guardian refused" && r.Location == "Asked to wait");
             Assert.True(_answers.Shown.Count == 0, string.Join("\n", _answers.Shown));
         }
@@ -212,6 +215,13 @@ namespace Enterprise.Tests
         {
             var vm = Panel();
             Assert.True(vm.HistoricalOptions.Single(o => o.Name == "Case Data").Enabled);
+            // Case managers are the holders of the manager key.
+            var managers = new CaseManagerSearchViewModel("");
+            managers.ExecuteSearchCommand.Execute("D");
+            Assert.Empty(managers.SearchResults);
+            Assert.Equal("DOCTOR,SECOND", ImmunizationRepo.SearchProviders("D").Single().Name);
+            managers.ExecuteSearchCommand.Execute("P");
+            Assert.Equal(new[] { "PROVIDER,DEMO" }, managers.SearchResults.Select(p => p.Name));
             var record = ImmunizationRepo.GetCaseRecord(5);
             Assert.True(record.IsRegisterActive);
             record.ParentGuardian = "JO";
@@ -222,10 +232,11 @@ namespace Enterprise.Tests
             record.InactiveReason = "Moved Elsewhere";
             record.MoveToElsewhere = "PHOENIX";
             record.MotherHBsAGStatus = "Negative";
+            record.CaseManager = managers.SearchResults.Single();
             record.SaveCommand.Execute(null);
             var saved = ImmunizationRepo.GetCaseRecord(5);
-            Assert.Equal(new object[] { "JANE DOE", false, new DateTime(2024, 11, 30), "Moved Elsewhere", "PHOENIX", "Negative" },
-                new object[] { saved.ParentGuardian, saved.IsRegisterActive, saved.InactivateDate, saved.InactiveReason, saved.MoveToElsewhere, saved.MotherHBsAGStatus });
+            Assert.Equal(new object[] { "JANE DOE", false, new DateTime(2024, 11, 30), "Moved Elsewhere", "PHOENIX", "Negative", "PROVIDER,DEMO" },
+                new object[] { saved.ParentGuardian, saved.IsRegisterActive, saved.InactivateDate, saved.InactiveReason, saved.MoveToElsewhere, saved.MotherHBsAGStatus, saved.CaseManagerName });
 
             var add = new ContraindicationsAddViewModel(new DesignSettings());
             Assert.False(add.SaveCommand.CanExecute(null));
