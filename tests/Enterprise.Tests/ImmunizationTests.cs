@@ -85,6 +85,26 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { "AZ: Not queried" }, vm.RegistryStatuses);
             Assert.Equal(new[] { "NM: Registry connection refused" }, vm.RegistryErrors);
             Assert.Contains(vm.HistoricalConfiguration.ColumnConfigs, c => c.UID == 25 && c.Visible);
+            // The default layout sorts by date, newest first.
+            Assert.Equal(-1, vm.HistoricalConfiguration.ColumnConfigs.Single(c => c.UID == 2).SortDirection);
+        }
+
+        [Fact] public void ViewOnlyUserGetsAReadOnlyPanel() => UiThread.Run(ReadOnlyJob);
+        private static void ReadOnlyJob()
+        {
+            Environment.SetEnvironmentVariable("VIM_USER", "79");
+            var vm = Panel();
+            Assert.True(vm.ReadOnlyMode);
+            Assert.Equal("You have the 'BGOZ VIEW ONLY' security key", vm.ReadOnlyModeReason);
+            var add = vm.HistoricalOptions.Single(o => o.Name == "Add");
+            Assert.False(add.Enabled);
+            Assert.Equal(vm.ReadOnlyModeReason, add.ToolTip);
+            Assert.False(vm.HistoricalOptions.Single(o => o.Name == "Case Data").Enabled);
+            // A delete is refused with the reason.
+            vm.SelectedHistoricalItem = Row(vm, "MMR");
+            Run("Delete", vm);
+            Assert.Equal(new[] { vm.ReadOnlyModeReason }, _answers.Shown);
+            Assert.Equal(4, vm.ImmunizationHistory.Count);
         }
 
         [Fact] public void WritesElsewhereRefreshAndPatientChangeReloadThePanel() => UiThread.Run(EventsJob);
@@ -186,6 +206,10 @@ namespace Enterprise.Tests
             Run("Delete", vm);
             Assert.Equal(2, _answers.Shown.Count(m => m.StartsWith("Cannot Delete Vaccination: To delete this vaccination")));
             Assert.Equal(4, vm.ImmunizationHistory.Count);
+            // A row on a locked visit can't be edited or deleted.
+            vm.SelectedHistoricalItem = vm.ImmunizationHistory.Single(r => r.Locked);
+            Assert.Equal(new[] { false, false }, vm.HistoricalOptions.Where(o => o.Name == "Edit" || o.Name == "Delete").Select(o => o.Enabled));
+            Assert.Equal(MainViewModel.DISABLE_LOCKED, vm.HistoricalOptions.Single(o => o.Name == "Delete").ToolTip);
             // Entered by the user: asked, then deleted.
             vm.SelectedHistoricalItem = Row(vm, "MMR");
             Run("Delete", vm);

@@ -41,6 +41,8 @@ namespace NorroTec.Model
             MinWidth = hc.MinWidth;
             SortMemberPathUID = hc.SortMemberPathUID;
             FormatString = hc.FormatString;
+            SortDirection = hc.SortDirection;
+            SortIndex = hc.SortIndex;
         }
         /// <summary>
         /// Grid column this configuration drives; ApplyProperties does nothing while it is null.
