@@ -1,6 +1,6 @@
 /*
  * Stand-in for Telerik UI for WPF's Telerik.Windows.Controls.GridViewBoundColumnBase: a column
- * showing the value its DataMemberBinding reads from each row's item.
+ * showing the value its DataMemberBinding reads from each row's item, in its format.
  */
 using System.Windows.Data;
 
@@ -10,7 +10,7 @@ namespace Telerik.Windows.Controls
     {
         private Binding _dataMemberBinding;
 
-        /// <summary>The binding; the column's unique name defaults to its path.</summary>
+        /// <summary>Also names the column by the bound path, unless it has a unique name.</summary>
         public Binding DataMemberBinding
         {
             get => _dataMemberBinding;
@@ -20,5 +20,7 @@ namespace Telerik.Windows.Controls
                 if (string.IsNullOrEmpty(UniqueName)) UniqueName = value?.Path?.Path;
             }
         }
+
+        public string DataFormatString { get; set; }
     }
 }

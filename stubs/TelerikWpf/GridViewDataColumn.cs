@@ -5,6 +5,5 @@ namespace Telerik.Windows.Controls
 {
     public class GridViewDataColumn : GridViewBoundColumnBase
     {
-        public string DataFormatString { get; set; }
     }
 }

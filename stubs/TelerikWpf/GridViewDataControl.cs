@@ -1,6 +1,7 @@
 /*
  * Stand-in for Telerik UI for WPF's grid base (Telerik.Windows.Controls.GridView.GridViewDataControl):
- * a Selector holding the grid's columns and its sort, group and filter descriptors, making a GridViewRow for each item
+ * an ItemsControl holding the grid's columns, sort, group and filter descriptors and selected item,
+ * making a GridViewRow for each item
  * and styling it with RowStyle or AlternateRowStyle. Each column's SortingState follows the sort
  * descriptors. The grid's own user actions (row selection, header sort, column drag) are not drawn
  * here, so SelectionChanging, Sorted, ColumnReordered and Grouped are raised by nothing in the stand-in.
@@ -12,12 +13,11 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using Telerik.Windows.Data;
 
 namespace Telerik.Windows.Controls.GridView
 {
-    public class GridViewDataControl : Selector
+    public class GridViewDataControl : ItemsControl
     {
         public GridViewDataControl()
         {
@@ -33,6 +33,14 @@ namespace Telerik.Windows.Controls.GridView
         public ObservableCollection<object> FilterDescriptors { get; } = new ObservableCollection<object>();
         public int FrozenColumnCount { get; set; }
         public bool ShowGroupPanel { get; set; }
+        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object),
+            typeof(GridViewDataControl), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        public object SelectedItem
+        {
+            get => GetValue(SelectedItemProperty);
+            set => SetValue(SelectedItemProperty, value);
+        }
 
         public Style RowStyle { get; set; }
 

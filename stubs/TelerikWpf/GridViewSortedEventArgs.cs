@@ -8,6 +8,5 @@ namespace Telerik.Windows.Controls
 {
     public class GridViewSortedEventArgs : EventArgs
     {
-        public GridViewColumn Column { get; set; }
     }
 }
