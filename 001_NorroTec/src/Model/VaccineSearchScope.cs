@@ -14,7 +14,7 @@ namespace NorroTec.Model
         Active,
         [Description("Active with Lot")]
         ActiveWithLotNumber,
-        [Description("All")]
-        GlobalOnly = All
+        [Description("Global Only")]
+        GlobalOnly
     }
 }

@@ -235,6 +235,7 @@ namespace NorroTec.ViewModel
             switch (Scope)
             {
                 case VaccineSearchScope.All:
+                case VaccineSearchScope.GlobalOnly:
                     SearchResultView.Filter = _filterAll;
                     break;
 
