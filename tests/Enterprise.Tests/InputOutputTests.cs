@@ -44,13 +44,13 @@ namespace Enterprise.Tests
 
         private static decimal[] Column(RadGridView grid, int column) => grid.Rows.Select(r => Convert.ToDecimal(r.Cells[column].Value ?? 0m)).ToArray();
 
-        /// <summary>Runs act, answering each message box it shows with the given result; gives back each box's texts.</summary>
+        /// <summary>Runs act, answering each message or report box it shows with the given result; gives back each box's texts.</summary>
         private static List<string> Answer(DialogResult result, Action act)
         {
             var shown = new List<string>();
             var timer = new System.Windows.Forms.Timer { Interval = 200 };
             timer.Tick += (s, e) => {
-                var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name.Contains("MessageBox"));
+                var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name.Contains("MessageBox") || f.GetType().Name == "ReportBox");
                 if (box == null) return;
                 shown.Add(string.Join("|", box.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box))));
                 box.DialogResult = result;
@@ -96,6 +96,32 @@ namespace Enterprise.Tests
             // A save elsewhere fires BEHOIO.7, and the panel reloads.
             Assert.True(RpcClient.CallBool("BEHOGMY SAVEIO", "7^" + DateFunctions.DateToFMDateStr(Context.HostDateTime) + ":21^" + DateFunctions.DateToFMDateStr(Context.HostDateTime.AddMinutes(-5)) + "^O^8:100:;"));
             UiThread.Pump(() => Column(left, 1)[2] == -1600);
+        }
+
+        [Fact] public void LegendAndPointClicksShowTheServersEntries() => UiThread.Run(DetailJob);
+        private static void DetailJob()
+        {
+            var cw = F<ChartFormWF>(F<PatientData>(Open(7, 0), "pd"), "cwForm");
+            UiThread.Pump(() => Column(F<RadGridView>(cw, "grdTotals"), 0)[0] == 420);
+            var grid = F<RadGridView>(cw, "grdData");
+            grid.Rows[2].IsCurrent = true;
+            Call(cw, "grdData_Click", null, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
+            var chart = F<System.Windows.Forms.DataVisualization.Charting.Chart>(cw, "cht");
+            chart.Refresh();
+            Point At<T>() => Enumerable.Range(0, chart.Width / 2).SelectMany(x => Enumerable.Range(0, chart.Height / 2).Select(y => new Point(2 * x, 2 * y)))
+                .First(p => chart.HitTest(p.X, p.Y).Object is T);
+            string Click(Point p) => Answer(DialogResult.Cancel, () => Call(cw, "cht_MouseUp", chart, new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0))).Single();
+            // The legend: the output entries of the range.
+            var legend = Click(At<System.Windows.Forms.DataVisualization.Charting.LegendItem>());
+            Assert.Contains("TEST,GAMMA O entries", legend);
+            Assert.Contains("750 ml (2 entries)", legend);
+            Assert.DoesNotContain("Total I", legend);
+            // A point: every entry of its day.
+            var at = At<System.Windows.Forms.DataVisualization.Charting.DataPoint>();
+            var point = (System.Windows.Forms.DataVisualization.Charting.DataPoint)chart.HitTest(at.X, at.Y).Object;
+            var day = Click(at);
+            Assert.Contains("entries of " + DateTime.FromOADate(point.XValue).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture), day);
+            Assert.Contains(point.YValues[0].ToString("#,##0", System.Globalization.CultureInfo.InvariantCulture) + " ml", day);
         }
 
         [Fact] public void EnteredInErrorLeavesGridAndTotals() => UiThread.Run(EnteredInErrorJob);
