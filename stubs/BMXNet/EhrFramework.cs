@@ -27,10 +27,8 @@ namespace IndianHealthService.BMXNet.EHR
         /// <summary>The framework over the host's session; the two event sinks are the component's.</summary>
         public static EhrFramework On(CSS_Session session, IEhrEvents ehrEvents, ICSS_SessionEvents sessionEvents) => new EhrFramework(session);
 
-        /// <summary>The component the framework serves.</summary>
-        public object Consumer { get; private set; }
-
-        public void AttachTo(object consumer) => Consumer = consumer;
+        /// <summary>Attaches the component the framework serves: here nothing depends on it, so nothing is kept.</summary>
+        public void AttachTo(object consumer) { }
 
         public LocalSession LocalSession { get; }
 
@@ -50,19 +48,13 @@ namespace IndianHealthService.BMXNet
     public class RemoteSession
     {
         private readonly CSS_Session _session;
-        private string _appContext;
 
         public RemoteSession(CSS_Session session) { _session = session; }
 
         /// <summary>The application context (menu option) the server checks the later calls against; setting it asks the server for it.</summary>
         public string AppContext
         {
-            get => _appContext;
-            set
-            {
-                _session.CallRPCStr("XWB CREATE CONTEXT", value);
-                _appContext = value;
-            }
+            set => _session.CallRPCStr("XWB CREATE CONTEXT", value);
         }
 
         /// <summary>A named call; its reply lines.</summary>

@@ -29,7 +29,6 @@ namespace BrokerServer
         public int Dfn { get; set; }
         public string Name { get; set; }
         public DateTime DOB { get; set; }
-        public string Sex { get; set; }
         public bool IsInpatient { get; set; }
         public DateTime AdmitDate { get; set; }
     }
@@ -77,8 +76,8 @@ namespace BrokerServer
             var locations = Rows("locations.txt").ToDictionary(r => int.Parse(r[0]), r => r[1]);
             Patients = Rows("patients.txt").Select(r => new Patient
             {
-                Dfn = int.Parse(r[0]), Name = r[1], DOB = Date(r[2]), Sex = r[3], IsInpatient = r[4] == "1",
-                AdmitDate = r.Length > 5 && r[5] != "" ? Date(r[5]) : default(DateTime)
+                Dfn = int.Parse(r[0]), Name = r[1], DOB = Date(r[2]), IsInpatient = r[3] == "1",
+                AdmitDate = r.Length > 4 && r[4] != "" ? Date(r[4]) : default(DateTime)
             }).ToList();
             _visits = Rows("visits.txt").Select(r => new Visit
             {

@@ -31,14 +31,12 @@ namespace CIA_CSS
         private readonly Dictionary<string, object> _params = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         private readonly HashSet<int> _pending = new HashSet<int>();
         private readonly Dictionary<Guid, object> _services;
-        private int _lastHandle;
+        private int _lastHandle, _lastTrace;
 
         public Server Server { get; } = new Server();
         public Patient Patient { get; private set; }
         public Visit Visit { get; private set; }
         public User User { get; private set; }
-        /// <summary>Trace lines written through TraceBegin/TraceAdd/TraceEnd.</summary>
-        public List<string> Traces { get; } = new List<string>();
         /// <summary>Set by the host: shows the given component (IVIM.BringToFront).</summary>
         public Action<object> BringToFront { get; set; }
         /// <summary>Raised after a context change was committed.</summary>
@@ -219,13 +217,14 @@ namespace CIA_CSS
         public object get_Param(string Name) => _params.TryGetValue(Name, out var v) ? v : null;
         public void set_Param(string Name, object Value) => _params[Name] = Value;
 
+        /// <summary>Trace entries go to the diagnostic trace (under Mono: MONO_TRACE_LISTENER=Console.Out shows them).</summary>
         public int TraceBegin(string TraceClass, string TraceType)
         {
-            Traces.Add($"{TraceClass} {TraceType}");
-            return Traces.Count;
+            Trace.WriteLine($"[{++_lastTrace}] {TraceClass} {TraceType}");
+            return _lastTrace;
         }
 
-        public void TraceAdd(int Handle, string Value, bool IsHeader = false) => Traces.Add($"[{Handle}] {Value}");
+        public void TraceAdd(int Handle, string Value, bool IsHeader = false) => Trace.WriteLine($"[{Handle}] {Value}");
         public void TraceEnd(int Handle) { }
 
         public DateTime HostDateTime => Server.Now;
