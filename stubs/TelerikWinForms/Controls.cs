@@ -26,7 +26,7 @@ namespace Telerik.WinControls.UI
         protected override void OnClick(EventArgs e)
         {
             if (!Checked && ToggleStateChanging != null) {
-                var args = new StateChangingEventArgs(ToggleState.Off, ToggleState.On);
+                var args = new StateChangingEventArgs();
                 ToggleStateChanging(this, args);
                 if (args.Cancel) return;
             }
@@ -37,7 +37,7 @@ namespace Telerik.WinControls.UI
         {
             base.OnCheckedChanged(e);
             CheckStateChanged?.Invoke(this, e);
-            ToggleStateChanged?.Invoke(this, new StateChangedEventArgs(Checked ? ToggleState.On : ToggleState.Off));
+            ToggleStateChanged?.Invoke(this, new StateChangedEventArgs());
         }
 
         public void BeginInit() { }
@@ -51,7 +51,7 @@ namespace Telerik.WinControls.UI
         protected override void OnCheckedChanged(EventArgs e)
         {
             base.OnCheckedChanged(e);
-            ToggleStateChanged?.Invoke(this, new StateChangedEventArgs(Checked ? ToggleState.On : ToggleState.Off));
+            ToggleStateChanged?.Invoke(this, new StateChangedEventArgs());
         }
 
         public void BeginInit() { }
@@ -64,7 +64,7 @@ namespace Telerik.WinControls.UI
     }
 
     /// <summary>An on/off switch, shown as a push-button check box; ValueChanged comes from its element.</summary>
-    public class RadToggleSwitch : CheckBox, ISupportInitialize
+    public class RadToggleSwitch : CheckBox
     {
         public RadToggleSwitch()
         {
@@ -87,9 +87,6 @@ namespace Telerik.WinControls.UI
             Text = Checked ? OnText : OffText;
             ValueChanged?.Invoke(ToggleSwitchElement, e);
         }
-
-        public void BeginInit() { }
-        public void EndInit() { }
     }
 
     public class RadPanel : Panel, ISupportInitialize
@@ -237,7 +234,7 @@ namespace Telerik.WinControls.UI
             set {
                 if (value == base.Value) return;
                 if (ValueChanging != null) {
-                    var args = new ValueChangingEventArgs(value, base.Value);
+                    var args = new ValueChangingEventArgs(value);
                     ValueChanging(this, args);
                     if (args.Cancel) return;
                 }
@@ -294,7 +291,7 @@ namespace Telerik.WinControls.UI
             get => base.Value;
             set {
                 if (ValueChanging != null) {
-                    var args = new ValueChangingEventArgs(value, base.Value);
+                    var args = new ValueChangingEventArgs(value);
                     ValueChanging(this, args);
                     if (args.Cancel) return;
                 }

@@ -10,21 +10,17 @@ using System.Drawing;
 
 namespace Telerik.WinControls
 {
-    public enum ElementVisibility { Visible, Hidden, Collapsed }
-    public enum GradientStyles { Solid, Linear, Radial, Glass, OfficeGlass, Gel, Vista }
-    public enum ValueResetFlags { None, Local, Style, All }
+    public enum ElementVisibility { Visible, Collapsed }
+    public enum GradientStyles { Solid }
+    public enum ValueResetFlags { Local }
 
-    /// <summary>A property of an element that a local value can be set on and reset.</summary>
+    /// <summary>A property of an element that a local value can be reset on.</summary>
     public sealed class RadProperty
     {
-        public RadProperty(string name) { Name = name; }
-        public string Name { get; }
     }
 
     public class RadElement
     {
-        private readonly Dictionary<RadProperty, object> _local = new Dictionary<RadProperty, object>();
-
         public string Name { get; set; }
         public virtual string Text { get; set; } = "";
         public object Tag { get; set; }
@@ -35,11 +31,9 @@ namespace Telerik.WinControls
 
         public event EventHandler Click;
 
-        public void SetValue(RadProperty property, object value) => _local[property] = value;
-
+        /// <summary>No local values are set on the stand-in's elements (each formatting gets fresh ones), so there is nothing to reset.</summary>
         public void ResetValue(RadProperty property, ValueResetFlags flags)
         {
-            if (flags != ValueResetFlags.None) _local.Remove(property);
         }
 
         public void PerformClick() => Click?.Invoke(this, EventArgs.Empty);
@@ -47,8 +41,8 @@ namespace Telerik.WinControls
 
     public class VisualElement : RadElement
     {
-        public static readonly RadProperty ForeColorProperty = new RadProperty("ForeColor");
-        public static readonly RadProperty FontProperty = new RadProperty("Font");
+        public static readonly RadProperty ForeColorProperty = new RadProperty();
+        public static readonly RadProperty FontProperty = new RadProperty();
     }
 
     public class RadItem : VisualElement
@@ -104,8 +98,8 @@ namespace Telerik.WinControls.UI
 {
     public class LightVisualElement : VisualElement
     {
-        public static readonly RadProperty TextAlignmentProperty = new RadProperty("TextAlignment");
-        public static readonly RadProperty ImageAlignmentProperty = new RadProperty("ImageAlignment");
+        public static readonly RadProperty TextAlignmentProperty = new RadProperty();
+        public static readonly RadProperty ImageAlignmentProperty = new RadProperty();
 
         public bool DrawFill { get; set; }
         public GradientStyles GradientStyle { get; set; }
@@ -134,31 +128,19 @@ namespace Telerik.WinControls.UI
         public new void AddRange(IEnumerable<RadItem> items) => base.AddRange(items);
     }
 
-    public enum ToggleState { Off, On, Indeterminate }
-
     public delegate void StateChangedEventHandler(object sender, StateChangedEventArgs args);
     public delegate void StateChangingEventHandler(object sender, StateChangingEventArgs args);
 
-    public class StateChangedEventArgs : EventArgs
-    {
-        public StateChangedEventArgs(ToggleState state) { ToggleState = state; }
-        public ToggleState ToggleState { get; }
-    }
+    public class StateChangedEventArgs : EventArgs { }
 
-    public class StateChangingEventArgs : CancelEventArgs
-    {
-        public StateChangingEventArgs(ToggleState oldValue, ToggleState newValue) { OldValue = oldValue; NewValue = newValue; }
-        public ToggleState OldValue { get; }
-        public ToggleState NewValue { get; }
-    }
+    public class StateChangingEventArgs : CancelEventArgs { }
 
     public delegate void ValueChangingEventHandler(object sender, ValueChangingEventArgs e);
 
     public class ValueChangingEventArgs : CancelEventArgs
     {
-        public ValueChangingEventArgs(object newValue, object oldValue) { NewValue = newValue; OldValue = oldValue; }
+        public ValueChangingEventArgs(object newValue) { NewValue = newValue; }
         public object NewValue { get; set; }
-        public object OldValue { get; }
     }
 
     public delegate void RadPopupClosingEventHandler(object sender, RadPopupClosingEventArgs args);

@@ -17,7 +17,7 @@ using System.Windows.Forms;
 namespace Telerik.WinControls.UI
 {
     public enum GridViewAutoSizeColumnsMode { None, Fill }
-    public enum GridAggregateFunction { None, Sum, Count, Min, Max, Avg }
+    public enum GridAggregateFunction { Sum }
 
     public class TableViewDefinition { }
 
@@ -105,9 +105,6 @@ namespace Telerik.WinControls.UI
             }
         }
 
-        public GridViewCellInfo this[string name] => this[_row.Grid.Columns[name].Index];
-
-        public int Count => _row.Grid?.Columns.Count ?? Items.Count;
     }
 
     public class GridViewRowInfo
@@ -121,7 +118,6 @@ namespace Telerik.WinControls.UI
         }
 
         public GridViewCellInfoCollection Cells { get; }
-        public object DataBoundItem { get; internal set; }
         public int Index => Grid == null ? -1 : Grid.Rows.IndexOf(this);
 
         public bool IsCurrent
@@ -262,7 +258,6 @@ namespace Telerik.WinControls.UI
         public GridViewRowInfo RowInfo { get; internal set; }
         public int RowIndex { get; internal set; }
         public int ColumnIndex { get; internal set; }
-        public object Value => RowInfo?.Cells[ColumnIndex].Value;
     }
 
     public class GridDataCellElement : GridCellElement { }
@@ -375,7 +370,6 @@ namespace Telerik.WinControls.UI
                     foreach (var c in cols) Columns.Add(c);
                     foreach (var item in list) {
                         var row = Rows.AddNew();
-                        row.DataBoundItem = item;
                         for (var i = 0; i < props.Length; i++) row.Cells[cols[i].Index].Value = props[i].GetValue(item);
                     }
                 }

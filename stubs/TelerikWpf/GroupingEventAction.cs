@@ -5,9 +5,6 @@ namespace Telerik.Windows.Controls.GridView
 {
     public enum GroupingEventAction
     {
-        Place,
-        Move,
-        Remove,
         Sort
     }
 }

@@ -1,6 +1,6 @@
 /*
  * Stand-in for Telerik UI for WPF: a numeric up-down editor, on WPF's TextBox, with a nullable
- * double Value shown as text and ValueChanged raised with old and new values.
+ * double Value shown as text and ValueChanged raised with the new value.
  */
 using System.Globalization;
 using System.Windows;
@@ -20,7 +20,6 @@ namespace Telerik.Windows.Controls
         }
 
         public double Minimum { get; set; } = double.MinValue;
-        public double Maximum { get; set; } = double.MaxValue;
         public int NumberDecimalDigits { get; set; } = 2;
 
         public event RadRangeBaseValueChangedEventHandler ValueChanged;
@@ -37,7 +36,7 @@ namespace Telerik.Windows.Controls
             var box = (RadNumericUpDown)d;
             var text = ((double?)e.NewValue)?.ToString("N" + box.NumberDecimalDigits, CultureInfo.CurrentCulture) ?? "";
             if (box.Text != text && !(double.TryParse(box.Text, NumberStyles.Number, CultureInfo.CurrentCulture, out var cur) && cur == (double?)e.NewValue)) box.Text = text;
-            box.ValueChanged?.Invoke(box, new RadRangeBaseValueChangedEventArgs((double?)e.OldValue, (double?)e.NewValue));
+            box.ValueChanged?.Invoke(box, new RadRangeBaseValueChangedEventArgs((double?)e.NewValue));
         }
     }
 }

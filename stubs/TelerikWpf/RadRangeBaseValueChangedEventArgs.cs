@@ -1,5 +1,5 @@
 /*
- * Stand-in for Telerik UI for WPF: the old and new value of a range control's ValueChanged.
+ * Stand-in for Telerik UI for WPF: the new value of a range control's ValueChanged.
  */
 using System;
 
@@ -9,13 +9,11 @@ namespace Telerik.Windows.Controls
 
     public class RadRangeBaseValueChangedEventArgs : EventArgs
     {
-        public RadRangeBaseValueChangedEventArgs(double? oldValue, double? newValue)
+        public RadRangeBaseValueChangedEventArgs(double? newValue)
         {
-            OldValue = oldValue;
             NewValue = newValue;
         }
 
-        public double? OldValue { get; }
         public double? NewValue { get; }
     }
 }

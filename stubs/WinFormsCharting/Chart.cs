@@ -16,9 +16,8 @@ using System.Windows.Forms;
 
 namespace System.Windows.Forms.DataVisualization.Charting
 {
-    public enum SeriesChartType { Column, Line, Point }
-    public enum ChartValueType { Auto, Double, DateTime }
-    public enum ChartElementType { Nothing, DataPoint, LegendItem, PlottingArea }
+    public enum SeriesChartType { Column }
+    public enum ChartValueType { Auto, DateTime }
 
     public class ChartNamedElement
     {
@@ -35,24 +34,14 @@ namespace System.Windows.Forms.DataVisualization.Charting
         public double XValue { get; set; }
         public double[] YValues { get; set; } = { 0 };
         public string ToolTip { get; set; } = "";
-        public string Label { get; set; } = "";
     }
 
     public class DataPointCollection : Collection<DataPoint>
     {
-        public DataPoint AddXY(double x, double y)
-        {
-            var p = new DataPoint { XValue = x, YValues = new[] { y } };
-            Add(p);
-            return p;
-        }
     }
 
     public class Series : ChartNamedElement
     {
-        public Series() { }
-        public Series(string name) { Name = name; }
-
         public string ChartArea { get; set; } = "";
         public string Legend { get; set; } = "";
         public SeriesChartType ChartType { get; set; }
@@ -69,7 +58,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
     public class Grid
     {
         public bool Enabled { get; set; } = true;
-        public Color LineColor { get; set; } = Color.LightGray;
     }
 
     public class AxisScaleView
@@ -77,7 +65,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
         internal double? Start, End;
 
         public bool Zoomable { get; set; } = true;
-        public bool IsZoomed => Start.HasValue;
 
         public void Zoom(double start, double end)
         {
@@ -90,10 +77,8 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
     public class Axis
     {
-        public string Title { get; set; } = "";
         public Grid MajorGrid { get; } = new Grid();
         public AxisScaleView ScaleView { get; } = new AxisScaleView();
-        public string LabelFormat { get; set; } = "";
     }
 
     public class Cursor
@@ -109,9 +94,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
     public class ChartArea : ChartNamedElement
     {
-        public ChartArea() { }
-        public ChartArea(string name) { Name = name; }
-
         public Axis AxisX { get; } = new Axis();
         public Axis AxisY { get; } = new Axis();
         public Cursor CursorX { get; } = new Cursor();
@@ -120,38 +102,25 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
     public class Legend : ChartNamedElement
     {
-        public Legend() { }
-        public Legend(string name) { Name = name; }
     }
 
     public class LegendItem
     {
-        public string Name { get; set; }
-        public string SeriesName { get; set; }
     }
 
-    public class Annotation : ChartNamedElement { }
-
-    public class TextAnnotation : Annotation
+    public class TextAnnotation
     {
-        public string Text { get; set; } = "";
     }
 
     public class HitTestResult
     {
-        public ChartElementType ChartElementType { get; internal set; }
         public object Object { get; internal set; }
-        public Series Series { get; internal set; }
-        public int PointIndex { get; internal set; } = -1;
     }
 
     public class ToolTipEventArgs : EventArgs
     {
-        public ToolTipEventArgs(int x, int y, string text, HitTestResult result) { X = x; Y = y; Text = text; HitTestResult = result; }
-        public int X { get; }
-        public int Y { get; }
+        public ToolTipEventArgs(string text) { Text = text; }
         public string Text { get; set; }
-        public HitTestResult HitTestResult { get; }
     }
 
     public class Chart : Control, ISupportInitialize
@@ -173,7 +142,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
         public ChartNamedElementCollection<Series> Series { get; } = new ChartNamedElementCollection<Series>();
         public ChartNamedElementCollection<ChartArea> ChartAreas { get; } = new ChartNamedElementCollection<ChartArea>();
         public ChartNamedElementCollection<Legend> Legends { get; } = new ChartNamedElementCollection<Legend>();
-        public ChartNamedElementCollection<Annotation> Annotations { get; } = new ChartNamedElementCollection<Annotation>();
 
         public event EventHandler<ToolTipEventArgs> GetToolTipText;
 
@@ -200,14 +168,9 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
         public HitTestResult HitTest(int x, int y)
         {
-            foreach (var hit in _hits) {
-                if (!hit.Key.Contains(x, y)) continue;
-                if (hit.Value is LegendItem li) return new HitTestResult { ChartElementType = ChartElementType.LegendItem, Object = li, Series = Series.FirstOrDefault(s => s.Name == li.SeriesName) };
-                var p = (DataPoint)hit.Value;
-                var series = Series.FirstOrDefault(s => s.Points.Contains(p));
-                return new HitTestResult { ChartElementType = ChartElementType.DataPoint, Object = p, Series = series, PointIndex = series?.Points.IndexOf(p) ?? -1 };
-            }
-            return new HitTestResult { ChartElementType = _plot.Contains(x, y) ? ChartElementType.PlottingArea : ChartElementType.Nothing };
+            foreach (var hit in _hits)
+                if (hit.Key.Contains(x, y)) return new HitTestResult { Object = hit.Value };
+            return new HitTestResult();
         }
 
         public void BeginInit() { }
@@ -237,7 +200,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
             if (hit.Object == _tipTarget) return;
             _tipTarget = hit.Object;
             var text = (hit.Object as DataPoint)?.ToolTip ?? "";
-            var args = new ToolTipEventArgs(e.X, e.Y, text, hit);
+            var args = new ToolTipEventArgs(text);
             GetToolTipText?.Invoke(this, args);
             if (string.IsNullOrEmpty(args.Text)) _tip.Hide(this);
             else _tip.Show(args.Text, this, e.X + 12, e.Y + 12, 30000);
@@ -316,7 +279,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
                 var r = new Rectangle(_plot.Right + 16, ly, legendWidth - 6, 18);
                 using (var brush = new SolidBrush(s.Color)) g.FillRectangle(brush, r.Left, r.Top + 4, 10, 10);
                 TextRenderer.DrawText(g, text, Font, new Point(r.Left + 14, r.Top + 2), ForeColor);
-                _hits.Add(new KeyValuePair<Rectangle, object>(r, new LegendItem { Name = text, SeriesName = s.Name }));
+                _hits.Add(new KeyValuePair<Rectangle, object>(r, new LegendItem()));
                 ly += 20;
             }
         }

@@ -4,5 +4,5 @@
  */
 namespace System.Windows
 {
-    public enum Visibility { Visible = 0, Hidden = 1, Collapsed = 2 }
+    public enum Visibility { Visible = 0, Collapsed = 2 }
 }

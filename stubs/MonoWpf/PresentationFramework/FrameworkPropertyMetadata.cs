@@ -19,5 +19,5 @@ namespace System.Windows
 
 namespace System.Windows.Data
 {
-    public enum UpdateSourceTrigger { Default = 0, PropertyChanged = 1, LostFocus = 2, Explicit = 3 }
+    public enum UpdateSourceTrigger { PropertyChanged = 1 }
 }

@@ -5,7 +5,7 @@
  */
 namespace System.Windows
 {
-    public enum ResourceDictionaryLocation { None = 0, SourceAssembly = 1, ExternalAssembly = 2 }
+    public enum ResourceDictionaryLocation { None = 0, SourceAssembly = 1 }
 
     [AttributeUsage(AttributeTargets.Assembly)]
     public sealed class ThemeInfoAttribute : Attribute
