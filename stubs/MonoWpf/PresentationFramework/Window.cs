@@ -18,8 +18,6 @@ namespace System.Windows
         // As WPF does for every dispatcher object, so that Dispatcher is the creating thread's.
         public Window() => _ = Dispatcher.CurrentDispatcher;
 
-        public bool IsActive => false;
-
         public event EventHandler Closed { add { } remove { } }
 
         public void Close() { }
