@@ -22,6 +22,7 @@ using RENSAVIO.Common.Service.Logging;
 using RENSAVIO.Common.Service.Message;
 using Microsoft.Web.WebView2.Core;
 using RENSAVIO.Common.Util;
+using RENSAVIO.Common.VueCentric;
 using System.Diagnostics;
 
 namespace EdgeBrowserCommon
@@ -544,10 +545,10 @@ namespace EdgeBrowserCommon
 		}
 
 		/// <summary>
-		/// Applies ParameterizerOverride when one is set; otherwise the address stays as formatted.
+		/// Applies ParameterizerOverride when one is set; otherwise the host's parameter replacement.
 		/// </summary>
 		protected string	_parameterize(string address)
-			=> ParameterizerOverride != null ? ParameterizerOverride(address) : address;
+			=> ParameterizerOverride != null ? ParameterizerOverride(address) : Context.Session.ReplaceParams(address);
 
 		/// <summary>rebuild _browser with a new user data folder, then navigate to the old url and set the old html text
 		/// </summary>

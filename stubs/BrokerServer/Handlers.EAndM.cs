@@ -19,6 +19,7 @@ namespace BrokerServer
 
         private readonly List<VCpt> _vcpts = new List<VCpt>();
         private readonly Dictionary<int, string[]> _emColumns = new Dictionary<int, string[]>();
+        private int _nextVCpt;
 
         partial void EAndMHandlers(Dictionary<string, Func<CallContext, string[], object[], IEnumerable<string>>> h)
         {
@@ -31,6 +32,7 @@ namespace BrokerServer
                 Ien = int.Parse(r[0]), Visit = int.Parse(r[1]), Code = r[2], Quantity = r[3], Minutes = r[4],
                 Narrative = cpts.FirstOrDefault(x => x[0] == r[2])?[2] ?? ""
             }));
+            _nextVCpt = _vcpts.Select(x => x.Ien).DefaultIfEmpty(500).Max() + 1;
             Func<string, Visit> visit = ien => _visits.FirstOrDefault(v => v.Ien.ToString() == ien);
             Func<string, string[]> cpt = codeOrIen => cpts.FirstOrDefault(x => x[1] == codeOrIen) ?? cpts.FirstOrDefault(x => x[0] == codeOrIen);
             Func<VCpt, string, string> fire = (e, flag) =>
@@ -83,7 +85,7 @@ namespace BrokerServer
                 if (code == null) return new[] { "-1^Unknown CPT " + p.ElementAtOrDefault(1) };
                 var e = new VCpt
                 {
-                    Ien = _vcpts.Select(x => x.Ien).DefaultIfEmpty(500).Max() + 1, Visit = v.Ien, Code = code[0],
+                    Ien = _nextVCpt++, Visit = v.Ien, Code = code[0],
                     Quantity = p.ElementAtOrDefault(4) ?? "", Minutes = (p.ElementAtOrDefault(10) ?? "").Split(';')[0],
                     Narrative = p.ElementAtOrDefault(11) is string n && n != "" ? n : code[2]
                 };

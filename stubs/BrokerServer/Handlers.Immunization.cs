@@ -291,7 +291,7 @@ namespace BrokerServer
             if (User(p[5].ToIntDef()) == null) return "-1^Unknown provider";
             if (FMDateToDate(p[8]) == null) return "-1^No immunization date";
             if (p[1] != "1" && _visits.All(v => v.Ien.ToString() != p[0] || v.Dfn.ToString() != p[2])) return "-1^A current immunization needs the patient's visit";
-            if (_visits.Any(v => v.Ien.ToString() == p[0] && v.Locked)) return "-1^The visit is locked";
+            if (p[1] != "1" && _visits.Any(v => v.Ien.ToString() == p[0] && v.Locked)) return "-1^The visit is locked";
             var ien = p[4] == "" ? _nextVFile++ : p[4].ToIntDef();
             if (p[4] != "" && !_imms.ContainsKey(ien)) return "-1^No such immunization";
             p[4] = ien.ToString();

@@ -234,7 +234,8 @@ namespace CIA_CSS
         public void Disconnect() { }
         public bool CCOWJoin() => false;
         public void CCOWLeave() { }
-        public string ReplaceParams(string Source) => Source;
+        /// <summary>Fills the parameters the suite passes: @PATIENT, the current patient's name.</summary>
+        public string ReplaceParams(string Source) => Source?.Replace("@PATIENT", Patient?.Name ?? "");
         public void ContextChangeBegin() { }
         public void ContextChangeEnd() { }
         public bool CanDisconnect(bool Survey) => true;

@@ -172,10 +172,11 @@ public partial class VaccineEditHistoricalView : VaccineEditPanelViewBase
             // Reset the box to the chosen location's name, or to empty if none is set.
             if (txtLocationName.Text != _vm.SelectedLocation?.Name)
             {
+                // SetCurrentValue keeps the style's binding, which a local value would shadow.
                 if(_vm.SelectedLocation is null)
-                    txtLocationName.Text = string.Empty;
+                    txtLocationName.SetCurrentValue(TextBox.TextProperty, string.Empty);
                 else
-                    txtLocationName.Text = _vm.SelectedLocation.Name;
+                    txtLocationName.SetCurrentValue(TextBox.TextProperty, _vm.SelectedLocation.Name);
             }
         }
     }
