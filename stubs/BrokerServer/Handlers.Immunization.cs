@@ -193,6 +193,7 @@ namespace BrokerServer
         private string[] Vaccine(string ien) => _vaccines.FirstOrDefault(v => v[0] == ien);
         private string VaccineName(string ien) => Vaccine(ien)?[1] ?? "";
         private string ListName(string list, string id) => _immLists.FirstOrDefault(r => r[0] == list && r[1] == id)?[2] ?? "";
+        /// <summary>A FileMan date/time ("3261218.143" or "3261218"); 0 or unreadable: the earliest date.</summary>
         private static DateTime FromFM(string fm) => FMDateToDate(fm) ?? DateTime.MinValue;
         private static string ShortDate(string fm) => FMDateToDate(fm)?.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) ?? "";
 

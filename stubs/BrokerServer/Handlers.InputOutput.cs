@@ -61,7 +61,7 @@ namespace BrokerServer
 
             h["BEHOGMY GETENLOC"] = (c, a, o) => locations.Where(l => entryLocations.Contains(l.Key.ToString())).Select(l => l.Key + "^" + l.Value);
             // DFN, start[, end]: the entries not entered in error captured in the range (end: now).
-            h["BEHOGMY GETPTIO"] = (c, a, o) => Entries(Arg(a, 0), IODate(Arg(a, 1)), Arg(a, 2) == "" ? Now : IODate(Arg(a, 2))).Select(Line);
+            h["BEHOGMY GETPTIO"] = (c, a, o) => Entries(Arg(a, 0), FromFM(Arg(a, 1)), Arg(a, 2) == "" ? Now : FromFM(Arg(a, 2))).Select(Line);
             // The inpatient and outpatient default ranges' descriptions above the user's level.
             h["BEHOGMY GETCRDEF"] = (c, a, o) => new[] { string.Join("^", new[] { "I", "O" }.Select(i =>
                 ranges.TryGetValue(Levels(c, "").Skip(1).Select(e => Value("BEHOGMY DEFAULT CLINICAL RANGE", e, i)).FirstOrDefault(v => v != null) ?? "", out var d) ? d : "")) };
@@ -74,9 +74,9 @@ namespace BrokerServer
             };
             // DFN, start, end, type: the entries of that type; DFN, day: all entries that day.
             h["BEHOGMY DETAIL"] = (c, a, o) => a.Length >= 4
-                ? Report(Patients.First(p => p.Dfn.ToString() == Arg(a, 0)).Name + " " + Arg(a, 3) + " entries", Entries(Arg(a, 0), IODate(Arg(a, 1)), IODate(Arg(a, 2))).Where(e => e.Item[1] == Arg(a, 3)).ToList())
-                : Report(Patients.First(p => p.Dfn.ToString() == Arg(a, 0)).Name + " entries of " + IODate(Arg(a, 1)).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture),
-                    Entries(Arg(a, 0), IODate(Arg(a, 1)).Date, IODate(Arg(a, 1)).Date.AddDays(1).AddTicks(-1)).ToList());
+                ? Report(Patients.First(p => p.Dfn.ToString() == Arg(a, 0)).Name + " " + Arg(a, 3) + " entries", Entries(Arg(a, 0), FromFM(Arg(a, 1)), FromFM(Arg(a, 2))).Where(e => e.Item[1] == Arg(a, 3)).ToList())
+                : Report(Patients.First(p => p.Dfn.ToString() == Arg(a, 0)).Name + " entries of " + FromFM(Arg(a, 1)).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture),
+                    Entries(Arg(a, 0), FromFM(Arg(a, 1)).Date, FromFM(Arg(a, 1)).Date.AddDays(1).AddTicks(-1)).ToList());
             // ID^TYPE^NAME^LABEL^DEFAULT^DISABLED, with the user's default items and excluded IV items.
             h["BEHOGMY GETTYPES"] = (c, a, o) => types.Select(t =>
             {
@@ -94,7 +94,7 @@ namespace BrokerServer
                     var f = item.Split(':');
                     _io.Add(new IOEntry
                     {
-                        Ien = _io.Max(e => e.Ien) + 1, Dfn = int.Parse(p[0]), Capture = IODate(p[2]), Item = Item(f[0]),
+                        Ien = _io.Max(e => e.Ien) + 1, Dfn = int.Parse(p[0]), Capture = FromFM(p[2]), Item = Item(f[0]),
                         Volume = double.Parse(f.Length > 1 && f[1] != "" ? f[1] : "0", CultureInfo.InvariantCulture),
                         Comment = f.Length > 2 ? string.Join(":", f.Skip(2)) : "", EnteredBy = c.UserDuz,
                         Location = int.TryParse(p[1].Split(':').ElementAtOrDefault(1), out var loc) ? loc : 0,
@@ -112,7 +112,7 @@ namespace BrokerServer
                 if (f.ElementAtOrDefault(1) == "@") e.EnteredInError = true;
                 else
                 {
-                    if (p.ElementAtOrDefault(2) is string fm && fm != "") e.Capture = IODate(fm);
+                    if (p.ElementAtOrDefault(2) is string fm && fm != "") e.Capture = FromFM(fm);
                     if (f.Length > 1 && f[1] != "") e.Volume = double.Parse(f[1], CultureInfo.InvariantCulture);
                     if (f.Length > 2) e.Comment = string.Join(":", f.Skip(2));
                 }
@@ -152,16 +152,6 @@ namespace BrokerServer
                 if (!Arg(a, 0).Equals("BEHOGMY EXCLUDE IV TYPES", StringComparison.OrdinalIgnoreCase)) return list;
                 return list.Select((v, i) => i % 2 == 0 ? v : Piece(v, 1) + "^" + (types.FirstOrDefault(t => t[0] == Piece(v, 1))?[2] ?? ""));
             };
-        }
-
-        /// <summary>A FileMan date/time ("3261218.143" or "3261218"); 0 or unreadable: the earliest date.</summary>
-        internal static DateTime IODate(string fm)
-        {
-            if (!double.TryParse(fm, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) || v < 1000000) return DateTime.MinValue;
-            var day = (int)Math.Floor(v);
-            var time = (fm.Contains(".") ? fm.Substring(fm.IndexOf('.') + 1) : "").PadRight(6, '0').Substring(0, 6);
-            var d = new DateTime(day / 10000 + 1700, day / 100 % 100, day % 100);
-            return d.AddHours(int.Parse(time.Substring(0, 2))).AddMinutes(int.Parse(time.Substring(2, 2))).AddSeconds(int.Parse(time.Substring(4, 2)));
         }
     }
 }

@@ -70,9 +70,9 @@ namespace BrokerServer
             public ISet<string> Subscriptions = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         }
 
-        public Server(string dataDirectory = null)
+        public Server()
         {
-            _dir = dataDirectory ?? Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), "Data");
+            _dir = Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), "Data");
             var locations = Rows("locations.txt").ToDictionary(r => int.Parse(r[0]), r => r[1]);
             Patients = Rows("patients.txt").Select(r => new Patient
             {

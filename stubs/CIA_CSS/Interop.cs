@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 
 namespace CIA_CSS
 {
-    public enum EnumCCOWState { ccowDisabled, ccowJoined, ccowBroken }
+    public enum EnumCCOWState { ccowDisabled }
 
     public interface ICSS_SessionEvents
     {

@@ -88,16 +88,19 @@ namespace Enterprise.Tests
             Assert.Empty(Codes(vm, true));
         }
 
-        [Fact] public void NewEstablishedLevelClearsOnlyTheSameKindAndTimedCodeSavesItsMinutes() => UiThread.Run(PreventiveJob);
+        [Fact] public void NewEstablishedLevelClearsOnlyTheSameKindAndTimedCodeNeedsItsMinutes() => UiThread.Run(PreventiveJob);
         private static void PreventiveJob()
         {
             var vm = Open(5, 101);
             Choose(vm, "6", "Preventive Medicine Services");
             var options = vm.VisibleEMOptions.ToDictionary(o => o.CPTCode);
             options["99385"].IsActivated = true;
+            // Deleted elsewhere before its event came: the next save gets a new number, which the clearing of 99385 leaves.
+            Session.CallRPCStr("BGOVCPT DEL", new EMRepository().GetCPTs("5", "101").Single().VFileIEN);
             options["99396"].IsActivated = true;
             Assert.Equal(new[] { "99396" }, Saved(5, 101));
-            // A timed code saves the minutes entered, and none entered is refused before any call.
+            Application.DoEvents();
+            // A timed code is refused before any call with no minutes entered, and saved with them.
             var timed = options["99401"];
             Assert.True(timed.RequiresTotalTime);
             Assert.Throws<InvalidOperationException>(() => new EMRepository().SaveCPT("5", "101", timed));

@@ -148,6 +148,8 @@ namespace Enterprise.Tests
             UiThread.Pump(() => vm.ImmunizationHistory.Count(r => r.Vaccine == "INFLUENZA,NOS") == 2 && vm.Forecast != null && !vm.Forecast.Items.Any());
             Assert.Contains(vm.ImmunizationHistory, r => r.Vaccine == "INFLUENZA,NOS" && r.Lot == "FLU2024A" && r.InjectionSite == "Left Deltoid IM" && r.VisitIEN == "101");
 
+            // A locked visit takes historical entries.
+            Session.ChangeEncounter(103);
             var historical = new VaccineEditPanelHistoricalViewModel(Vaccine("TD"));
             Assert.True(historical.IsGarralinLocation);
             historical.EventDate = new DateTime(2001, 9, 1);
@@ -166,7 +168,7 @@ namespace Enterprise.Tests
             refusal.Comments = "Asked to wait";
             refusal.Save();
             UiThread.Pump(() => vm.ImmunizationHistory.Count == 7);
-            Assert.Contains(vm.ImmunizationHistory, r => r.Vaccine == "TD (ADULT)" && r.VisitCat == "E" && r.LocIEN == "4601" && r.Location == "NORTHSIDE CLINIC" && r.EventDate == new DateTime(2001, 9, 1));
+            Assert.Contains(vm.ImmunizationHistory, r => r.Vaccine == "TD (ADULT)" && r.VisitCat == "E" && r.VisitIEN == "103" && r.LocIEN == "4601" && r.Location == "NORTHSIDE CLINIC" && r.EventDate == new DateTime(2001, 9, 1));
             Assert.Contains(vm.ImmunizationHistory, r => r.RecordType == HistoricalRecordType.Refusal && r.Vaccine == "MMR" && r.Reaction == "Parent/guardian refused" && r.Location == "Asked to wait");
             Assert.True(_answers.Shown.Count == 0, string.Join("\n", _answers.Shown));
         }
