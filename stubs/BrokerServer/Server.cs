@@ -36,7 +36,7 @@ namespace BrokerServer
     public class Visit
     {
         public int Ien { get; set; }
-        public int Dfn { get; set; }
+        internal int Dfn { get; set; }
         public DateTime DateTime { get; set; }
         public int LocationIen { get; set; }
         public string LocationName { get; set; }
