@@ -12,7 +12,7 @@ namespace BEHESigService
 
     public class ESigService
     {
-        private class Item { public int Type; public string Id, Text, Data; public TxSignState State; }
+        private class Item { public int Type; public string Id; public TxSignState State; }
 
         private static readonly List<Item> _items = new List<Item>();
 
@@ -24,7 +24,7 @@ namespace BEHESigService
         public void Add(int type, string id, string text, string data, TxSignState state)
         {
             Remove(type, id);
-            _items.Add(new Item { Type = type, Id = id, Text = text, Data = data, State = state });
+            _items.Add(new Item { Type = type, Id = id, State = state });
         }
 
         public void Remove(int type, string id) { _items.RemoveAll(x => x.Type == type && x.Id == id); }

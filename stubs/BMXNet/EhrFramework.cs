@@ -9,11 +9,9 @@ using IndianHealthService.BMXNet.Model;
 
 namespace IndianHealthService.BMXNet.EHR
 {
-    /// <summary>What the framework tells the component it is attached to.</summary>
+    /// <summary>The component's sink for what the framework tells it; the stand-in tells it nothing.</summary>
     public interface IEhrEvents
     {
-        event EventHandler<ContextChangedArgs> ContextChanged;
-        event EventHandler<ContextChangingArgs> ContextChanging;
     }
 
     public class EhrFramework
@@ -49,7 +47,7 @@ namespace IndianHealthService.BMXNet
     {
         private readonly CSS_Session _session;
 
-        public RemoteSession(CSS_Session session) { _session = session; }
+        internal RemoteSession(CSS_Session session) { _session = session; }
 
         /// <summary>The application context (menu option) the server checks the later calls against; setting it asks the server for it.</summary>
         public string AppContext

@@ -16,7 +16,7 @@ namespace Telerik.WinControls.UI
         public RadRadioButton() { ToolTipSource.Attach(this, () => ToolTipTextNeeded); }
 
         public bool IsChecked { get => Checked; set => Checked = value; }
-        public CheckState CheckState { get => Checked ? CheckState.Checked : CheckState.Unchecked; set => Checked = value == CheckState.Checked; }
+        public CheckState CheckState { set => Checked = value == CheckState.Checked; }
 
         public event EventHandler CheckStateChanged;
         public event StateChangedEventHandler ToggleStateChanged;
@@ -73,7 +73,7 @@ namespace Telerik.WinControls.UI
             Text = "Off";
         }
 
-        public RadToggleSwitchElement ToggleSwitchElement { get; } = new RadToggleSwitchElement();
+        internal RadToggleSwitchElement ToggleSwitchElement { get; } = new RadToggleSwitchElement();
         public bool Value { get => Checked; set => Checked = value; }
         public string OnText { get; set; } = "On";
         public string OffText { get; set; } = "Off";
@@ -104,7 +104,7 @@ namespace Telerik.WinControls.UI
 
     public class RadGroupBox : GroupBox, ISupportInitialize
     {
-        public string HeaderText { get => Text; set => Text = value; }
+        public string HeaderText { set => Text = value; }
 
         public void BeginInit() { }
         public void EndInit() { }
@@ -316,7 +316,7 @@ namespace Telerik.WinControls.UI
 
         internal RadDropDownMenu(RadItemCollection items) { Items = items; }
 
-        public void Show(Control control, Point location)
+        internal void Show(Control control, Point location)
         {
             var strip = new ContextMenuStrip();
             _fill(strip.Items, Items);
@@ -343,7 +343,7 @@ namespace Telerik.WinControls.UI
 
     public class RadContextMenu : Component
     {
-        public RadContextMenu() { DropDown = new RadDropDownMenu(Items); }
+        private RadContextMenu() { DropDown = new RadDropDownMenu(Items); }
         public RadContextMenu(IContainer container) : this() { container?.Add(this); }
 
         public RadItemCollection Items { get; } = new RadItemCollection();

@@ -36,7 +36,7 @@ namespace Telerik.WinControls
         {
         }
 
-        public void PerformClick() => Click?.Invoke(this, EventArgs.Empty);
+        internal void PerformClick() => Click?.Invoke(this, EventArgs.Empty);
     }
 
     public class VisualElement : RadElement
@@ -59,7 +59,7 @@ namespace Telerik.WinControls
 
     public class ToolTipTextNeededEventArgs : EventArgs
     {
-        public ToolTipTextNeededEventArgs(System.Windows.Forms.ToolTip toolTip, string text = "")
+        internal ToolTipTextNeededEventArgs(System.Windows.Forms.ToolTip toolTip, string text = "")
         {
             ToolTip = toolTip;
             ToolTipText = text;
@@ -139,8 +139,8 @@ namespace Telerik.WinControls.UI
 
     public class ValueChangingEventArgs : CancelEventArgs
     {
-        public ValueChangingEventArgs(object newValue) { NewValue = newValue; }
-        public object NewValue { get; set; }
+        internal ValueChangingEventArgs(object newValue) { NewValue = newValue; }
+        public object NewValue { get; }
     }
 
     public delegate void RadPopupClosingEventHandler(object sender, RadPopupClosingEventArgs args);

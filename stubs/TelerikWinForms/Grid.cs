@@ -16,7 +16,7 @@ using System.Windows.Forms;
 
 namespace Telerik.WinControls.UI
 {
-    public enum GridViewAutoSizeColumnsMode { None, Fill }
+    public enum GridViewAutoSizeColumnsMode { Fill = 1 }
     public enum GridAggregateFunction { Sum }
 
     public class TableViewDefinition { }
@@ -46,7 +46,7 @@ namespace Telerik.WinControls.UI
 
         internal GridViewColumnCollection(Action changed) { _changed = changed; }
 
-        public GridViewDataColumn this[string name] => this.FirstOrDefault(c => c.Name == name);
+        internal GridViewDataColumn this[string name] => this.FirstOrDefault(c => c.Name == name);
 
         public void AddRange(params GridViewDataColumn[] columns)
         {
@@ -122,7 +122,6 @@ namespace Telerik.WinControls.UI
 
         public bool IsCurrent
         {
-            get => Grid != null && Grid.CurrentRow == this;
             set {
                 if (Grid == null) return;
                 if (value) Grid.CurrentRow = this;
@@ -139,7 +138,7 @@ namespace Telerik.WinControls.UI
         internal GridViewRowCollection(RadGridView grid) { _grid = grid; }
 
         public GridViewRowInfo this[int index] => _rows[index];
-        public int Count => _rows.Count;
+        internal int Count => _rows.Count;
 
         public GridViewRowInfo Add(params object[] values)
         {
@@ -255,7 +254,7 @@ namespace Telerik.WinControls.UI
     public class GridCellElement : LightVisualElement
     {
         public GridViewDataColumn ColumnInfo { get; internal set; }
-        public GridViewRowInfo RowInfo { get; internal set; }
+        internal GridViewRowInfo RowInfo { get; set; }
         public int RowIndex { get; internal set; }
         public int ColumnIndex { get; internal set; }
     }
@@ -277,19 +276,19 @@ namespace Telerik.WinControls.UI
 
     public class CellFormattingEventArgs : EventArgs
     {
-        public CellFormattingEventArgs(GridCellElement cell) { CellElement = cell; }
+        internal CellFormattingEventArgs(GridCellElement cell) { CellElement = cell; }
         public GridCellElement CellElement { get; }
     }
 
     public class RowFormattingEventArgs : EventArgs
     {
-        public RowFormattingEventArgs(GridRowElement row) { RowElement = row; }
+        internal RowFormattingEventArgs(GridRowElement row) { RowElement = row; }
         public GridRowElement RowElement { get; }
     }
 
     public class ContextMenuOpeningEventArgs : CancelEventArgs
     {
-        public ContextMenuOpeningEventArgs(object provider, RadDropDownMenu menu) { ContextMenuProvider = provider; ContextMenu = menu; }
+        internal ContextMenuOpeningEventArgs(object provider, RadDropDownMenu menu) { ContextMenuProvider = provider; ContextMenu = menu; }
         public object ContextMenuProvider { get; }
         public RadDropDownMenu ContextMenu { get; set; }
     }

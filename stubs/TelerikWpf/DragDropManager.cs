@@ -10,9 +10,9 @@ namespace Telerik.Windows.DragDrop
 
     public static class DragDropManager
     {
-        public static readonly RoutedEvent PreviewDragEnterEvent = EventManager.RegisterRoutedEvent(
+        private static readonly RoutedEvent PreviewDragEnterEvent = EventManager.RegisterRoutedEvent(
             "PreviewDragEnter", RoutingStrategy.Tunnel, typeof(DragEventHandler), typeof(DragDropManager));
-        public static readonly RoutedEvent DragDropCompletedEvent = EventManager.RegisterRoutedEvent(
+        private static readonly RoutedEvent DragDropCompletedEvent = EventManager.RegisterRoutedEvent(
             "DragDropCompleted", RoutingStrategy.Bubble, typeof(DragDropCompletedEventHandler), typeof(DragDropManager));
 
         public static void AddPreviewDragEnterHandler(UIElement element, DragEventHandler handler) => element.AddHandler(PreviewDragEnterEvent, handler);

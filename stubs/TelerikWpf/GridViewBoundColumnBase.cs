@@ -8,15 +8,11 @@ namespace Telerik.Windows.Controls
 {
     public class GridViewBoundColumnBase : GridViewColumn
     {
-        private Binding _dataMemberBinding;
-
-        /// <summary>Also names the column by the bound path, unless it has a unique name.</summary>
+        /// <summary>Names the column by the bound path, unless it has a unique name.</summary>
         public Binding DataMemberBinding
         {
-            get => _dataMemberBinding;
             set
             {
-                _dataMemberBinding = value;
                 if (string.IsNullOrEmpty(UniqueName)) UniqueName = value?.Path?.Path;
             }
         }

@@ -38,7 +38,6 @@ namespace Telerik.Windows.Controls.GridView
 
         public object SelectedItem
         {
-            get => GetValue(SelectedItemProperty);
             set => SetValue(SelectedItemProperty, value);
         }
 

@@ -8,6 +8,6 @@ namespace Telerik.Windows.Controls
 {
     public class GridViewGroupedEventArgs : EventArgs
     {
-        public GroupingEventAction Action { get; set; }
+        public GroupingEventAction Action { get; }
     }
 }

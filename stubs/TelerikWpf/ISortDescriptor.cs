@@ -7,6 +7,6 @@ namespace Telerik.Windows.Data
 {
     public interface ISortDescriptor
     {
-        ListSortDirection SortDirection { get; set; }
+        ListSortDirection SortDirection { get; }
     }
 }

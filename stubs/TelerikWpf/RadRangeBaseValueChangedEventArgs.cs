@@ -9,7 +9,7 @@ namespace Telerik.Windows.Controls
 
     public class RadRangeBaseValueChangedEventArgs : EventArgs
     {
-        public RadRangeBaseValueChangedEventArgs(double? newValue)
+        internal RadRangeBaseValueChangedEventArgs(double? newValue)
         {
             NewValue = newValue;
         }

@@ -10,7 +10,6 @@ namespace Telerik.Windows.Controls
     {
         public object WatermarkContent
         {
-            get => ToolTip;
             set => ToolTip = value;
         }
     }

@@ -9,8 +9,6 @@ namespace Telerik.Windows.Controls
 {
     public class SelectionChangingEventArgs : EventArgs
     {
-        public SelectionChangingEventArgs(IList addedItems) => AddedItems = addedItems;
-
         public IList AddedItems { get; }
 
         public bool Cancel { get; set; }

@@ -17,7 +17,7 @@ using System.Windows.Forms;
 namespace System.Windows.Forms.DataVisualization.Charting
 {
     public enum SeriesChartType { Column }
-    public enum ChartValueType { Auto, DateTime }
+    public enum ChartValueType { DateTime = 8 }
 
     public class ChartNamedElement
     {
@@ -31,8 +31,8 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
     public class DataPoint
     {
-        public double XValue { get; set; }
-        public double[] YValues { get; set; } = { 0 };
+        public double XValue { get; internal set; }
+        public double[] YValues { get; internal set; } = { 0 };
         public string ToolTip { get; set; } = "";
     }
 
@@ -45,7 +45,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
         public string ChartArea { get; set; } = "";
         public string Legend { get; set; } = "";
         public SeriesChartType ChartType { get; set; }
-        public Color Color { get; set; } = Color.SteelBlue;
         public string XValueMember { get; set; } = "";
         public string YValueMembers { get; set; } = "";
         public ChartValueType XValueType { get; set; }
@@ -66,7 +65,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
         public bool Zoomable { get; set; } = true;
 
-        public void Zoom(double start, double end)
+        internal void Zoom(double start, double end)
         {
             Start = Math.Min(start, end);
             End = Math.Max(start, end);
@@ -119,8 +118,6 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
     public class ToolTipEventArgs : EventArgs
     {
-        public ToolTipEventArgs(string text) { Text = text; }
-        public string Text { get; set; }
     }
 
     public class Chart : Control, ISupportInitialize
@@ -200,10 +197,9 @@ namespace System.Windows.Forms.DataVisualization.Charting
             if (hit.Object == _tipTarget) return;
             _tipTarget = hit.Object;
             var text = (hit.Object as DataPoint)?.ToolTip ?? "";
-            var args = new ToolTipEventArgs(text);
-            GetToolTipText?.Invoke(this, args);
-            if (string.IsNullOrEmpty(args.Text)) _tip.Hide(this);
-            else _tip.Show(args.Text, this, e.X + 12, e.Y + 12, 30000);
+            GetToolTipText?.Invoke(this, new ToolTipEventArgs());
+            if (string.IsNullOrEmpty(text)) _tip.Hide(this);
+            else _tip.Show(text, this, e.X + 12, e.Y + 12, 30000);
         }
 
         private double _xAt(int px) => _xMin + (px - _plot.Left) * (_xMax - _xMin) / Math.Max(1, _plot.Width);
@@ -258,8 +254,8 @@ namespace System.Windows.Forms.DataVisualization.Charting
             var clip = g.Clip;
             g.SetClip(new Rectangle(_plot.Left, 0, _plot.Width + depth + 1, Height));
             foreach (var s in visible) {
-                using (var brush = new SolidBrush(s.Color))
-                using (var dark = new SolidBrush(ControlPaint.Dark(s.Color))) {
+                using (var brush = new SolidBrush(Color.SteelBlue))
+                using (var dark = new SolidBrush(ControlPaint.Dark(Color.SteelBlue))) {
                     foreach (var p in s.Points) {
                         var x = X(p.XValue);
                         int y0 = Y(0), y1 = Y(p.YValues[0]);
@@ -277,7 +273,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
             foreach (var s in legendItems) {
                 var text = _legendText(s);
                 var r = new Rectangle(_plot.Right + 16, ly, legendWidth - 6, 18);
-                using (var brush = new SolidBrush(s.Color)) g.FillRectangle(brush, r.Left, r.Top + 4, 10, 10);
+                using (var brush = new SolidBrush(Color.SteelBlue)) g.FillRectangle(brush, r.Left, r.Top + 4, 10, 10);
                 TextRenderer.DrawText(g, text, Font, new Point(r.Left + 14, r.Top + 2), ForeColor);
                 _hits.Add(new KeyValuePair<Rectangle, object>(r, new LegendItem()));
                 ly += 20;
