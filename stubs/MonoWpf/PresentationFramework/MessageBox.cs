@@ -1,7 +1,8 @@
 /*
  * Mono load-time stand-in for WPF's System.Windows.MessageBox and its enums (PresentationFramework):
- * the Show overloads MessageBoxService calls, handed on to the Windows Forms MessageBox. The enum
- * values are WPF's, which equal those of the Windows Forms counterparts.
+ * the Show overloads MessageBoxService calls, handed on to the Windows Forms MessageBox, so at run
+ * time the suite's message boxes are Windows Forms boxes. The enum values are WPF's, which equal
+ * those of the Windows Forms counterparts.
  */
 using Forms = System.Windows.Forms;
 
