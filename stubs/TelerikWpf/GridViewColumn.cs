@@ -28,6 +28,7 @@ namespace Telerik.Windows.Controls
 
         public string UniqueName { get; set; }
         public double MinWidth { get; set; }
+        public GridViewLength Width { get; set; }
         public bool IsResizable { get; set; } = true;
         public bool IsReorderable { get; set; } = true;
         public bool IsFilterable { get; set; } = true;

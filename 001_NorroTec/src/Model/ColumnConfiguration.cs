@@ -158,6 +158,9 @@ namespace NorroTec.Model
             d.DataFormatString = FormatString;
             // A MinWidth of 0 or less falls back to 5.
             d.MinWidth = MinWidth > 0 ? MinWidth : 5;
+            // A Width of 0 or less (the default -1) leaves the grid its own width.
+            if (Width > 0)
+                d.Width = new GridViewLength(Width);
             // Sorting and grouping share one member path; with a negative SortMemberPathUID both
             // are null and no group header format is set.
             d.SortMemberPath = SortMemberPathUID >= 0 ? fieldMap[SortMemberPathUID].Name : null;
