@@ -177,6 +177,8 @@ namespace Enterprise.Tests
         private static void EditJob()
         {
             var vm = Panel();
+            // Under a comma-decimal culture the dose volume is still read and sent with a period.
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
             var current = new VaccineEditPanelCurrentViewModel(Row(vm, "TD (ADULT)"));
             Assert.Equal("TD778", current.Lot.ID);
             Assert.Equal("Not VFC eligible", current.VacEligibility.Name);
@@ -192,6 +194,7 @@ namespace Enterprise.Tests
             refusal.Save();
             UiThread.Pump(() => Row(vm, "HEP B, ADULT").Location == "Declined again");
             Assert.Equal("Right Deltoid IM", Row(vm, "TD (ADULT)").InjectionSite);
+            Assert.Equal("0.5", Row(vm, "TD (ADULT)").Volume);
             Assert.Equal("CHILDHOOD CLINIC, PHOENIX", Row(vm, "MMR").Location);
             Assert.Equal(4, vm.ImmunizationHistory.Count);
         }

@@ -78,7 +78,7 @@ namespace NorroTec.Model
             if (!dt.HasValue)
                 throw new ArgumentNullException("Date was null");
 
-            return DateFunctions.DateToFMDate(dt.Value).ToString();
+            return DateFunctions.DateToFMDate(dt.Value).ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }

@@ -152,7 +152,7 @@ namespace NorroTec.Model
 			output.Append(InjectionSiteText);
 			output.Append(U);
 			// Up to two decimals with no trailing zeros, e.g. 0.5 gives "0.5" and 1.0 gives "1".
-			output.Append(this.VolumeMl?.ToString("0.##") ?? "");
+			output.Append(this.VolumeMl?.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) ?? "");
 			output.Append(U);
 			output.Append(this.WasCounseled ? 1 : 0);
 			output.Append(U);
@@ -175,14 +175,14 @@ namespace NorroTec.Model
 		}
 
 		private string _format(DateTime? dt) {
-			return !dt.HasValue ? "" : DateFunctions.DateToFMDate(dt.Value).ToString();
+			return !dt.HasValue ? "" : DateFunctions.DateToFMDate(dt.Value).ToString(System.Globalization.CultureInfo.InvariantCulture);
 		}
 		/// <summary>
 		/// Only the date part is sent, so VIS dates go out without a time while ImmDate keeps its
 		/// time.
 		/// </summary>
 		private string _formatDateOnly(DateTime? dt) {
-			return !dt.HasValue ? "" : DateFunctions.DateToFMDate(dt.Value.Date).ToString();
+			return !dt.HasValue ? "" : DateFunctions.DateToFMDate(dt.Value.Date).ToString(System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
 }

@@ -112,7 +112,7 @@ namespace NorroTec.ViewModel
             Counseled = !string.IsNullOrWhiteSpace(historical.VPEDIEN);
             // An unparseable volume leaves _volume at 0, which validation then reports as an
             // invalid volume.
-            Double.TryParse(historical.Volume, out _volume);
+            Double.TryParse(historical.Volume, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out _volume);
             VacInfoSheet = historical.VISDate;
             GivenDateTime = historical.EventDate;
 
