@@ -92,12 +92,13 @@ namespace NorroTec.View
         #region Methods
 
         /// <summary>
-        /// Removes only the two drag-drop handlers that _rgvHistorical_Loaded added.
+        /// Removes the two drag-drop handlers and the grouping handler that _rgvHistorical_Loaded added.
         /// </summary>
         public void Dispose()
         {
             DragDropManager.RemovePreviewDragEnterHandler(rgvHistorical, _dragStarted);
             DragDropManager.RemoveDragDropCompletedHandler(rgvHistorical, _dropCompleted);
+            if (_groupDescriptors != null) _groupDescriptors.CollectionChanged -= _groupingsChanged;
         }
 
         private void _groupingsChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -160,6 +161,8 @@ namespace NorroTec.View
                 var propsByName = typeof(HistoricalImmunization).GetProperties(BindingFlags.Instance | BindingFlags.Public).ToDictionary(x => x.Name, x => x);
                 var propsByUid = HistoricalImmunization.UidToProperty;
                 var columnsByUid = new Dictionary<int, GridViewDataColumn>();
+                // Copied before the clears below, which empty the stored group list.
+                var groupConfigs = _vm.HistoricalConfiguration.GroupConfigs.OrderBy(x => x.Index).ToList();
 
                 // Clearing first keeps a rebuild from stacking new columns and groups on top of
                 // the old ones.
@@ -235,9 +238,8 @@ namespace NorroTec.View
                 // OrderIndex.
                 foreach (var cfg in columnConfigs.Where(x => x.SortDirection != 0))
                 {
-                    // A config skipped above has no entry here, so the indexer throws and the
-                    // catch reports it.
-                    var col = columnsByUid[cfg.UID];
+                    // A config skipped above has no entry here, so it is not sorted.
+                    if (!columnsByUid.TryGetValue(cfg.UID, out var col)) continue;
                     var sort = new ColumnSortDescriptor
                     {
                         Column = col,
@@ -246,13 +248,13 @@ namespace NorroTec.View
                     rgvHistorical.SortDescriptors.Add(sort);
                 }
 
-                foreach (var cfg in _vm.HistoricalConfiguration.GroupConfigs.OrderBy(x => x.Index))
+                foreach (var cfg in groupConfigs)
                 {
                     var group = new ColumnGroupDescriptor();
                     // ColumnUID may hold a SortMemberPathUID, because _resetConfiguredGroupings
                     // stores that value when it is set, so the group attaches to that property's
                     // column.
-                    var col = columnsByUid[cfg.ColumnUID];
+                    if (!columnsByUid.TryGetValue(cfg.ColumnUID, out var col)) continue;
                     var colCfg = (ColumnConfiguration)col.Tag;
 
                     group.Column = col;
@@ -417,6 +419,8 @@ namespace NorroTec.View
 
             // These must be hooked before any drag, because _dropCompleted reads
             // _groupDescriptors.
+            DragDropManager.RemovePreviewDragEnterHandler(rgvHistorical, _dragStarted);
+            DragDropManager.RemoveDragDropCompletedHandler(rgvHistorical, _dropCompleted);
             DragDropManager.AddPreviewDragEnterHandler(rgvHistorical, _dragStarted);
             DragDropManager.AddDragDropCompletedHandler(rgvHistorical, _dropCompleted);
 
@@ -425,6 +429,7 @@ namespace NorroTec.View
 
             // Watching the panel's own items collection makes _groupingsChanged run on every
             // grouping add or remove.
+            if (_groupDescriptors != null) _groupDescriptors.CollectionChanged -= _groupingsChanged;
             _groupDescriptors = stacked.ItemsSource as GroupDescriptorCollection;
             _groupDescriptors.CollectionChanged += _groupingsChanged;
 
