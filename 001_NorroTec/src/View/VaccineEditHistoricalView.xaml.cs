@@ -149,7 +149,7 @@ public partial class VaccineEditHistoricalView : VaccineEditPanelViewBase
     private void txtLocationName_LostFocus(object sender, RoutedEventArgs e)
     {
         // For Outside, the typed name is left as it is, with no lookup or reset.
-        if (_vm.LocationType is NorroTec.Model.HistoricalLocation.Outside)
+        if (_vm?.LocationType is NorroTec.Model.HistoricalLocation.Outside)
             return;
 
         if (_vm is null || _closingEventReceived || _userClickedCancelButton())
