@@ -50,8 +50,8 @@ namespace NorroTec.ViewModel
 
 
         /// <summary>
-        /// Equal text hashes give 0 whatever the dates are; otherwise an earlier day gives -1 and
-        /// every other case gives 1.
+        /// Equal text hashes give 0 whatever the dates are; otherwise an earlier day gives -1, a
+        /// later day gives 1, and the same day orders by text.
         /// </summary>
         public int CompareTo(object obj)
         {
@@ -60,8 +60,10 @@ namespace NorroTec.ViewModel
             AgeAtVisitDisplay other = (AgeAtVisitDisplay)obj;
             if (_hashCode == other._hashCode)    // hashcode the same so they are the same
                 return 0;
-            else                                // hashcode different, so base comparison on hosttime
+            else if (_internalCompareField != other._internalCompareField)   // hashcode different, so base comparison on hosttime
                 return (_internalCompareField < other._internalCompareField) ? -1 : 1;
+            else
+                return string.CompareOrdinal(Text, other.Text);
         }
 
 
