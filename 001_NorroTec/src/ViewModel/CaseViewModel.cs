@@ -349,8 +349,8 @@ namespace NorroTec.ViewModel
 
             if ( !IsRegisterActive )
             {
-                // ToShortDateString formats with the current culture's short date pattern.
-                sb.Append(delimiter).Append(InactivateDate?.ToShortDateString());
+                // The date is formatted as month/day/year with the invariant culture.
+                sb.Append(delimiter).Append(InactivateDate?.ToString("M/d/yyyy", CultureInfo.InvariantCulture));
                 sb.Append(delimiter).Append(_firstChar(InactiveReason).ToLower());
                 sb.Append(delimiter).Append(_clean(MoveToElsewhere));
             }
