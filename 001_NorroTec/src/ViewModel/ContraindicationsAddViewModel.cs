@@ -87,7 +87,7 @@ namespace NorroTec.ViewModel
             set
             {
                 _contrainList = value;
-                NotifyPropertyChanged(nameof(Contrain));
+                NotifyPropertyChanged(nameof(ContrainList));
             }
         }
 
