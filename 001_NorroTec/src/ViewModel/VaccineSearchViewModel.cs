@@ -132,7 +132,7 @@ namespace NorroTec.ViewModel
             {
                 // Enter accepts only when the filter leaves rows visible and one is selected;
                 // otherwise it does nothing.
-                if (SearchResultView.IsEmpty || SelectedSearchResult == null) return;
+                if (SearchResultView == null || SearchResultView.IsEmpty || SelectedSearchResult == null) return;
                 SaveCommand.Execute(SelectedSearchResult);
             });
             }
@@ -159,7 +159,7 @@ namespace NorroTec.ViewModel
                 NotifyPropertyChanged(nameof(SearchText));
                 // Refreshing applies the filter to the new text right away, before the best match
                 // is selected.
-                SearchResultView.Refresh();
+                SearchResultView?.Refresh();
                 _scrollToSearchTextMatch();
             }
         }
