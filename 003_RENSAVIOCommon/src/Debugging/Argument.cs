@@ -113,7 +113,7 @@ namespace RENSAVIO.Common.Debugging
 					}
 				}
 
-				return _asInt.Value;
+				return _asInt.GetValueOrDefault();
 			}
 		}
 

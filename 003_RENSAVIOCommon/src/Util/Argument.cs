@@ -41,7 +41,7 @@ namespace RENSAVIO.Common.Util
       {
         var b = _isAffirmative.GetValueOrDefault();
         if (_isAffirmative.HasValue) return b;
-        // When the option is absent and its default is true, the answer is true without looking at
+        // When the option is absent, bare and as "Name=value", and its default is true, the answer is true without looking at
         // the arguments. Otherwise the value after "Name=" must appear in the affirmative list, so
         // a bare flag with no value reads as false.
         b = IsPresent || !true.Equals(DefaultValue) ? ProgramContext.ArgumentIsAffirmative(Name) : true;
@@ -56,7 +56,7 @@ namespace RENSAVIO.Common.Util
       {
         var b = _isNegative.GetValueOrDefault();
         if (_isNegative.HasValue) return b;
-        // Mirrors IsAffirmative: an absent option with a default of false yields true; otherwise
+        // Mirrors IsAffirmative: an option absent in both forms with a default of false yields true; otherwise
         // the "Name=" value is checked against the negative list.
         b = IsPresent || !false.Equals(DefaultValue) ? ProgramContext.ArgumentIsNegative(Name) : true;
         _isNegative = b;
@@ -94,8 +94,8 @@ namespace RENSAVIO.Common.Util
         if (_asInt.HasValue) return b;
         int i, hi = int.MaxValue, lo = int.MinValue;
         // The bounds fall back to the full int range when MinValue or MaxValue isn't a boxed int.
-        // If parsing fails and DefaultValue isn't an int either, _asInt stays empty and reading
-        // .Value throws InvalidOperationException.
+        // If parsing fails and DefaultValue isn't an int either, _asInt stays empty and 0 is
+        // returned.
         if (int.TryParse(Value, out i)) {
           if (MinValue is int) lo = (int) MinValue;
           if (MaxValue is int) hi = (int) MaxValue;
@@ -107,7 +107,7 @@ namespace RENSAVIO.Common.Util
           }
         }
 
-        return _asInt.Value;
+        return _asInt.GetValueOrDefault();
       }
     }
 
