@@ -336,7 +336,7 @@ namespace RENSAVIO.Common.Debugging {
             }
 
             // For a list holding 1 and null at tab depth 0, this writes a line break and then the
-            // lines "{", "\t[0]=1,", "[1]=<NULL>" and "}"; the last item's trailing comma is
+            // lines "{", "\t[0]=1,", "\t[1]=<NULL>" and "}"; the last item's trailing comma is
             // removed by _trimEnd.
             _appendLine();
             _startObject();
@@ -348,6 +348,7 @@ namespace RENSAVIO.Common.Debugging {
             foreach(var aItem in e) {
                 index++;
                 if (aItem == null) {
+                    _prefix();
                     _appendLine(string.Format("[{0}]={1},", index, NULL));
                 } else {
                     // The formatter is chosen by each item's runtime type, so a mixed collection
@@ -418,8 +419,8 @@ namespace RENSAVIO.Common.Debugging {
                 return;
             }
 
-            // Inserts the current tabs in front of each line break in the string.
-            result = result.Replace(Environment.NewLine, new string('\t', _tabDepth) + Environment.NewLine);
+            // Indents every continuation line of the string to the current tab depth.
+            result = result.Replace(Environment.NewLine, Environment.NewLine + new string('\t', _tabDepth));
             _append(result);
         }
 
