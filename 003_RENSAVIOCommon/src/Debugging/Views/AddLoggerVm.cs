@@ -152,6 +152,8 @@ namespace RENSAVIO.Common.Debugging.Views {
         }
 
         private string _getDescription(Type type) {
+            if (type == null)
+                return null;
             object[] attributes = type.GetCustomAttributes(typeof(TypeDescriptionAttribute), true);
             if (attributes == null || attributes.Length == 0)
                 return null;
