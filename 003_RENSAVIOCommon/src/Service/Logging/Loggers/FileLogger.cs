@@ -45,9 +45,9 @@ namespace RENSAVIO.Common.Service.Logging.Loggers {
 		// Modified from FileLoggerBase so that it flushes the StreamWriter since this may be used to try and get info about a crash
 		protected override void Write(LogRequest request) {
 			// The base class opens the writer on the first write. An exception there is caught
-			// inside base.Write, and the flush then runs with a null writer.
+			// inside base.Write, and the writer then stays null, so the flush is skipped.
 			base.Write(request);
-			_writer.Flush();
+			_writer?.Flush();
 		}
 		#endregion
 		// ----------------------------------------------------------------------------------------
