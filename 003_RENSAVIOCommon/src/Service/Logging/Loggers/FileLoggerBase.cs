@@ -42,9 +42,10 @@ namespace RENSAVIO.Common.Service.Logging.Loggers {
 		/// application associated with .log files.
 		/// </summary>
 		public override void OpenOutput() {
-			var proc = new Process();
-			proc.StartInfo.FileName = LogLocation;
-			proc.Start();
+			using (var proc = new Process()) {
+				proc.StartInfo.FileName = LogLocation;
+				proc.Start();
+			}
 		}
 
 		#endregion
