@@ -33,6 +33,7 @@ namespace RENSAVIO.Common.Service.Logging.Loggers {
 		/// service.
 		/// </summary>
 		private void _eventManager_EhrShutdownInProcess() {
+			EventManager.EhrShutdownInProcess -= _eventManager_EhrShutdownInProcess;
 			LogService.Info("VcTraceLogger detected EHR is closing. VcCommon trace events end here to protect shutdown integrity.");
 			LogService.RemoveLoggers<VcTraceLogger>();
 		}
@@ -48,6 +49,7 @@ namespace RENSAVIO.Common.Service.Logging.Loggers {
 			// Setting terminate makes PauseLogging stay true, so later requests to this instance
 			// are ignored.
 			_terminateLogging = true;
+			EventManager.EhrShutdownInProcess -= _eventManager_EhrShutdownInProcess;
 		}
 
 		public override void OpenOutput() {}
@@ -110,6 +112,7 @@ namespace RENSAVIO.Common.Service.Logging.Loggers {
 		/// </summary>
 		private void _destroyLogger(Exception ex) {
 			_terminateLogging = true;
+			EventManager.EhrShutdownInProcess -= _eventManager_EhrShutdownInProcess;
 			LogService.RemoveLoggers<VcTraceLogger>();
 			LogService.Error("Error using VcTraceLogger - VueCentric Session is not usable", ex);
 		}
