@@ -106,6 +106,7 @@ namespace RENSAVIO.Common.Service.Logging {
 
 					foreach (var ie in ae.InnerExceptions)
 						msg = UnrollNoDataDicts(ie) + divider + msg + "\n\n";
+					break;
 				} else if (ex is WebException wex) {
 					try {
 						using (var sr = new StreamReader(wex.Response.GetResponseStream()))
