@@ -22,6 +22,10 @@ namespace RENSAVIO.Common.Service.UnhandledExceptions
         {
             new DispatcherUnhandledExceptionRegistrationHelper();
 
+            if (_initialized)
+                return;
+            _initialized = true;
+
             var currentDomain = AppDomain.CurrentDomain;
             currentDomain.UnhandledException += CurrentDomain_UnhandledException;
 
