@@ -33,6 +33,7 @@ namespace RENSAVIO.Common.Service.ZMonitor
         private IntPtr _threadHandle;
         private List<IntPtr> _windowsBeforeMain = new List<IntPtr>();
         private List<string> _windowsRaised = new List<string>();
+        private readonly object _checkLock = new object();
 
         public int IntervalMs { get; set; } = 1000;
         public string MainFormName { get; set; } = "TfrmMain";
@@ -180,7 +181,9 @@ namespace RENSAVIO.Common.Service.ZMonitor
         {
             while (_active)
             {
-                _performCheck();
+                // Only one pass at a time uses the shared scratch state, even while an aborted
+                // loop is still finishing its pass.
+                lock (_checkLock) _performCheck();
                 Thread.Sleep(IntervalMs);
             }
         }
