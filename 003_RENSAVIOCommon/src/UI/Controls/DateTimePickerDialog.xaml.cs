@@ -465,6 +465,7 @@ namespace RENSAVIO.Common.UI.Controls
                     // Rebuilt from the chosen entries through the implicit int conversion, so a
                     // null entry gives 0.
                     _value = new DateTime(_value.Year, _value.Month, _value.Day, hour, minute, 0);
+                    _setButtonVisibilitiesForDate();
                 }
 
                 NotifyPropertyChanged(nameof(Value));
@@ -674,10 +675,12 @@ namespace RENSAVIO.Common.UI.Controls
         /// </summary>
         private void _fillAllHourMinuteOptions()
         {
-            // Skips the rebuild when both lists already have the counts expected for the current
+            // Skips the rebuild when both lists already hold the entries expected for the current
             // steps.
-            if ((SelectableHours != null) && SelectableHours.Count == (HOUR_INTERVAL_MAX / HourInterval) &&
-                (SelectableMinutes != null) && SelectableMinutes.Count == (MINUTE_INTERVAL_MAX / MinuteInterval))
+            if ((SelectableHours != null) && SelectableHours.Count == ((HOUR_INTERVAL_MAX + HourInterval - 1) / HourInterval) &&
+                SelectableHours.Select((x, i) => x?.Value == i * HourInterval).All(ok => ok) &&
+                (SelectableMinutes != null) && SelectableMinutes.Count == ((MINUTE_INTERVAL_MAX + MinuteInterval - 1) / MinuteInterval) &&
+                SelectableMinutes.Select((x, i) => x?.Value == i * MinuteInterval).All(ok => ok))
             {
                 return;
             }
@@ -947,6 +950,7 @@ namespace RENSAVIO.Common.UI.Controls
             try
             {
                 Value = new DateTime(Value.Year, Value.Month, Value.Day, 23, 59, 0);
+                _setSelectedHourMinuteBasedOnValue();
             }
             catch (Exception ex)
             {
