@@ -92,11 +92,11 @@ namespace RENSAVIO.Common.UI.Controls
 			if(!underlyingType.IsEnum) throw new ArgumentException("Can only assign enum types");
 
 			//get the values assigned to the new type
-			var itemSource=Enum.GetValues(newType)
+			var itemSource=Enum.GetValues(underlyingType)
 				.Cast<object>()
-				.Select(x => new EnumSelectorItem(x,me._getDescription(newType,x)));
+				.Select(x => new EnumSelectorItem(x,me._getDescription(underlyingType,x)));
 			//sort the values
-			var sortedSource=_sort(itemSource,newType,(bool)sender.GetValue(ReverseSortProperty));
+			var sortedSource=_sort(itemSource,underlyingType,(bool)sender.GetValue(ReverseSortProperty));
 
 			//assign the values
 			((ItemsControl)me).ItemsSource=sortedSource.ToArray();
@@ -138,9 +138,9 @@ namespace RENSAVIO.Common.UI.Controls
 			IOrderedEnumerable<EnumSelectorItem> sortedItems;
 			switch(sortOptions.SortBy) {
 				case EnumSortField.Value:
-					// The value is an enum, so ToString gives the member name: members Beta=1 and
-					// Alpha=2 come out as Alpha, Beta.
-					sortedItems=items.OrderBy(x => x.Value?.ToString());
+					// The value is an enum, which compares by its numeric value: members Beta=1 and
+					// Alpha=2 come out as Beta, Alpha.
+					sortedItems=items.OrderBy(x => x.Value);
 					break;
 				case EnumSortField.Description:
 					sortedItems=items.OrderBy(x => x.Description);
