@@ -9,6 +9,7 @@
  * parts, most handlers do nothing or only write RawText.
  */
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -241,10 +242,10 @@ namespace RENSAVIO.Common.UI.Controls
 			// This first check is because TryParse() will return 0 for the string ".", and we don't want to return "0." if the user only typed a decimal.
 			if(s==".") return "0.";
 			double val;
-			if(double.TryParse(s,out val)) {
+			if(double.TryParse(s,NumberStyles.Float|NumberStyles.AllowThousands,CultureInfo.InvariantCulture,out val)) {
 				if(val==0) return s; // Leaving single "0" and zeroes after a decimal to the user
-				if(s.EndsWith(".")&&!Equals(val,me.MaxValue)) return val.ToString(me.FormatString)+"."; // Restoring decimal after TryParse removed it, but not if maxvalue
-				return val.ToString(me.FormatString);
+				if(s.EndsWith(".")&&!Equals(val,me.MaxValue)) return val.ToString(me.FormatString,CultureInfo.InvariantCulture)+"."; // Restoring decimal after TryParse removed it, but not if maxvalue
+				return val.ToString(me.FormatString,CultureInfo.InvariantCulture);
 			}
 
 			// não é um número
@@ -281,7 +282,10 @@ namespace RENSAVIO.Common.UI.Controls
 			// _applyHandlers also attaches the wheel handler, and the handler checks
 			// MouseWheelAdjustsValue itself, so wheel stepping happens only while the flag is
 			// true.
-			if(b) me._txtRawNumber.PreviewMouseWheel+=me._txtRawNumber_PreviewMouseWheel;
+			if(b) {
+				me._txtRawNumber.PreviewMouseWheel-=me._txtRawNumber_PreviewMouseWheel;
+				me._txtRawNumber.PreviewMouseWheel+=me._txtRawNumber_PreviewMouseWheel;
+			}
 			else me._txtRawNumber.PreviewMouseWheel-=me._txtRawNumber_PreviewMouseWheel;
 		}
 
@@ -294,7 +298,7 @@ namespace RENSAVIO.Common.UI.Controls
 				if(e.NewValue!=null) {
 					try {
 						var val=(double)e.NewValue;
-						me._setText(val.ToString(me.FormatString));
+						me._setText(val.ToString(me.FormatString,CultureInfo.InvariantCulture));
 					} catch { } //empty catch does nothing if cast fails (may happen during init)
 				}
 				return;
@@ -580,7 +584,7 @@ namespace RENSAVIO.Common.UI.Controls
 			}
 
 			double val;
-			if(double.TryParse(text,out val)) {
+			if(double.TryParse(text,NumberStyles.Float|NumberStyles.AllowThousands,CultureInfo.InvariantCulture,out val)) {
 				var clamped=_clampValue(val,out val);
 				try {
 					// NumericValue is set with reentry blocked so its change handler does not
@@ -620,7 +624,7 @@ namespace RENSAVIO.Common.UI.Controls
 			bool atEnd=cursorPosition==rawVal.Length;
 			// For NaN the current RawText is written back unchanged instead of being formatted.
 			if(!double.IsNaN(numVal)) try {
-					rawVal=numVal.ToString(FormatString);
+					rawVal=numVal.ToString(FormatString,CultureInfo.InvariantCulture);
 				} catch(Exception ex) {
 					IsValid=false;
 					ValidationMessage=string.Format("Error stringifying value '{0}': {1}",numVal,ex.Message);
