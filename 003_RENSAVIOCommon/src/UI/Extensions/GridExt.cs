@@ -48,8 +48,8 @@ namespace RENSAVIO.Common.UI.Extensions
 
     private static void _handleColumnDefinitions(DependencyObject sender, DependencyPropertyChangedEventArgs e)
     {
-      // The converter is created on the first change callback. ParseGridLength depends on it, so
-      // one of these callbacks must have run before ParseGridLength is used.
+      // The converter is created on the first change callback or on the first direct call to
+      // ParseGridLength, whichever comes first.
       if (_gridLengthConverter == null) _gridLengthConverter = TypeDescriptor.GetConverter(typeof(GridLength));
       var grid = (Grid) sender;
       // Clearing happens first, so a null or empty value leaves the grid with no definitions,
@@ -77,6 +77,7 @@ namespace RENSAVIO.Common.UI.Extensions
 
     public static GridLength ParseGridLength(string input)
     {
+      if (_gridLengthConverter == null) _gridLengthConverter = TypeDescriptor.GetConverter(typeof(GridLength));
       return (GridLength) _gridLengthConverter.ConvertFrom(input);
     }
 
