@@ -30,10 +30,10 @@ namespace RENSAVIO.Common.UI.Extensions
       // Setting it on anything other than a WebBrowser has no effect.
       if (browser == null) return;
       var s = e.NewValue as string;
-      // Null is skipped, so clearing the value leaves the last page displayed; an empty string is
-      // still navigated.
+      // Null is skipped, so clearing the value leaves the last page displayed; an empty string
+      // shows a blank page.
       if (s == null) return;
-      browser.NavigateToString(s);
+      browser.NavigateToString(s.Length == 0 ? " " : s);
     }
   }
 }
