@@ -44,7 +44,7 @@ namespace RENSAVIO.Common.Util
         // When the option is absent, bare and as "Name=value", and its default is true, the answer is true without looking at
         // the arguments. Otherwise the value after "Name=" must appear in the affirmative list, so
         // a bare flag with no value reads as false.
-        b = IsPresent || !true.Equals(DefaultValue) ? ProgramContext.ArgumentIsAffirmative(Name) : true;
+        b = IsPresent || Value != null || !true.Equals(DefaultValue) ? ProgramContext.ArgumentIsAffirmative(Name) : true;
         _isAffirmative = b;
         return b;
       }
@@ -58,7 +58,7 @@ namespace RENSAVIO.Common.Util
         if (_isNegative.HasValue) return b;
         // Mirrors IsAffirmative: an option absent in both forms with a default of false yields true; otherwise
         // the "Name=" value is checked against the negative list.
-        b = IsPresent || !false.Equals(DefaultValue) ? ProgramContext.ArgumentIsNegative(Name) : true;
+        b = IsPresent || Value != null || !false.Equals(DefaultValue) ? ProgramContext.ArgumentIsNegative(Name) : true;
         _isNegative = b;
         return b;
       }
