@@ -148,7 +148,7 @@ namespace RENSAVIO.Common
 
             // pos is used directly as a zero-based index into str, so CharAt(s, 1) returns the
             // second character. Values below 1 give the null character.
-            if (pos < 1 | pos > str.Length)
+            if (pos < 1 | pos >= str.Length)
                 return '\0';
             return str[pos];
         }
@@ -923,23 +923,25 @@ namespace RENSAVIO.Common
                 args = MFunctions.Piece(fileName, " ", 2, 9999);
                 fileName = MFunctions.Piece(fileName, " ");
             }
-            var process = new Process();
-            process.StartInfo.FileName = fileName;
-            process.StartInfo.Arguments = args;
-            process.StartInfo.WorkingDirectory = workingDirectory;
-            process.StartInfo.WindowStyle = windowStyle;
-            // With shell execute, the shell starts the file, so the name may be a document or a
-            // program found on the search path.
-            process.StartInfo.UseShellExecute = true;
-            // Start returns false when no new process was started, and no wait is attempted in
-            // that case.
-            bool success = process.Start();
-            // WaitForExit takes milliseconds. The result is false if the program is still running
-            // when the wait ends, and the program keeps running.
-            if (success && wait > 0)
-                success = process.WaitForExit(wait);
+            using (var process = new Process())
+            {
+                process.StartInfo.FileName = fileName;
+                process.StartInfo.Arguments = args;
+                process.StartInfo.WorkingDirectory = workingDirectory;
+                process.StartInfo.WindowStyle = windowStyle;
+                // With shell execute, the shell starts the file, so the name may be a document or a
+                // program found on the search path.
+                process.StartInfo.UseShellExecute = true;
+                // Start returns false when no new process was started, and no wait is attempted in
+                // that case.
+                bool success = process.Start();
+                // WaitForExit takes milliseconds. The result is false if the program is still running
+                // when the wait ends, and the program keeps running.
+                if (success && wait > 0)
+                    success = process.WaitForExit(wait);
 
-            return success;
+                return success;
+            }
         }
 
         /// <summary>
@@ -1206,7 +1208,7 @@ namespace RENSAVIO.Common
             try
             {
                 //check if integer passed is within the range of 0 to 128
-                if (asciiCode < 0 || asciiCode > 129)
+                if (asciiCode < 0 || asciiCode > 128)
                 {
                     throw new Exception("ASCII Code " + asciiCode + " is out of range (0-128)");
                 }
@@ -1713,13 +1715,13 @@ namespace RENSAVIO.Common
                 {
                     // A CRLF at the front of the remaining text becomes a line holding a single
                     // space, so blank lines are kept as one-space lines.
-                    if (temp.Substring(0, 2) == CRLF)
+                    if (temp.StartsWith(CRLF, StringComparison.Ordinal))
                     {
                         lines.Add(" ");
                         temp = temp.Substring(2);
                         continue;
                     }
-                    if (temp.Length >= lineWidth)
+                    if (temp.Length > lineWidth)
                     {
                         // A full-width chunk is taken, and then one more character is skipped. The
                         // character at position lineWidth, often the space between words, is
@@ -1932,6 +1934,7 @@ namespace RENSAVIO.Common
         /// <returns></returns>
         public static string GetSite()
         {
+            CIA_CSS.CSS_ServerClass css = null;
             CIA_CSS.ICSS_Session session = null;
             CSS_Site.ICSS_Site css_Site = null;
 
@@ -1939,7 +1942,7 @@ namespace RENSAVIO.Common
             {
                 // Each call creates a new session server object and reads its Session, then looks
                 // up the site service by ProgID.
-                var css = new CIA_CSS.CSS_ServerClass();
+                css = new CIA_CSS.CSS_ServerClass();
                 session = css.Session;
                 // The 'as' cast gives null if the service is not the expected site interface.
                 // Reading Handle then throws into the catch, so null is returned in that case too.
@@ -1968,6 +1971,10 @@ namespace RENSAVIO.Common
                 if (css_Site != null)
                 {
                     Marshal.ReleaseComObject(css_Site);
+                }
+                if (css != null)
+                {
+                    Marshal.ReleaseComObject(css);
                 }
             }
         }
@@ -2059,10 +2066,10 @@ namespace RENSAVIO.Common
                     string hold;
                     for (int i = 0; i < collLinesToAlign.Count; i++)
                     {
-                        hold = collLinesToAlign[i];
+                        hold = collLinesToAlign[i].Trim();
                         // The first pass records where each line holds the character (-1 if it
                         // does not) and keeps the rightmost position. Positions are measured on
-                        // the lines as passed in.
+                        // the trimmed lines.
                         linePosArr[i] = hold.IndexOf(charToAlign, 0, StringComparison.Ordinal);
                         if (linePosArr[i] > linePos)
                         {
@@ -2150,14 +2157,15 @@ namespace RENSAVIO.Common
 
                 // A StreamWriter with append set to false creates or truncates the file and writes
                 // UTF-8 without a byte order mark. Each item is followed by a line break.
-                var fs = new StreamWriter(strFileName, false);
-
-                foreach (string s in collectionToOutput)
+                using (var fs = new StreamWriter(strFileName, false))
                 {
-                    fs.WriteLine(s);
-                }
+                    foreach (string s in collectionToOutput)
+                    {
+                        fs.WriteLine(s);
+                    }
 
-                fs.Close();
+                    fs.Close();
+                }
                 // Returns true only after every line is written and the writer is closed. Any
                 // exception is reported through HandleError and gives false.
                 return true;
