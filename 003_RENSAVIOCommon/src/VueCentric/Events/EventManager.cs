@@ -345,6 +345,7 @@ namespace RENSAVIO.Common.VueCentric.Events
             }
             catch (Exception e)
             {
+                _instance = null;
                 MessageService.ErrorMessage("Error initializing EventManager", e);
                 throw;
             }
