@@ -63,6 +63,8 @@ namespace RENSAVIO.Common.VueCentric {
 
         public void Dispose() {
             Disposed = true;
+            _track?.Dispose();
+            _track = null;
             Callback = _noOpCallback;
             ErrorHandler = _noOpErrorHandler;
         }
