@@ -265,9 +265,11 @@ namespace RENSAVIO.Common.VueCentric {
             try {
                 // The handler is disposed before it is removed, so a completion that arrives late
                 // reaches its no-op delegates instead of the caller's callback.
-                if (_handlers.TryGetValue(handle, out var h)) {
-                    h.Dispose();
-                    _handlers.Remove(handle);
+                lock (_handlers) {
+                    if (_handlers.TryGetValue(handle, out var h)) {
+                        h.Dispose();
+                        _handlers.Remove(handle);
+                    }
                 }
 
                 // The abort is sent to the session even when the handle is not in the dictionary.
@@ -451,14 +453,14 @@ namespace RENSAVIO.Common.VueCentric {
                 // they remove the right entry.
                 var handler = new RpcAsyncHandler(rpc);
                 handler.Callback = d => {
-                    _handlers.Remove(handler.Handle);
+                    lock (_handlers) _handlers.Remove(handler.Handle);
                     var data = _getList(d);
                     // The list arrives as comma text and is parsed here before the caller's
                     // callback sees it; this callback must not be null.
                     callback(handler.Handle, data);
                 };
                 handler.ErrorHandler = (handle, code, message) => {
-                    _handlers.Remove(handler.Handle);
+                    lock (_handlers) _handlers.Remove(handler.Handle);
                     errorHandler?.Invoke(handle, code, message);
                 };
                 // The handler is registered only after CallRPCAsync returns. If the session
@@ -467,7 +469,7 @@ namespace RENSAVIO.Common.VueCentric {
                 handler.Handle = Session.CallRPCAsync(rpc, args, handler, false);
 
                 // Dictionary.Add throws if the session returns a handle that is already pending.
-                _handlers.Add(handler.Handle, handler);
+                lock (_handlers) _handlers.Add(handler.Handle, handler);
                 return handler.Handle;
             } finally {
                 _foregroundOperationRequested = false;
@@ -481,17 +483,17 @@ namespace RENSAVIO.Common.VueCentric {
             try {
                 var handler = new RpcAsyncHandler(rpc);
                 handler.Callback = d => {
-                    _handlers.Remove(handler.Handle);
+                    lock (_handlers) _handlers.Remove(handler.Handle);
                     var data = _getList(d);
                     callback(data);
                 };
                 handler.ErrorHandler = (handle, code, message) => {
-                    _handlers.Remove(handler.Handle);
+                    lock (_handlers) _handlers.Remove(handler.Handle);
                     errorHandler?.Invoke(handle, code, message);
                 };
                 handler.Handle = Session.CallRPCAsync(rpc, args, handler, false);
 
-                _handlers.Add(handler.Handle, handler);
+                lock (_handlers) _handlers.Add(handler.Handle, handler);
                 return handler.Handle;
             } finally {
                 _foregroundOperationRequested = false;
@@ -525,17 +527,17 @@ namespace RENSAVIO.Common.VueCentric {
             try {
                 var handler = new RpcAsyncHandler(rpc);
                 handler.Callback = d => {
-                    _handlers.Remove(handler.Handle);
+                    lock (_handlers) _handlers.Remove(handler.Handle);
                     // Unlike the list variants, the string result is passed through unparsed.
                     callback(handler.Handle, d);
                 };
                 handler.ErrorHandler = (handle, code, message) => {
-                    _handlers.Remove(handler.Handle);
+                    lock (_handlers) _handlers.Remove(handler.Handle);
                     errorHandler?.Invoke(handle, code, message);
                 };
                 handler.Handle = Session.CallRPCAsync(rpc, args, handler, false);
 
-                _handlers.Add(handler.Handle, handler);
+                lock (_handlers) _handlers.Add(handler.Handle, handler);
                 return handler.Handle;
             } finally {
                 _foregroundOperationRequested = false;
@@ -549,16 +551,16 @@ namespace RENSAVIO.Common.VueCentric {
             try {
                 var handler = new RpcAsyncHandler(rpc);
                 handler.Callback = d => {
-                    _handlers.Remove(handler.Handle);
+                    lock (_handlers) _handlers.Remove(handler.Handle);
                     callback(d);
                 };
                 handler.ErrorHandler = (handle, code, message) => {
-                    _handlers.Remove(handler.Handle);
+                    lock (_handlers) _handlers.Remove(handler.Handle);
                     errorHandler?.Invoke(handle, code, message);
                 };
                 handler.Handle = Session.CallRPCAsync(rpc, args, handler, false);
 
-                _handlers.Add(handler.Handle, handler);
+                lock (_handlers) _handlers.Add(handler.Handle, handler);
                 return handler.Handle;
             } finally {
                 _foregroundOperationRequested = false;
@@ -613,7 +615,9 @@ namespace RENSAVIO.Common.VueCentric {
                         CancelQueuedRpcs();
                         // The dictionary is copied with ToArray before iterating. Aborted handlers
                         // are neither disposed nor removed here.
-                        foreach (var h in _handlers.ToArray()) Session.CallRPCAbort(h.Key);
+                        KeyValuePair<int, RpcAsyncHandler>[] pending;
+                        lock (_handlers) pending = _handlers.ToArray();
+                        foreach (var h in pending) Session.CallRPCAbort(h.Key);
                         return;
                     }
 
@@ -655,7 +659,8 @@ namespace RENSAVIO.Common.VueCentric {
             try {
                 var rpcStatus = new StringBuilder(4096);
                 // The handlers are copied into an array so the report works from a fixed set.
-                var handlers = _handlers.Values.Where(x => x?.RpcName != null).ToArray();
+                RpcAsyncHandler[] handlers;
+                lock (_handlers) handlers = _handlers.Values.Where(x => x?.RpcName != null).ToArray();
 
                 rpcStatus.AppendLine("Asynchronous RPC Status Report (.Net)");
                 rpcStatus.AppendLine();
