@@ -292,7 +292,7 @@ namespace RENSAVIO.Common.VueCentric
                     }
                 }
             }
-            return UiSyncContext.OnUI(() => _session.CallRPCInt(RPCName, Params));
+            return UiSyncContext.OnUI(() => this.CallRPCInt(RPCName, Params));
         }
 
         public bool CallRPCBool(string RPCName, object Params)
@@ -308,7 +308,7 @@ namespace RENSAVIO.Common.VueCentric
                     }
                 }
             }
-            return UiSyncContext.OnUI(() => _session.CallRPCBool(RPCName, Params));
+            return UiSyncContext.OnUI(() => this.CallRPCBool(RPCName, Params));
         }
 
         public System.DateTime CallRPCDate(string RPCName, object Params)
