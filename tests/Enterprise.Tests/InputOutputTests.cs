@@ -170,6 +170,14 @@ namespace Enterprise.Tests
             Assert.Contains("positive", said[0]);
             Assert.Contains("negative", said[1]);
             Assert.Contains("neutral", said[2]);
+            // A right-click on the balance row opens no menu, and the next encounter still resets the range.
+            var cw = F<ChartFormWF>(pd, "cwForm");
+            UiThread.Pump(() => Column(F<RadGridView>(cw, "grdTotals"), 0)[0] == 420);
+            var grid = F<RadGridView>(cw, "grdData");
+            typeof(DataGridView).GetMethod("OnCellMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(F<DataGridView>(grid, "_view"),
+                new object[] { new DataGridViewCellMouseEventArgs(1, 3, 5, 5, new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0)) });
+            Session.ChangeEncounter(105);
+            UiThread.Pump(() => Column(F<RadGridView>(cw, "grdTotals"), 0)[0] == 720);
         }
 
         [Fact] public void EntryWithoutEncounterOrAtAnotherLocationIsRefused() => UiThread.Run(NoEncounterJob);

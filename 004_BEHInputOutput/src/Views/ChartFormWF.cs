@@ -541,12 +541,13 @@ namespace BEHInputOutput.Views
                 try
                 {
                     // Runs from the admit date to now. Any exception from building or loading this
-                    // range is swallowed, so no error reaches the user.
+                    // range clears the status and is shown to the user as a warning.
                     this.LoadGrid(DateFunctions.DateToFMDateStr(VueCentric.Context.Patient.AdmitDate), end);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    //Do Nothing
+                    VueCentric.Context.SetStatus("");
+                    Utility.ShowWarning(ex.Message, "Admission");
                 }
             }
             else if (selectedDateRange.Qualifier == "E") //All dates in visit / encounter
@@ -1027,14 +1028,13 @@ namespace BEHInputOutput.Views
             // divisor is the number of slots per hour: 60 minutes gives 1, 30 gives 2 and 10 gives
             // 6.
             Double divisor = 60.0 / intervalMinutes;
-            // Example: 24 hours at 30-minute intervals gives ceil(24 * 2) = 48. The loop below
-            // makes columnCount + 1 columns, 49 here, so both ends are covered.
-            Int32 columnCount = (Int32)Math.Ceiling(((rangeEnd - rangeStart).TotalHours) * divisor);
-
             // The anchor is rangeStart cut to the whole hour, so slots line up on hour boundaries
             // even when the range starts mid-hour.
             DateTime anchor = new DateTime(rangeStart.Year, rangeStart.Month, rangeStart.Day,
                                            rangeStart.Hour, 0, 0);
+            // Example: 24 hours at 30-minute intervals gives ceil(24 * 2) = 48. The loop below
+            // makes columnCount + 1 columns, 49 here, so both ends are covered.
+            Int32 columnCount = (Int32)Math.Ceiling(((rangeEnd - anchor).TotalHours) * divisor);
 
             // Populate columns
             for (Int32 i = columnCount; i >= 0; i--)
@@ -1352,6 +1352,7 @@ namespace BEHInputOutput.Views
             {
                 //Total row, do not process context menu events.
                 e.Cancel = true;
+                ProcessingContextMenu = false;
                 return;
             }
             //Clears any data that may be on the chart, and diables the readonly chart.
@@ -1471,7 +1472,7 @@ namespace BEHInputOutput.Views
                 String VisitDate = VueCentric.RpcClient.CallString("BEHOGMY GIDTRNG", VueCentric.Context.Patient.Handle, VueCentric.Context.Encounter.VisitStr);
                 DateTime startDate = DateFunctions.FMDateStrToDate(VisitDate.Piece(MFunctions.U, 1));
                 DateTime endDate = DateFunctions.FMDateStrToDate(VisitDate.Piece(MFunctions.U, 2));
-                this.mnuEdit.Enabled = BEHInputOutput.Helpers.Utilities.IsBetweenTwoDates(BEHInputOutput.Helpers.Utilities.ParseDateTimeString(dateText), startDate, endDate);
+                this.mnuEdit.Enabled = this.mnuEdit.Enabled && BEHInputOutput.Helpers.Utilities.IsBetweenTwoDates(BEHInputOutput.Helpers.Utilities.ParseDateTimeString(dateText), startDate, endDate);
             }
             //Enter a record
             if ((this.mnuCell.Items.Count > 2) &&
@@ -1856,6 +1857,7 @@ namespace BEHInputOutput.Views
                 return;
             }
 
+            this.mnuAddType.Tag = null;
             e.ContextMenu = this.mnuCellType.DropDown;
         }
 
