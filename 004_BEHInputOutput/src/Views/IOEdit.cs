@@ -75,7 +75,9 @@ namespace BEHInputOutput.Views
                 return false;
             }
 
-            return (f.DialogResult == DialogResult.OK);
+            bool result = (f.DialogResult == DialogResult.OK);
+            f.Dispose();
+            return result;
         }
 
         /// <summary>
