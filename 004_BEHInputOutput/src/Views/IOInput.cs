@@ -52,8 +52,8 @@ namespace BEHInputOutput.Views
         List<string> activityLog = new List<string>();
 
         /// <summary>
-        /// Must be set before a save with values, because BuildArrayAndStore writes the save result
-        /// to its RefreshTotals.
+        /// When set, BuildArrayAndStore writes the save result of a save with values to its
+        /// RefreshTotals.
         /// </summary>
         public PatientData MyParentForm { get; set; }
 
@@ -80,12 +80,14 @@ namespace BEHInputOutput.Views
         /// </summary>
         public static void Execute(PatientIO itm)
         {
-            var f = new IOInput();
-            if (itm != null)
+            using (var f = new IOInput())
             {
-                f.isEditing = true;
-                f._Record = itm;
-                f.ShowDialog();
+                if (itm != null)
+                {
+                    f.isEditing = true;
+                    f._Record = itm;
+                    f.ShowDialog();
+                }
             }
         }
 
@@ -199,7 +201,8 @@ namespace BEHInputOutput.Views
             if (anyValue)
             {
                 var rslt = RpcClient.CallBool("BEHOGMY SAVEIO", itemData);
-                MyParentForm.RefreshTotals = rslt;
+                if (MyParentForm != null)
+                    MyParentForm.RefreshTotals = rslt;
                 activityLog.Add("Saved at: " +
                     Context.Session.HostDateTime.ToString("g", DateTimeFormatInfo.InvariantInfo) + "\r\n\r\n");
                 btnActivityLog.Enabled = true;
