@@ -260,10 +260,16 @@ namespace BEHInputOutput.Views
             // With no qualifying item, no server call is made, but Inits still resets the footer.
             if (infoSaved)
             {
-                 // The result tells the host form whether to refresh its totals.
+                 // A successful result tells the host form to refresh its totals.
                  bool status = CallBool("BEHOGMY SAVEIO", infoToSave);
 
-                MyParentForm.RefreshTotals = status;
+                if (status)
+                    MyParentForm.RefreshTotals = true;
+                else
+                {
+                    ShowError("The entries could not be saved.", "Save Failed");
+                    return;
+                }
 
                 //Update current Activity Log
                 activityLog.Add("Saved at: " + Session.HostDateTime.ToString("g", DateTimeFormatInfo.InvariantInfo) + NewLine +
