@@ -292,7 +292,18 @@ namespace RENSAVIO.ActiveForms
       string err;
       // Sends param^value. The session copy is updated only when ErrorCheck finds no error, so the
       // cache never holds a value the server refused.
-      err = CallRPCStr("BGOUTL SETPARM", param + "^" + value);
+      try
+      {
+        Cursor.Current = Cursors.WaitCursor;
+        err = VCInit.VCSession().CallRPCStr("BGOUTL SETPARM", param + "^" + value);
+        Cursor.Current = Cursors.Default;
+      }
+      catch (Exception e)
+      {
+        Cursor.Current = Cursors.Default;
+        Utility.ShowError("Error in remote procedure call: BGOUTL SETPARM\r\n" + e.Message, "System Error");
+        return;
+      }
       if (err == null) err = "";
       if (!ErrorCheck(err, "Setting Parameter " + param))
         unchecked
