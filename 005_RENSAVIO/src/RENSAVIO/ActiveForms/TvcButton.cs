@@ -37,6 +37,15 @@ namespace RENSAVIO.ActiveForms {
 			set		{	Button.Text = value;	}
 		}
 		private string FImageFile;
+		private Image FLoadedImage;
+		private void SetLoadedImage(Image image)
+		{
+			Image old = FLoadedImage;
+			Button.Image = image;
+			FLoadedImage = image;
+			if (old != null && old != image)
+				old.Dispose();
+		}
 		/// <summary>
 		/// A null value is stored but leaves the current image alone. An empty string clears the
 		/// image. Any other value is loaded from disk. If loading throws (missing file, unreadable
@@ -53,15 +62,15 @@ namespace RENSAVIO.ActiveForms {
 					if (value != null)
 					{
 						if (value.Length ==0 )
-							Button.Image = null;
+							SetLoadedImage(null);
 						else
-							Button.Image = Image.FromFile(value);
+							SetLoadedImage(Image.FromFile(value));
 					}
 					FImageFile = value;
 				}
 				catch
 				{
-					Button.Image = null;
+					SetLoadedImage(null);
 					FImageFile = "";
 				}
 			}
