@@ -176,6 +176,11 @@ namespace Enterprise.Tests
             Mouse(button.pnlButton, "OnMouseDown", 5);
             Mouse(button.pnlButton, "OnMouseUp", -50);
             Assert.Equal(1, clicks);
+            // A press and release as the window system delivers them clicks once more.
+            foreach (var message in new[] { 0x201, 0x202 })
+                typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(button.pnlButton,
+                    new object[] { Message.Create(button.pnlButton.Handle, message, (IntPtr)(message == 0x201 ? 1 : 0), (IntPtr)(5 << 16 | 5)) });
+            Assert.Equal(2, clicks);
         }
 
         private static void Mouse(Control c, string handler, int at) =>
