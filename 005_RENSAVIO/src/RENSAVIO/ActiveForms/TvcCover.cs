@@ -74,17 +74,18 @@ namespace RENSAVIO.ActiveForms
             }
         }
         /// <summary>
-        /// The getter reads `Panel2.IsAccessible`. The setter ignores the assigned value and only
+        /// The getter reports whether `Panel2` is expanded. The setter expands or collapses it and
         /// re-runs `AdjustView`.
         /// </summary>
         public virtual bool DetailPane
         {
             get
             {
-                return Splitter.Panel2.IsAccessible;
+                return !Splitter.Panel2Collapsed;
             }
             set
             {
+                Splitter.Panel2Collapsed = !value;
                 AdjustView();
                 
             }
