@@ -292,7 +292,7 @@ namespace CDACommon.Validation
 		public void Dispose()
 		{
 			// Exceptions from a child are swallowed so every remaining child is still disposed.
-			foreach (IDisposable i in ChildDisposables)
+			foreach (IDisposable i in ChildDisposables ?? Enumerable.Empty<IDisposable>())
 			{
 				try
 				{
