@@ -110,7 +110,7 @@ namespace EAndMWPF.Repository
                     IEN = $"IEN{i}",
                     Name = $"Service Level {i}",
                     AvailableOptionCount = _rand.Next(0, 16),
-                    IsSingleSelection = (_rand.Next(0, 2) % 1) == 1
+                    IsSingleSelection = (_rand.Next(0, 2) % 2) == 1
                     });
 
             return levels;
