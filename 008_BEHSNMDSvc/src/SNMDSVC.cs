@@ -52,7 +52,9 @@ namespace BEHSNMDSvc
             vSNMD.ShowDialog();
             // Fields are description id, concept id, description, ICD list; for example "D1",
             // "C1", "Heart" give "D1^C1^Heart^" followed by the translated ICD value.
-            return vSNMD.DescriptionID + U + vSNMD.ConceptID + U + vSNMD.Description + U + MFunctions.Xlate(vSNMD.ICD, U, "|");
+            string result = vSNMD.DescriptionID + U + vSNMD.ConceptID + U + vSNMD.Description + U + MFunctions.Xlate(vSNMD.ICD, U, "|");
+            vSNMD.Dispose();
+            return result;
         }
 
         public string ExecuteSubList(string Defaults, string Selected)
@@ -79,7 +81,9 @@ namespace BEHSNMDSvc
 
             vSNMD.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             vSNMD.ShowDialog();
-            return vSNMD.DescriptionID + U + vSNMD.ConceptID + U + vSNMD.Description + U + MFunctions.Xlate(vSNMD.ICD, U, "|");
+            string result = vSNMD.DescriptionID + U + vSNMD.ConceptID + U + vSNMD.Description + U + MFunctions.Xlate(vSNMD.ICD, U, "|");
+            vSNMD.Dispose();
+            return result;
         }
 
         public string ExecuteICD9toSNMD(string ValueToSearch, string Defaults, string Selected)
@@ -101,7 +105,9 @@ namespace BEHSNMDSvc
             vSNMD1.ShowDialog();
             // The last field is the dialog's SearchValue as it stands after closing, not an ICD
             // list.
-            return vSNMD1.DescriptionID + U + vSNMD1.ConceptID + U + vSNMD1.Description + U + vSNMD1.SearchValue;
+            string result = vSNMD1.DescriptionID + U + vSNMD1.ConceptID + U + vSNMD1.Description + U + vSNMD1.SearchValue;
+            vSNMD1.Dispose();
+            return result;
         }
 
         public String ExecuteLaterality(String ValueToSearch, Boolean EnableLaterality = false)
@@ -118,7 +124,9 @@ namespace BEHSNMDSvc
             // After the four base fields come internal and external laterality joined by a tilde,
             // then the display flag, default status and episodicity flag; Boolean.ToString gives
             // "True" or "False".
-            return vSNMD.DescriptionID + U + vSNMD.ConceptID + U + vSNMD.Description + U + MFunctions.Xlate(vSNMD.ICD, U, "|") + U + vSNMD.InternalLateralityValues + "~" + vSNMD.ExternalLateralityValues + U + vSNMD.DisplayLaterality.ToString() + U + vSNMD.DefaultStatus + U + vSNMD.RequireEpisodicity.ToString();
+            string result = vSNMD.DescriptionID + U + vSNMD.ConceptID + U + vSNMD.Description + U + MFunctions.Xlate(vSNMD.ICD, U, "|") + U + vSNMD.InternalLateralityValues + "~" + vSNMD.ExternalLateralityValues + U + vSNMD.DisplayLaterality.ToString() + U + vSNMD.DefaultStatus + U + vSNMD.RequireEpisodicity.ToString();
+            vSNMD.Dispose();
+            return result;
         }
 
         #region EHR Framework Plumbing
