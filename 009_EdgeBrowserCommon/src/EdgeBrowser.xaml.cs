@@ -286,13 +286,13 @@ namespace EdgeBrowserCommon
 
 		protected static void _handleAddressChanged(DependencyObject target, DependencyPropertyChangedEventArgs e)
 		{
-			// Both navigation handlers write Address while _navigating is true, so this guard
-			// keeps those writes from starting a second navigation. Any set made outside that
-			// window navigates.
+			// Both navigation handlers write the engine's Source to Address while _navigating is
+			// true, so this guard keeps those writes from starting a second navigation. Any other
+			// set navigates.
 			var shell = (EdgeBrowser)target;
 			
 			//don't act unless this property was set explicitly
-			if (shell._navigating)
+			if (shell._navigating && (string)e.NewValue == shell._browser?.Source?.ToString())
 				return;
 
 			shell._navigate((string)e.NewValue, NavigationType.URI);
@@ -335,8 +335,13 @@ namespace EdgeBrowserCommon
 					System.Threading.Thread.Sleep(5);
 					// The replay marshals back to the UI thread, because a WebView2 engine may
 					// only be used from the thread that owns it.
-					Dispatcher.Invoke(() => _navigate(_queuedRequest));
-					_queuedRequest = null;
+					Dispatcher.Invoke(() =>
+					{
+						var request = _queuedRequest;
+						_queuedRequest = null;
+						if (request != null)
+							_navigate(request);
+					});
 				});
 			}
 		}
@@ -387,6 +392,7 @@ namespace EdgeBrowserCommon
 			{
 				// Any previous engine is detached and disposed first, so a rebuild never leaves
 				// two engines calling into this control.
+				_loaded = false;
 				_disposeBrowser();
 
 				var version = CoreWebView2Environment.GetAvailableBrowserVersionString();
@@ -518,9 +524,10 @@ namespace EdgeBrowserCommon
 				_queuedRequest = request;
 				return;
 			}
+			_queuedRequest = null;
 
 			//need to actually clear the browsers's window source history if it's equal to about:blank, but NavigateToString("") doesn't work the same:
-			if (request.Target.EqualsI("about:blank") && _browser.Source.AbsoluteUri.EqualsI("about:blank"))
+			if (request.Target.EqualsI("about:blank") && _browser.Source?.AbsoluteUri.EqualsI("about:blank") == true)
 				_browser.NavigateToString(""); 
 			else if (request.RequestType == NavigationType.DocumentText)
 			{
@@ -560,7 +567,7 @@ namespace EdgeBrowserCommon
 			{
 				// An about:blank source is taken to mean the page came from document text, so its
 				// markup is read back through script.
-				if (_browser != null && _browser.Source.AbsoluteUri == "about:blank")
+				if (_browser != null && _browser.Source?.AbsoluteUri == "about:blank")
 				{
 					var oldDocument = await _browser.ExecuteScriptAsync("document.documentElement.outerHTML").ConfigureAwait(false);
 					// ExecuteScriptAsync returns a JSON string literal with its quotes. The Length
@@ -575,7 +582,7 @@ namespace EdgeBrowserCommon
 				else
 				{
 					// Any other source is queued to be reloaded as an address.
-					_queuedRequest = new(_browser?.Source.AbsoluteUri,NavigationType.URI);
+					_queuedRequest = new(_browser?.Source?.AbsoluteUri,NavigationType.URI);
 				}
 
 				// After ConfigureAwait(false) the code may no longer be on the UI thread, so the
