@@ -12,14 +12,14 @@ namespace CSS_Patient
     [Guid("5B0C1E2A-7D43-4F6A-8E21-3A9C4D5E6F01")]
     public class PatientClass : ICSS_Patient
     {
-        private readonly CSS_SessionClass _s;
-        internal PatientClass(CSS_SessionClass s) { _s = s; }
+        private readonly CSS_SessionClass _session;
+        internal PatientClass(CSS_SessionClass s) { _session = s; }
 
-        public int Handle => _s.Patient?.Dfn ?? 0;
-        public string Name => _s.Patient?.Name ?? "";
-        public DateTime DOB => _s.Patient?.DOB ?? default;
-        public bool IsInpatient => _s.Patient?.IsInpatient ?? false;
-        public DateTime AdmitDate => _s.Patient?.AdmitDate ?? default;
+        public int Handle => _session.Patient?.Dfn ?? 0;
+        public string Name => _session.Patient?.Name ?? "";
+        public DateTime DOB => _session.Patient?.DOB ?? default;
+        public bool IsInpatient => _session.Patient?.IsInpatient ?? false;
+        public DateTime AdmitDate => _session.Patient?.AdmitDate ?? default;
     }
 }
 
@@ -28,18 +28,18 @@ namespace CSS_Encounter
     [Guid("5B0C1E2A-7D43-4F6A-8E21-3A9C4D5E6F02")]
     public class EncounterClass : ICSS_Encounter
     {
-        private readonly CSS_SessionClass _s;
-        internal EncounterClass(CSS_SessionClass s) { _s = s; }
+        private readonly CSS_SessionClass _session;
+        internal EncounterClass(CSS_SessionClass s) { _session = s; }
 
         /// <summary>Setting it changes the encounter to that visit through the host's context-change protocol.</summary>
-        public int Handle { get => _s.Visit?.Ien ?? 0; set => _s.ChangeEncounter(value); }
-        public bool Locked => _s.Visit?.Locked ?? false;
-        public DateTime DateTime => _s.Visit?.DateTime ?? default;
-        public int Location => _s.Visit?.LocationIen ?? 0;
-        public string VisitStr => _s.Visit?.VisitStr ?? "";
-        public bool Prepared => _s.Visit != null;
-        public int Provider => _s.Visit?.ProviderIen ?? 0;
-        public bool Inpatient => _s.Visit?.ServiceCategory == "H" || _s.Visit?.ServiceCategory == "I";
+        public int Handle { get => _session.Visit?.Ien ?? 0; set => _session.ChangeEncounter(value); }
+        public bool Locked => _session.Visit?.Locked ?? false;
+        public DateTime DateTime => _session.Visit?.DateTime ?? default;
+        public int Location => _session.Visit?.LocationIen ?? 0;
+        public string VisitStr => _session.Visit?.VisitStr ?? "";
+        public bool Prepared => _session.Visit != null;
+        public int Provider => _session.Visit?.ProviderIen ?? 0;
+        public bool Inpatient => _session.Visit?.ServiceCategory == "H" || _session.Visit?.ServiceCategory == "I";
         public bool Prepare(TxOptionFlags Flags = TxOptionFlags.ofNone) => Prepared;
     }
 }
@@ -49,13 +49,13 @@ namespace CSS_User
     [Guid("5B0C1E2A-7D43-4F6A-8E21-3A9C4D5E6F03")]
     public class UserClass : ICSS_User
     {
-        private readonly CSS_SessionClass _s;
-        internal UserClass(CSS_SessionClass s) { _s = s; }
+        private readonly CSS_SessionClass _session;
+        internal UserClass(CSS_SessionClass s) { _session = s; }
 
-        public int Handle => _s.User?.Duz ?? 0;
-        public string Name => _s.User?.Name ?? "";
+        public int Handle => _session.User?.Duz ?? 0;
+        public string Name => _session.User?.Name ?? "";
         public string ESig => "";
-        public bool HasKey(string Key) => _s.User?.Keys.Contains(Key) ?? false;
+        public bool HasKey(string Key) => _session.User?.Keys.Contains(Key) ?? false;
     }
 }
 
@@ -64,11 +64,11 @@ namespace CSS_Site
     [Guid("5B0C1E2A-7D43-4F6A-8E21-3A9C4D5E6F04")]
     public class SiteClass : ICSS_Site
     {
-        private readonly CSS_SessionClass _s;
-        internal SiteClass(CSS_SessionClass s) { _s = s; }
+        private readonly CSS_SessionClass _session;
+        internal SiteClass(CSS_SessionClass s) { _session = s; }
 
-        public int Handle => _s.Server.SiteHandle;
-        public string LongName => _s.Server.SiteName;
+        public int Handle => _session.Server.SiteHandle;
+        public string LongName => _session.Server.SiteName;
     }
 }
 
@@ -77,10 +77,10 @@ namespace CIA_VIM
     [Guid("5B0C1E2A-7D43-4F6A-8E21-3A9C4D5E6F05")]
     public class VIMClass : IVIM
     {
-        private readonly CSS_SessionClass _s;
-        internal VIMClass(CSS_SessionClass s) { _s = s; }
+        private readonly CSS_SessionClass _session;
+        internal VIMClass(CSS_SessionClass s) { _session = s; }
 
         /// <summary>Shows the component: the host sets what that means (its tab).</summary>
-        public void BringToFront(object Component) => _s.BringToFront?.Invoke(Component);
+        public void BringToFront(object Component) => _session.BringToFront?.Invoke(Component);
     }
 }

@@ -25,7 +25,7 @@ namespace Enterprise.Tests
     {
         private static CSS_SessionClass Session => (CSS_SessionClass)new CSS_ServerClass().Session;
 
-        private static T F<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        private static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 
         private static void Call(object o, string name, params object[] args) =>
             o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(o, args);
@@ -65,32 +65,32 @@ namespace Enterprise.Tests
         private static void PanelJob()
         {
             var c = Open(7, 0);
-            var pd = F<PatientData>(c, "pd");
-            var cw = F<ChartFormWF>(pd, "cwForm");
-            var totals = F<RadGridView>(cw, "grdTotals");
+            var pd = Field<PatientData>(c, "pd");
+            var cw = Field<ChartFormWF>(pd, "cwForm");
+            var totals = Field<RadGridView>(cw, "grdTotals");
             // No encounter: the outpatient default, the last 24 hours.
             UiThread.Pump(() => Column(totals, 0)[0] == 420);
             Assert.Equal(new decimal[] { 420, 600, 750, 270 }, Column(totals, 0));
-            var dates = F<ListBox>(cw, "lstDates");
+            var dates = Field<ListBox>(cw, "lstDates");
             dates.SelectedIndex = 3;
             Call(cw, "lstDates_Click", dates, EventArgs.Empty);
             Assert.Equal(new decimal[] { 720, 2600, 1500, 1820 }, Column(totals, 0));
             Assert.Equal(new decimal[] { 420, 600, 750, 270 }, Column(totals, 1));
             // A row click charts that row, one point per filled cell.
-            var grid = F<RadGridView>(cw, "grdData");
+            var grid = Field<RadGridView>(cw, "grdData");
             grid.Rows[2].IsCurrent = true;
             Call(cw, "grdData_Click", null, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
-            var chart = F<System.Windows.Forms.DataVisualization.Charting.Chart>(cw, "cht");
+            var chart = Field<System.Windows.Forms.DataVisualization.Charting.Chart>(cw, "cht");
             Assert.Equal(new double[] { 350, 400, 600, 150 }, chart.Series["Volume"].Points.Select(p => p.YValues[0]));
             Assert.Equal("Output", chart.Series["Volume"].LegendText);
 
             // The totals panel, once shown, loads on REFRESH.
-            F<SplitPanel>(pd, "splitPanel1").Collapsed = false;
-            var left = F<RadGridView>(pd, "grdPatientIOView");
+            Field<SplitPanel>(pd, "splitPanel1").Collapsed = false;
+            var left = Field<RadGridView>(pd, "grdPatientIOView");
             Session.EventFireLocal("REFRESH", "");
             UiThread.Pump(() => left.RowCount == 3);
             Assert.Equal(new decimal[] { 420, 600, -750 }, Column(left, 1));
-            F<RadRadioButton>(pd, "rbAdmission").IsChecked = true;
+            Field<RadRadioButton>(pd, "rbAdmission").IsChecked = true;
             Assert.Equal(new decimal[] { 720, 2600, -1500 }, Column(left, 1));
 
             // A save elsewhere fires BEHOIO.7, and the panel reloads.
@@ -101,12 +101,12 @@ namespace Enterprise.Tests
         [Fact] public void LegendAndPointClicksShowTheServersEntries() => UiThread.Run(DetailJob);
         private static void DetailJob()
         {
-            var cw = F<ChartFormWF>(F<PatientData>(Open(7, 0), "pd"), "cwForm");
-            UiThread.Pump(() => Column(F<RadGridView>(cw, "grdTotals"), 0)[0] == 420);
-            var grid = F<RadGridView>(cw, "grdData");
+            var cw = Field<ChartFormWF>(Field<PatientData>(Open(7, 0), "pd"), "cwForm");
+            UiThread.Pump(() => Column(Field<RadGridView>(cw, "grdTotals"), 0)[0] == 420);
+            var grid = Field<RadGridView>(cw, "grdData");
             grid.Rows[2].IsCurrent = true;
             Call(cw, "grdData_Click", null, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
-            var chart = F<System.Windows.Forms.DataVisualization.Charting.Chart>(cw, "cht");
+            var chart = Field<System.Windows.Forms.DataVisualization.Charting.Chart>(cw, "cht");
             chart.Refresh();
             Point At<T>() => Enumerable.Range(0, chart.Width / 2).SelectMany(x => Enumerable.Range(0, chart.Height / 2).Select(y => new Point(2 * x, 2 * y)))
                 .First(p => chart.HitTest(p.X, p.Y).Object is T);
@@ -128,11 +128,11 @@ namespace Enterprise.Tests
         private static void EnteredInErrorJob()
         {
             var c = Open(7, 105);
-            var cw = F<ChartFormWF>(F<PatientData>(c, "pd"), "cwForm");
-            var totals = F<RadGridView>(cw, "grdTotals");
+            var cw = Field<ChartFormWF>(Field<PatientData>(c, "pd"), "cwForm");
+            var totals = Field<RadGridView>(cw, "grdTotals");
             // An inpatient encounter: the inpatient default, the admission.
             UiThread.Pump(() => Column(totals, 0)[0] == 720);
-            var points = F<List<List<GridDataPoint>>>(cw, "DataPoints");
+            var points = Field<List<List<GridDataPoint>>>(cw, "DataPoints");
             var entry = points[0].Where(p => p != null).SelectMany(p => p.IO).Single(io => io.VolumeML == 240);
             var asked = Answer(DialogResult.Yes, () => Call(cw, "_eieSubMenu_Click", new RadMenuItem { Tag = entry }, EventArgs.Empty));
             Assert.Single(asked);
@@ -144,19 +144,19 @@ namespace Enterprise.Tests
         private static void EditJob()
         {
             var c = Open(7, 105);
-            var cw = F<ChartFormWF>(F<PatientData>(c, "pd"), "cwForm");
-            var totals = F<RadGridView>(cw, "grdTotals");
+            var cw = Field<ChartFormWF>(Field<PatientData>(c, "pd"), "cwForm");
+            var totals = Field<RadGridView>(cw, "grdTotals");
             UiThread.Pump(() => Column(totals, 0)[0] == 720);
-            var points = F<List<List<GridDataPoint>>>(cw, "DataPoints");
+            var points = Field<List<List<GridDataPoint>>>(cw, "DataPoints");
             var io = points[0].Where(p => p != null).SelectMany(p => p.IO).Single(x => x.Comment == "with meds");
             // IOEditWPF is read-only unless the entry's location is the encounter's.
             Assert.Equal((uint)Context.Encounter.Location, io.LocationIEN);
             // What IOEditWPF.btnOk_Click sends, then the reload mnuEdit_Click runs on success.
             RpcClient.CallString("BEHOGMY EDIT", io.IEN, "7" + MFunctions.U + io.LocationIEN + MFunctions.U + DateFunctions.DateToFMDateStr(io.CaptureDate)
                 + MFunctions.U + io.RawData.Piece(MFunctions.U, 2).Piece(":", 1) + MFunctions.U + io.MethodTypeIEN + ":" + 200d + ":" + "after meds");
-            Call(cw, "ClinicalRangeChange", F<ListBox>(cw, "lstDates"));
+            Call(cw, "ClinicalRangeChange", Field<ListBox>(cw, "lstDates"));
             Assert.Equal(740, Column(totals, 0)[0]);
-            var edited = F<List<List<GridDataPoint>>>(cw, "DataPoints")[0].Where(p => p != null).SelectMany(p => p.IO).Single(x => x.IEN == io.IEN);
+            var edited = Field<List<List<GridDataPoint>>>(cw, "DataPoints")[0].Where(p => p != null).SelectMany(p => p.IO).Single(x => x.IEN == io.IEN);
             Assert.Equal("after meds", edited.Comment);
             Assert.Equal(io.CaptureDate, edited.CaptureDate);
         }
@@ -164,26 +164,26 @@ namespace Enterprise.Tests
         [Fact] public void BalanceExplanationReadsSignOfLargeBalances() => UiThread.Run(BalanceJob);
         private static void BalanceJob()
         {
-            var pd = F<PatientData>(Open(7, 0), "pd");
+            var pd = Field<PatientData>(Open(7, 0), "pd");
             var said = new[] { "Fluid difference: 1,820", "Fluid difference: -1,500", "Fluid difference: 0" }
                 .Select(t => Answer(DialogResult.OK, () => Call(pd, "DifferenceButton_Click", new RadButtonElement { Text = t }, EventArgs.Empty)).Single()).ToList();
             Assert.Contains("positive", said[0]);
             Assert.Contains("negative", said[1]);
             Assert.Contains("neutral", said[2]);
             // A right-click on the balance row opens no menu, and the next encounter still resets the range.
-            var cw = F<ChartFormWF>(pd, "cwForm");
-            UiThread.Pump(() => Column(F<RadGridView>(cw, "grdTotals"), 0)[0] == 420);
-            var grid = F<RadGridView>(cw, "grdData");
-            typeof(DataGridView).GetMethod("OnCellMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(F<DataGridView>(grid, "_view"),
+            var cw = Field<ChartFormWF>(pd, "cwForm");
+            UiThread.Pump(() => Column(Field<RadGridView>(cw, "grdTotals"), 0)[0] == 420);
+            var grid = Field<RadGridView>(cw, "grdData");
+            typeof(DataGridView).GetMethod("OnCellMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Field<DataGridView>(grid, "_view"),
                 new object[] { new DataGridViewCellMouseEventArgs(1, 3, 5, 5, new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0)) });
             Session.ChangeEncounter(105);
-            UiThread.Pump(() => Column(F<RadGridView>(cw, "grdTotals"), 0)[0] == 720);
+            UiThread.Pump(() => Column(Field<RadGridView>(cw, "grdTotals"), 0)[0] == 720);
         }
 
         [Fact] public void EntryWithoutEncounterOrAtAnotherLocationIsRefused() => UiThread.Run(NoEncounterJob);
         private static void NoEncounterJob()
         {
-            var pd = F<PatientData>(Open(5, 0), "pd");
+            var pd = Field<PatientData>(Open(5, 0), "pd");
             Assert.Contains("For data entry", Answer(DialogResult.OK, () => pd.AddIOEntry()).Single());
             Session.ChangeEncounter(101);
             Assert.Contains("For data entry", Answer(DialogResult.OK, () => pd.AddIOEntry()).Single());
@@ -215,11 +215,11 @@ namespace Enterprise.Tests
 
             // A panel opened now applies them: the user's inpatient range, no grouping, the warning level.
             var c = Open(7, 105);
-            var pd = F<PatientData>(c, "pd");
-            var cw = F<ChartFormWF>(pd, "cwForm");
-            UiThread.Pump(() => F<ListBox>(cw, "lstDates").SelectedItem != null);
-            Assert.Equal(new decimal[] { 240, 500, 350, 390 }, Column(F<RadGridView>(cw, "grdTotals"), 0));
-            Assert.False(F<RadToggleSwitch>(cw, "tsGridGrouping").Value);
+            var pd = Field<PatientData>(c, "pd");
+            var cw = Field<ChartFormWF>(pd, "cwForm");
+            UiThread.Pump(() => Field<ListBox>(cw, "lstDates").SelectedItem != null);
+            Assert.Equal(new decimal[] { 240, 500, 350, 390 }, Column(Field<RadGridView>(cw, "grdTotals"), 0));
+            Assert.False(Field<RadToggleSwitch>(cw, "tsGridGrouping").Value);
             Assert.Equal(800, pd.WarnLevel);
 
             // Clear: the user's own settings go, the defaults above them stay.
@@ -241,7 +241,7 @@ namespace Enterprise.Tests
             Assert.True(b.Button.Enabled);
             b.Button.PerformClick();
             var popup = Application.OpenForms.OfType<PatientDataPopup>().Single();
-            var totals = F<RadGridView>(F<ChartFormWF>(F<PatientData>(popup, "pd"), "cwForm"), "grdTotals");
+            var totals = Field<RadGridView>(Field<ChartFormWF>(Field<PatientData>(popup, "pd"), "cwForm"), "grdTotals");
             UiThread.Pump(() => Column(totals, 0)[0] != 0);
             Assert.Equal(new decimal[] { 420, 600, 750, 270 }, Column(totals, 0));
         }
