@@ -323,7 +323,7 @@ namespace RENSAVIO.Common
                 string sDate = parts[0];
                 // The integer part must be exactly seven digits; anything else, including 0,
                 // throws into the catch and returns NullDateTime.
-                if (sDate.Length != 7) throw new ArgumentException("Invalid date specification in FMDate string '" + s + "'");
+                if (sDate.Length != FM_DATE_ONLY) throw new ArgumentException("Invalid date specification in FMDate string '" + s + "'");
                 string sTime = (parts.Length == 2 ? parts[1] : "000000");
                 if (sTime.Length < 6) sTime += new string('0', 6 - sTime.Length);
                 int year = int.Parse(sDate.Substring(0, 3)) + 1700;
@@ -355,7 +355,7 @@ namespace RENSAVIO.Common
                 string s = fmDate.ToString();
                 string[] parts = s.Split('.');
                 string sDate = parts[0];
-                if (sDate.Length != 7) throw new ArgumentException("Invalid date specification in FMDate string '" + s + "'");
+                if (sDate.Length != FM_DATE_ONLY) throw new ArgumentException("Invalid date specification in FMDate string '" + s + "'");
                 string sTime = (parts.Length == 2 ? parts[1] : "000000");
                 if (sTime.Length < 6) sTime += new string('0', 6 - sTime.Length);
                 int year = int.Parse(sDate.Substring(0, 3)) + 1700;
@@ -551,7 +551,7 @@ namespace RENSAVIO.Common
 
             DateTime dateTime;
 
-            if (date.Length == 7 || (date.Length > 7 && date[7] == '.')) //probably FM decimal date
+            if (date.Length == FM_DATE_ONLY || (date.Length > FM_DATE_ONLY && date[FM_DATE_ONLY] == '.')) //probably FM decimal date
             {
                 date = ((FMDateStrToFMDate(date) + (float)17000000.0) * 1000000).ToString();
                 dateTime = DateTime.ParseExact(date.Substring(0, 14), "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
