@@ -1,5 +1,5 @@
 /*
- * Base of the bindable models: change notification, as 003's ViewModelCore gives it.
+ * Base of the bindable models: change notification, as vcCommon's ViewModelCore gives it.
  */
 using RENSAVIO.Common.UI;
 

@@ -1,5 +1,5 @@
 /*
- * Base of the view models: 003's ViewModelBase, with the parent (host control or dialog) and a
+ * Base of the view models: vcCommon's ViewModelBase, with the parent (host control or dialog) and a
  * per-name cache of this part's CommandRelay, whose CanExecute follows the named properties.
  */
 using System;

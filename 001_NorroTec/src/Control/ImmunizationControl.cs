@@ -1,7 +1,7 @@
 /*
  * The immunization component as the host creates it by its ProgId: a Windows Forms control whose
  * ElementHost holds the WPF MainView, with a MainViewModel for this control as its data context.
- * As 007's component does, it builds them when the host loads it; the view model loads the selected
+ * As the E&M component does, it builds them when the host loads it; the view model loads the selected
  * patient's data as it is built.
  */
 using System;

@@ -12,7 +12,7 @@ namespace EAndMWPF.Model
 
 		}
 
-		/// <summary>The same, naming the call that answered (part 001's repository).</summary>
+		/// <summary>The same, naming the call that answered (the immunization repository).</summary>
 		public RpcResultException(string rpc, string rpcResult) : base(rpc + ": " + _buildMessage(rpcResult))
 		{
 		}
