@@ -105,8 +105,7 @@ namespace NorroTec.Model
                 .OrderBy(x => x.DefaultOrderIndex)
                 .ToArray();
 
-            var columns = attributes.Select(x => new ColumnConfiguration(x)).ToList();
-            return columns;
+            return attributes.Select(x => new ColumnConfiguration(x)).ToList();
         }
 
 
