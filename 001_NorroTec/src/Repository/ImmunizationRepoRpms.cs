@@ -380,8 +380,7 @@ namespace NorroTec.Repository
         public string GetVisitDetail(string visitIEN)
         {
             var result = RpcClient.CallList("BGOUTL GETRPT", visitIEN);
-            var history = string.Join(Environment.NewLine, result);
-            return history;
+            return string.Join(Environment.NewLine, result);
         }
 
         public int RequestForecastAsync(int dfn, Action<IList<string>> successHandler, Action<int, int, string> errorHandler)
@@ -453,8 +452,7 @@ namespace NorroTec.Repository
             // piece 7.
             var response = RpcClient.CallList("BGOUTL DICLKUP", $"200^{searchTerm}^^^2500^^{screenCode}^^.01");
             var values = RpcResult.From(response);
-            var results = Provider.FromResults(values);
-            return results;
+            return Provider.FromResults(values);
         }
 
         public List<Location> SearchLocations(string searchTerm)
@@ -465,8 +463,7 @@ namespace NorroTec.Repository
 
             var response = RpcClient.CallList("BGOUTL DICLKUP", $"4^{searchTerm}^^^2500^^^^.01");
             var values = RpcResult.From(response);
-            var results = Location.FromResults(values);
-            return results;
+            return Location.FromResults(values);
 
         }
 
@@ -479,9 +476,7 @@ namespace NorroTec.Repository
             var screenCode = "I $$ACTPRV(Y),$$KEYSCRN~BGOUTL3(\"ORES\",Y)";
             var response = RpcClient.CallList("BGOUTL DICLKUP", $"200^{searchTerm}^^^2500^^{screenCode}^^.01");
             var values = RpcResult.From(response);
-            var results = Provider.FromResults(values);
-
-            return results;
+            return Provider.FromResults(values);
         }
 
         public List<Provider> SearchProviders(string searchTerm)
@@ -493,8 +488,7 @@ namespace NorroTec.Repository
             var screenCode = "I $$ACTPRV(Y)";
             var response = RpcClient.CallList("BGOUTL DICLKUP", $"200^{searchTerm}^^^2500^^{screenCode}^^.01");
             var values = RpcResult.From(response);
-            var results = Provider.FromResults(values);
-            return results;
+            return Provider.FromResults(values);
         }
 
         public List<VaccineSearchResult> SearchVaccines(VaccineSearchScope scope, string searchText)
@@ -506,8 +500,7 @@ namespace NorroTec.Repository
             searchText = searchText?.Replace("^", "").Trim().ToUpper() ?? "";
             var request = $"9999999.14^{searchText}^^^^C~D~B^{screenCode}^1^.01;.02;.03;1.14;.07";
             var response = RpcClient.CallList("BGOUTL DICLKUP", request);
-            var vaccines = VaccineSearchResult.FromResults(response);
-            return vaccines;
+            return VaccineSearchResult.FromResults(response);
         }
 
         /// <summary>
