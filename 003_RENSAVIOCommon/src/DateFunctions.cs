@@ -229,9 +229,7 @@ namespace RENSAVIO.Common
                         // DateTime.Parse in the current culture and appended after a dot as six
                         // digits.
                         System.DateTime dt = DateTime.Parse(date);
-                        string time = dt.ToString("HHmmss");
-                        time = thisYear.ToString() + "." + time;
-                        return time;
+                        return thisYear.ToString() + "." + dt.ToString("HHmmss");
                     }
                     else
                     {
@@ -416,7 +414,7 @@ namespace RENSAVIO.Common
                 if (fmDate.Length == 0) return NullDateTime;
                 // Text the helper cannot read falls back to 0, which FMDateToDate rejects as not
                 // seven digits.
-                return FMDateToDate(Convert.ToDouble(Utility.StrToFloatDef(fmDate, 0)));
+                return FMDateToDate(Utility.StrToFloatDef(fmDate, 0));
             }
             catch
             {
@@ -427,7 +425,7 @@ namespace RENSAVIO.Common
         public static FMDate FMDateStrToFMDate(string fmDate)
         {
             // Unlike MakeFMDateTime, no range check is made; unreadable text gives the fallback 0.
-            return Convert.ToDouble(Utility.StrToFloatDef(fmDate, 0));
+            return Utility.StrToFloatDef(fmDate, 0);
         }
 
         public static string FormatFMDate(string fmDate)
