@@ -152,8 +152,7 @@ namespace RENSAVIO.Common.Performance
                 Tracks.Add(trackId, track);
             }
 
-            var token = track._openToken(location);
-            return token;
+            return track._openToken(location);
         }
 
         // Track thread data, because tracking is ultimately performed per thread
