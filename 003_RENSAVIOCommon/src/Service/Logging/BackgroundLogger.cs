@@ -376,8 +376,7 @@ namespace RENSAVIO.Common.Service.Logging
             if (topMethod?.DeclaringType == null)
                 topOfStack = new StackFrame(1);
 
-            var c = new Caller(topOfStack, name);
-            return c;
+            return new Caller(topOfStack, name);
 
         }
 
@@ -399,8 +398,7 @@ namespace RENSAVIO.Common.Service.Logging
             if (topMethod?.DeclaringType == null)
                 topOfStack = new StackFrame(2);
 
-            var c = new Caller(topOfStack, name);
-            return c;
+            return new Caller(topOfStack, name);
         }
 
         /// <summary>
