@@ -74,9 +74,7 @@ namespace RENSAVIO.Common.Service.Logging.Loggers {
 
 		protected virtual string _getLogFileDirectory() {
 			var dir = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-			var dirPath = dir + "\\GARRALIN\\RPMSEHR\\Logs\\";
-
-			return dirPath;
+			return dir + "\\GARRALIN\\RPMSEHR\\Logs\\";
 		}
 		
 		private void _initialize() {
