@@ -66,8 +66,7 @@ namespace RENSAVIO.Common.Service.Message{
                 }
             });
 
-            var rslt = this._getResult(response);
-            return rslt;
+            return this._getResult(response);
         }
 
 
@@ -87,8 +86,7 @@ namespace RENSAVIO.Common.Service.Message{
                     response = FormsMsgBox.Show(message, title ?? "Retry or Cancel", FormsMsgBoxButton.RetryCancel, FormsMsgBoxIcon.Exclamation, FormsMsgBoxDefBtn.Button1, FormsMsgBoxOptions.ServiceNotification);
                 }
             });
-            var rslt = this._getResult(response);
-            return rslt;
+            return this._getResult(response);
         }
 
         /// <summary>
