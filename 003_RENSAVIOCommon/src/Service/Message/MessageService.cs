@@ -223,8 +223,7 @@ namespace RENSAVIO.Common.Service.Message
 
             if (ctor == null)
                 throw new ArgumentException($"The IMessageService type specified ({tType.Name}) does not have a parameterless constructor");
-            var svc = (T)ctor.Invoke(null);
-            return svc;
+            return (T)ctor.Invoke(null);
         }
 
         /// <summary>
