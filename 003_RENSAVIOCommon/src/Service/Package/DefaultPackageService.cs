@@ -18,8 +18,7 @@ namespace RENSAVIO.Common.Service.Package
             {
                 var rpcOutput = RpcClient.CallString("BEHUTIL CVERPAT", packageNamespace);
                 if (string.IsNullOrEmpty(rpcOutput)) throw new Exception("'BEHUTIL CVERPAT' RPC returned no data");
-                var packageVersion = new PackageVersion(packageNamespace, rpcOutput);
-                return packageVersion;
+                return new PackageVersion(packageNamespace, rpcOutput);
             }
             catch (Exception x)
             {
