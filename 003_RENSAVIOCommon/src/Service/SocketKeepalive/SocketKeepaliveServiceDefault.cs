@@ -76,8 +76,7 @@ namespace RENSAVIO.Common.Service.SocketKeepalive
             if (!API.GetWindowInfo(mainHandle, ref wi)) return defaultAssumption;
             // The main window counts as showing a modal exactly when its disabled style bit is
             // set.
-            var disabled = (wi.dwStyle & 0x08000000) == 0x08000000;
-            return disabled;
+            return (wi.dwStyle & 0x08000000) == 0x08000000;
         }
 
         private void _performHeartbeat()
