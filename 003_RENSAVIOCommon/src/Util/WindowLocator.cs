@@ -55,8 +55,7 @@ namespace RENSAVIO.Common.Util
     {
       var className = new StringBuilder(256);
       API.GetClassName(hWnd, className, className.Capacity);
-      var c = className.ToString();
-      return c;
+      return className.ToString();
     }
 
     private string _getWindowTitle(IntPtr hWnd)
@@ -65,8 +64,7 @@ namespace RENSAVIO.Common.Util
       // The extra character leaves room for the terminating null that GetWindowText writes.
       var sb = new StringBuilder(length + 1);
       GetWindowText(hWnd, sb, sb.Capacity);
-      var t = sb.ToString();
-      return t;
+      return sb.ToString();
     }
 
     private bool _searchWindow(IntPtr hWnd, IntPtr lParam)
