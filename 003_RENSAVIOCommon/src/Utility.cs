@@ -1184,9 +1184,7 @@ namespace RENSAVIO.Common
                 }
 
                 // ASCIIEncoding replaces each character outside 0 to 127 with '?'.
-                byte[] asciiBytes = encoding.GetBytes(inStr);
-
-                return asciiBytes;
+                return encoding.GetBytes(inStr);
             }
             catch (Exception e1)
             {
@@ -1217,8 +1215,7 @@ namespace RENSAVIO.Common
                 bytes[0] = Convert.ToByte(asciiCode);
                 char[] asciiChars = encoding.GetChars(bytes);
 
-                string value = asciiChars[0].ToString();
-                return value;
+                return asciiChars[0].ToString();
             }
             catch (Exception e1)
             {
@@ -1305,8 +1302,7 @@ namespace RENSAVIO.Common
 
                 // A prefix that is not an integer throws, is reported through HandleError, and
                 // gives 0.
-                int count = Convert.ToInt32(data.Substring(0, pos));
-                return count;
+                return Convert.ToInt32(data.Substring(0, pos));
             }
             catch (Exception e1)
             {
@@ -1338,8 +1334,7 @@ namespace RENSAVIO.Common
                 }
 
                 // The counterpart of GetRecordCount: "3|a|b" with "|" returns "a|b".
-                string hold = data.Substring(pos + cdl);
-                return hold;
+                return data.Substring(pos + cdl);
             }
             catch (Exception e1)
             {
@@ -1368,8 +1363,7 @@ namespace RENSAVIO.Common
                 {
                     return data;
                 }
-                data = data.Substring(0, pos);
-                return data;
+                return data.Substring(0, pos);
             }
             catch (Exception e1)
             {
@@ -1734,8 +1728,7 @@ namespace RENSAVIO.Common
                     else
                     {
                         // The shorter remainder becomes the last line.
-                        string hold2 = temp;
-                        lines.Add(hold2);
+                        lines.Add(temp);
                         temp = "";
                     }
 
@@ -2006,8 +1999,7 @@ namespace RENSAVIO.Common
                     // A handle of zero or less means no user context is set on the session.
                     throw new Exception("User context not set");
                 }
-                string eSig = css_User.ESig;
-                return eSig;
+                return css_User.ESig;
 
             }
             catch (Exception e1)
