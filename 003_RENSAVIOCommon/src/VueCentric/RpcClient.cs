@@ -376,8 +376,7 @@ namespace RENSAVIO.Common.VueCentric {
             _foregroundOperationRequested = true;
 
             try {
-                var data = Session.CallRPCBool(rpc, args);
-                return data;
+                return Session.CallRPCBool(rpc, args);
             } finally {
                 _foregroundOperationRequested = false;
             }
@@ -394,8 +393,7 @@ namespace RENSAVIO.Common.VueCentric {
             _foregroundOperationRequested = true;
 
             try {
-                var data = Session.CallRPCInt(rpc, args);
-                return data;
+                return Session.CallRPCInt(rpc, args);
             } finally {
                 _foregroundOperationRequested = false;
             }
@@ -579,8 +577,7 @@ namespace RENSAVIO.Common.VueCentric {
 
             try {
                 // The result is returned as is, with no null replacement as in CallString.
-                var data = Session.CallRPCText(rpc, args);
-                return data;
+                return Session.CallRPCText(rpc, args);
             } finally {
                 _foregroundOperationRequested = false;
             }
