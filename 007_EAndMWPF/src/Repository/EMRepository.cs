@@ -137,8 +137,7 @@ namespace EAndMWPF.Repository
             {
             // The reply is returned as is, without an error check, so callers receive whatever
             // text comes back.
-            string response = RpcClient.CallString("BGOCPTPR GETLNAME", cpt);
-            return response;
+            return RpcClient.CallString("BGOCPTPR GETLNAME", cpt);
             }
 
 
@@ -341,8 +340,7 @@ namespace EAndMWPF.Repository
             _checkResponseForError(result);
             // The raw reply becomes the second constructor argument, and the third argument is
             // null.
-            var cpt = new CPT(option.CPTCode, result, null);
-            return cpt;
+            return new CPT(option.CPTCode, result, null);
             }
         }
     }
