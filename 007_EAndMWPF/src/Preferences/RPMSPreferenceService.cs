@@ -39,8 +39,7 @@ namespace EAndMWPF.Preferences
 				if (lines.Count == 0)
 					return _getDefaults();
 
-				var prefs = _serializer.Deserialize(lines);
-				return prefs;
+				return _serializer.Deserialize(lines);
 			}
 			catch(Exception ex)
 			{
