@@ -977,9 +977,7 @@ namespace EdgeBrowserCommon
         /// </summary>
         private RENSAVIO.Common.Debugging.ObjectDataFormatter _getFormatter()
         {
-            RENSAVIO.Common.Debugging.ObjectDataFormatter formatter = new RENSAVIO.Common.Debugging.ObjectDataFormatter() { MaxStructureDepth = MAX_SERIALIZER_DEPTH };
-
-            return formatter;
+            return new RENSAVIO.Common.Debugging.ObjectDataFormatter() { MaxStructureDepth = MAX_SERIALIZER_DEPTH };
         }
 
         /// <summary>
