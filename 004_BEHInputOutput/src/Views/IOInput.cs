@@ -616,7 +616,6 @@ namespace BEHInputOutput.Views
                 var tc = DateFunctions.FMDateToDate(Context.FMNow);
                 if (e.NewValue.GetType() == typeof(DateTime))
                 {
-                    DateTime dt = (DateTime)e.NewValue;
                     if ((DateTime)e.NewValue > tc)
                     {
                         dtpDoNotCloseFlag = true;
