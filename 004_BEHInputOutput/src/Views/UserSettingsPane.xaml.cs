@@ -160,10 +160,9 @@ namespace BEHInputOutput.Views
 
             foreach (var itm in userSettings.exludeIVItems)
             {
-                var sitm = itm;
                 // Excluded items are matched by ID against alist and shown as selected; IDs not in
                 // the current type list are ignored.
-                var item = alist.FirstOrDefault(x => x.ID == sitm.ID);
+                var item = alist.FirstOrDefault(x => x.ID == itm.ID);
                 if (item != null) item.IsSelected = true;
             }
 
@@ -172,7 +171,7 @@ namespace BEHInputOutput.Views
             // Tag "0".
             if (userSettings.DefaultWarnAtLevel > 0)
             {
-                upWarnLevel.Value = (double)userSettings.DefaultWarnAtLevel;
+                upWarnLevel.Value = userSettings.DefaultWarnAtLevel;
             }
             else
             {
