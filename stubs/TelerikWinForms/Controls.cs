@@ -333,9 +333,8 @@ namespace Telerik.WinControls.UI
                     continue;
                 }
                 var mi = new ToolStripMenuItem(item.Text) { Enabled = item.Enabled, Name = item.Name };
-                var source = item;
                 if (item is RadMenuItemBase parent && parent.Items.Count > 0) _fill(mi.DropDownItems, parent.Items);
-                else mi.Click += (s, e) => source.PerformClick();
+                else mi.Click += (s, e) => item.PerformClick();
                 target.Add(mi);
             }
         }
