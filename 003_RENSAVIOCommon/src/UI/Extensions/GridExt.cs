@@ -48,9 +48,6 @@ namespace RENSAVIO.Common.UI.Extensions
 
     private static void _handleColumnDefinitions(DependencyObject sender, DependencyPropertyChangedEventArgs e)
     {
-      // The converter is created on the first change callback or on the first direct call to
-      // ParseGridLength, whichever comes first.
-      if (_gridLengthConverter == null) _gridLengthConverter = TypeDescriptor.GetConverter(typeof(GridLength));
       var grid = (Grid) sender;
       // Clearing happens first, so a null or empty value leaves the grid with no definitions,
       // including any declared directly in markup.
@@ -65,7 +62,6 @@ namespace RENSAVIO.Common.UI.Extensions
 
     private static void _handleRowDefinitions(DependencyObject sender, DependencyPropertyChangedEventArgs e)
     {
-      if (_gridLengthConverter == null) _gridLengthConverter = TypeDescriptor.GetConverter(typeof(GridLength));
       var grid = (Grid) sender;
       grid.RowDefinitions.Clear();
       // Reads the current value from the grid, which equals e.NewValue at this point.
@@ -77,6 +73,7 @@ namespace RENSAVIO.Common.UI.Extensions
 
     public static GridLength ParseGridLength(string input)
     {
+      // The converter is created on the first parse, whether a definitions callback or another caller makes it.
       if (_gridLengthConverter == null) _gridLengthConverter = TypeDescriptor.GetConverter(typeof(GridLength));
       return (GridLength) _gridLengthConverter.ConvertFrom(input);
     }
