@@ -124,6 +124,13 @@ namespace Enterprise.Tests
             Session.ChangePatient(6);
             UiThread.Pump(() => vm.ImmunizationHistory.Count == 0 && vm.Contraindications.Count == 0);
             Assert.True(vm.PatientIsSelected);
+            // A patient deselected while its forecast is requested gets none later.
+            Session.ChangePatient(5);
+            Session.ChangePatient(0);
+            var until = DateTime.Now.AddSeconds(1);
+            UiThread.Pump(() => DateTime.Now > until);
+            Assert.False(vm.PatientIsSelected);
+            Assert.Null(vm.Forecast);
             Assert.True(_answers.Shown.Count == 0, string.Join("\n", _answers.Shown));
         }
 

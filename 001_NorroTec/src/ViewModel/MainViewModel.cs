@@ -1335,10 +1335,14 @@ namespace NorroTec.ViewModel
         {
             using (Performance.PerformanceTrack.Track())
             {
-                // With no patient, nothing is loaded. Because _reloadAllData clears first,
-                // deselecting the patient leaves every list empty.
+                // With no patient, nothing is loaded and an outstanding forecast request is
+                // cancelled. Because _reloadAllData clears first, deselecting the patient leaves
+                // every list empty.
                 if (!Context.Patient.IsSelected())
+                {
+                    _cancelForecastRequest();
                     return;
+                }
                 // In asynchronous mode, the forecast request is issued first so it runs while
                 // contraindications and history load synchronously. Each loader catches its own
                 // errors, so one failure does not stop the others.
