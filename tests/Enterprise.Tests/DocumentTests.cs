@@ -76,6 +76,14 @@ namespace Enterprise.Tests
             Assert.All(new FlatCcda(doc, null).Sections, s => Assert.True(s.IsShown));
         }
 
+        [Fact]
+        public void ReportOfListedMessagesHasErrorsAndKeepsWarningsFolded()
+        {
+            var report = new ValidationReport(Flawed(), new System.Collections.Generic.List<string> { "No custodian" }, new System.Collections.Generic.List<string> { "No problem entry" });
+            Assert.True(report.HasErrors);
+            Assert.False(report.ExpandWarnings);
+        }
+
         [Fact] public void ReferenceValidatorReportsErrorsAndWarningsAndValidOnlyWhenValid() => UiThread.Run(ReferenceValidatorJob);
         private static void ReferenceValidatorJob()
         {

@@ -2,10 +2,9 @@
  * Collects the validation failures for one clinical document and exposes them to WPF bindings.
  * Failures arrive by one of three routes. The constructor taking a schematron result parses its
  * SVRL output. The constructor taking string lists wraps plain messages. FromMdhtJson reads the
- * JSON returned by the reference validator. Each route fills ValidationFailures, and the SVRL and
- * JSON routes also set HasErrors from it. The grouped error and warning views and ExpandWarnings
- * are computed lazily from ValidationFailures on first read, so they should be read only after
- * loading has finished.
+ * JSON returned by the reference validator. Each route fills ValidationFailures and sets HasErrors
+ * from it. The grouped error and warning views and ExpandWarnings are computed lazily from
+ * ValidationFailures on first read, so they should be read only after loading has finished.
  */
 using CDACommon.Document;
 using CDACommon.Extensions;
@@ -278,9 +277,10 @@ namespace CDACommon.Validation
 			DocumentVersion = doc.DocumentVersion;
 
 			// Each message serves as both ID and rule text, so the grouped views label it by the
-			// message alone; HasErrors is left unset by this constructor.
+			// message alone.
 			ValidationFailures.AddRange(errors.Select(x => new ValidationItem(x, string.Empty, string.Empty, x, string.Empty, ValidationResultLevel.Error)));
 			ValidationFailures.AddRange(warnings.Select(x => new ValidationItem(x, string.Empty, string.Empty, x, string.Empty, ValidationResultLevel.Warning)));
+			HasErrors = ValidationFailures.Any(x => x.ResultLevel == ValidationResultLevel.Error);
 		}
 
 		#endregion Constructors
