@@ -4,8 +4,8 @@
  * labelled with its Description attribute or its name and ordered by the type's SortEnumBy
  * attribute, and the resulting array becomes the base ItemsControl.ItemsSource. A Filter, when
  * set, gets that array and runs its delegate over every item, and again whenever the list is
- * rebuilt. EnumType must be set before ReverseSort changes, because both go through one handler,
- * and that handler throws on a null type.
+ * rebuilt. ReverseSort may change before EnumType has a value; the list is then built, in that
+ * order, once EnumType is set.
  */
 using System;
 using System.Collections;
@@ -85,6 +85,7 @@ namespace RENSAVIO.Common.UI.Controls
 		{
 			var me=(EnumSelector)sender;
 			var newType=(Type)me.GetValue(EnumTypeProperty);
+			if(newType==null && e.Property==ReverseSortProperty) return;
 			if(newType==null) throw new ArgumentNullException("EnumType");
 
 			//support nullable enums
