@@ -161,6 +161,20 @@ namespace Enterprise.Tests
             Assert.Equal(io.CaptureDate, edited.CaptureDate);
         }
 
+        [Fact] public void EntryDialogSendsCommentsWithoutTheRecordsDelimiters() => UiThread.Run(EntryJob);
+        private static void EntryJob()
+        {
+            var pd = Field<PatientData>(Open(7, 105), "pd");
+            var input = new IOInput { MyParentForm = pd };
+            input.Show();
+            Field<RadRadioButton>(input, "rbOutput").IsChecked = true;
+            Field<RadSpinEditor>(input, "udUrine").Value = 250;
+            Field<RadTextBox>(input, "tbUrine").Text = "dark; 2:00";
+            Call(input, "btnOk_Click", null, EventArgs.Empty);
+            var cw = Field<ChartFormWF>(pd, "cwForm");
+            UiThread.Pump(() => Field<List<List<GridDataPoint>>>(cw, "DataPoints").SelectMany(r => r.Where(p => p != null)).SelectMany(p => p.IO).Any(x => x.Comment == "dark 200"));
+        }
+
         [Fact] public void BalanceExplanationReadsSignOfLargeBalances() => UiThread.Run(BalanceJob);
         private static void BalanceJob()
         {

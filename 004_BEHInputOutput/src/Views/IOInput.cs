@@ -184,8 +184,9 @@ namespace BEHInputOutput.Views
                         if (ud.Value > 0)
                         {
                             // Comment boxes are matched by the same Tag text as their spin editor,
-                            // such as "URINE".
-                            string comment = GetRelatedComment(gp, ud.Tag.ToString());
+                            // such as "URINE". The record's delimiters are taken out of the
+                            // comment, so "dark; 2:00" is sent as "dark 200".
+                            string comment = GetRelatedComment(gp, ud.Tag.ToString()).Xlate(":;" + MFunctions.U, "");
                             anyValue = true;
                             itemData += $"{ud.Tag}:{ud.Value}:" +
                                 $"{comment};";

@@ -249,7 +249,8 @@ namespace BEHInputOutput.Views
                     infoSaved = true;
                     infoToSave = infoToSave +
                                  //--  the format of each measurement is <parameter ID>:<volume in ml>:<comment>;
-                                 item.ID + ":" + item.Volume + ":" + item.Comment + ";";
+                                 //--  so the comment goes without those delimiters
+                                 item.ID + ":" + item.Volume + ":" + item.Comment.Xlate(":;" + U, "") + ";";
                     activityLog.Add(item.Label + " = " + item.Volume + "ml(s)" + (item.Comment.Length>0?"   ["+item.Comment +"]":""));
                     infoSaved = true;
 
