@@ -121,6 +121,14 @@ namespace Enterprise.Tests
             Assert.Contains("getRpcName", list.pnlStatus.AccessibleDescription);
             Assert.True(list.pnlStatus.Visible);
             Assert.True(list.PointToClient(list.pnlStatus.PointToScreen(Point.Empty)).Y >= list.pnlCaptionBar.Bottom);
+            // The host sets the row colour as an OLE colour; a failure would show a message box, closed here.
+            using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name.Contains("MessageBox"))?.Close();
+                timer.Start();
+                list.AlternateColor = ColorTranslator.ToOle(Color.LightYellow);
+            }
+            Assert.Equal(ColorTranslator.ToOle(Color.LightYellow), list.AlternateColor);
         }
 
         [Fact] public void CoverBuildsOneListAndFollowsThePatient() => UiThread.Run(CoverJob);

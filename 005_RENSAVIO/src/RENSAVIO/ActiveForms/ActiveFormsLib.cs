@@ -716,7 +716,7 @@ namespace RENSAVIO.ActiveForms
 				{
 					// Conversion failures are reported in a message box and leave the previous
 					// colour in place.
-					FAlternateColor = (Color)new ColorConverter().ConvertFrom(value);
+					FAlternateColor = ColorTranslator.FromOle(value);
 				}
 				catch (System.Exception E)
 				{
