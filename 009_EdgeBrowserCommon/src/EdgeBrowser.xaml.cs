@@ -542,12 +542,18 @@ namespace EdgeBrowserCommon
 			else
 			{
 				// The address is formatted, passed through _parameterize, and assigned to Source.
-				// new Uri throws UriFormatException for a string it cannot parse, and nothing here
-				// catches that.
+				// A string that is no URI is reported, and the engine stays for the next address.
 				var address = request.Target;
 				address = _formatAddress(address);
 				address = _parameterize(address);
-				_browser.Source = new Uri(address);
+				try
+				{
+					_browser.Source = new Uri(address);
+				}
+				catch (UriFormatException ex)
+				{
+					MessageService.ErrorMessage("Cannot open address: " + address, ex, "Invalid address");
+				}
 			}
 		}
 
