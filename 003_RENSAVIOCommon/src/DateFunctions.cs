@@ -88,15 +88,15 @@ namespace RENSAVIO.Common
             try
             {
                 // Check for NN.24 Midnight time
-                if (s.EndsWith(".24"))
-                {
-                    // Adding .76 to a time of .24 carries into the next whole day, so 3240115.24
-                    // becomes 3240116 and hour 24 is read as midnight starting the following day.
-                    s = ((float.Parse(s) + (float).76)).ToString();
-                }
+                bool midnight = s.EndsWith(".24");
+                if (midnight)
+                    s = s.Substring(0, FM_DATE_ONLY);
 
                 // For 3240115.143: 324 + 1700 = 2024, month 01, day 15.
                 dt = new DateTime((Convert.ToInt32(s.Substring(0, 3)) + 1700), Convert.ToInt32(s.Substring(3, 2)), Convert.ToInt32(s.Substring(5, 2)));
+                // Hour 24 is read as midnight starting the following day, so 3240131.24 gives
+                // 1 Feb 2024.
+                if (midnight) dt = dt.AddDays(1);
 
                 // A lone last digit of the hour or minute is its tens digit, so a zero is
                 // appended: "3240115.1" becomes 10:00 and "3240115.143" becomes 14:30.
@@ -810,7 +810,7 @@ namespace RENSAVIO.Common
 
         public static bool IsDate(string dateTimeS, ref DateTime dateTime)
         {
-            dateTime = Convert.ToDateTime(dateTimeS);
+            DateTime.TryParse(dateTimeS, out dateTime);
             if (dateTime.CompareTo(NullDateTime) != 0)
                 return true;
             else

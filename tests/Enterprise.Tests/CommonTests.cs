@@ -39,7 +39,12 @@ namespace Enterprise.Tests
             var d = DateTime.MinValue;
             Assert.True(DateFunctions.IsDate2("15-Jan-2024", ref d));
             Assert.Equal(new DateTime(2024, 1, 15), d);
+            Assert.False(DateFunctions.IsDate("soon", ref d));
         }
+
+        [Fact]
+        public void FileManMidnightIsTheNextDay()
+            => Assert.Equal(new DateTime(2024, 2, 1), DateFunctions.FMStringToDate("3240131.24"));
 
         [Fact]
         public void FileManDateNormalizesWithTwentyFourHourTime()
