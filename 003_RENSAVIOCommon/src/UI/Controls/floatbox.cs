@@ -282,11 +282,8 @@ namespace RENSAVIO.Common.UI.Controls
 			// _applyHandlers also attaches the wheel handler, and the handler checks
 			// MouseWheelAdjustsValue itself, so wheel stepping happens only while the flag is
 			// true.
-			if(b) {
-				me._txtRawNumber.PreviewMouseWheel-=me._txtRawNumber_PreviewMouseWheel;
-				me._txtRawNumber.PreviewMouseWheel+=me._txtRawNumber_PreviewMouseWheel;
-			}
-			else me._txtRawNumber.PreviewMouseWheel-=me._txtRawNumber_PreviewMouseWheel;
+			me._txtRawNumber.PreviewMouseWheel-=me._txtRawNumber_PreviewMouseWheel;
+			if(b) me._txtRawNumber.PreviewMouseWheel+=me._txtRawNumber_PreviewMouseWheel;
 		}
 
 		private static void _handleNumericValueChanged(DependencyObject d,DependencyPropertyChangedEventArgs e)
