@@ -61,23 +61,23 @@ namespace BEHInputOutput.Views
         /// <returns></returns>
         public static bool Execute(BEHInputOutput.DataModels.PatientIO itm)
         {
-            IOEdit f = new IOEdit();
-            // A null record shows no dialog and returns false. Otherwise the result is true only
-            // when the dialog closed with OK, which the designer assigns to btnOk.
-            if (itm != null)
+            using (IOEdit f = new IOEdit())
             {
-                f.record = itm;
-                f.ShowDialog();
-            }
+                // A null record shows no dialog and returns false. Otherwise the result is true only
+                // when the dialog closed with OK, which the designer assigns to btnOk.
+                if (itm != null)
+                {
+                    f.record = itm;
+                    f.ShowDialog();
+                }
 
-            if (itm == null)
-            {
-                return false;
-            }
+                if (itm == null)
+                {
+                    return false;
+                }
 
-            bool result = (f.DialogResult == DialogResult.OK);
-            f.Dispose();
-            return result;
+                return (f.DialogResult == DialogResult.OK);
+            }
         }
 
         /// <summary>
