@@ -2155,8 +2155,6 @@ namespace RENSAVIO.Common
                     {
                         fs.WriteLine(s);
                     }
-
-                    fs.Close();
                 }
                 // Returns true only after every line is written and the writer is closed. Any
                 // exception is reported through HandleError and gives false.

@@ -41,9 +41,9 @@ namespace RENSAVIO.Common.Util
       {
         var b = _isAffirmative.GetValueOrDefault();
         if (_isAffirmative.HasValue) return b;
-        // When the option is absent, bare and as "Name=value", and its default is true, the answer is true without looking at
-        // the arguments. Otherwise the value after "Name=" must appear in the affirmative list, so
-        // a bare flag with no value reads as false.
+        // When the option is absent, bare and as "Name=value", and its default is true, the answer
+        // is true without looking at the arguments. Otherwise the value after "Name=" must appear
+        // in the affirmative list, so a bare flag with no value reads as false.
         b = IsPresent || Value != null || !true.Equals(DefaultValue) ? ProgramContext.ArgumentIsAffirmative(Name) : true;
         _isAffirmative = b;
         return b;
@@ -56,8 +56,8 @@ namespace RENSAVIO.Common.Util
       {
         var b = _isNegative.GetValueOrDefault();
         if (_isNegative.HasValue) return b;
-        // Mirrors IsAffirmative: an option absent in both forms with a default of false yields true; otherwise
-        // the "Name=" value is checked against the negative list.
+        // Mirrors IsAffirmative: an option absent in both forms with a default of false yields
+        // true; otherwise the "Name=" value is checked against the negative list.
         b = IsPresent || Value != null || !false.Equals(DefaultValue) ? ProgramContext.ArgumentIsNegative(Name) : true;
         _isNegative = b;
         return b;

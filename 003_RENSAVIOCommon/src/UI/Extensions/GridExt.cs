@@ -73,7 +73,8 @@ namespace RENSAVIO.Common.UI.Extensions
 
     public static GridLength ParseGridLength(string input)
     {
-      // The converter is created on the first parse, whether a definitions callback or another caller makes it.
+      // The converter is created on the first parse, whether a definitions callback or another
+      // caller makes it.
       if (_gridLengthConverter == null) _gridLengthConverter = TypeDescriptor.GetConverter(typeof(GridLength));
       return (GridLength) _gridLengthConverter.ConvertFrom(input);
     }
