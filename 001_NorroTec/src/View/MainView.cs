@@ -92,7 +92,8 @@ namespace NorroTec.View
         #region Methods
 
         /// <summary>
-        /// Removes the two drag-drop handlers and the grouping handler that _rgvHistorical_Loaded added.
+        /// Removes the two drag-drop handlers and the grouping handler that _rgvHistorical_Loaded
+        /// added.
         /// </summary>
         public void Dispose()
         {

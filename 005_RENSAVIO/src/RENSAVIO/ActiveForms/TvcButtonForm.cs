@@ -142,7 +142,8 @@ namespace RENSAVIO.ActiveForms
         private void pnlButton_Click(object sender, System.EventArgs e)
         {
             // The panel's own `Click` is forwarded only when the panel is enabled and no left-button
-            // press is in progress; that press is clicked by the direct `OnClick` in the mouse-up handler.
+            // press is in progress; that press is clicked by the direct `OnClick` in the mouse-up
+            // handler.
             if (pnlButton.Enabled && !FCaptured)
                 base.OnClick(e);
         }
